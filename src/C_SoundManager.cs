@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class C_SoundManager : MonoBehaviour {
+    private void PlayMainMenuBGM () {
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+/// <summary>
+/// Event payload with no fields; only the event itself carries meaning.
+/// </summary>
+public class CollisionInfo : EventArgs {
+    public CollisionInfo() { }
+}

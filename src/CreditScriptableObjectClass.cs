@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+using UnityEngine.EventSystems;
+using DG.Tweening;
+
+
+/// <summary>
+/// Holds credit text as an asset.
+/// </summary>
+public class CreditScriptableObjectClass : ScriptableObject
+{
+    /// <summary>
+    /// The credit text content
+    /// </summary>
+    public string content;
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public class HintDragHandler : MonoBehaviour, IDragHandler, IEndDragHandler
+{
+    [SerializeField]
+    private Scrollbar transitionView;
+
+    public void OnDrag(PointerEventData eventData)
+	{
+		
+	}
+
+    public void OnEndDrag(PointerEventData eventData)
+    {
+        // Dragging only moves the scrollbar; on release the view animates over 0.5 seconds to the
+        // current hint page.
+        StartCoroutine(HintPanel.instance.MoveView(transitionView.value, HintPanel.instance.currentHintPage, 0.5f));
+    }
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// Resets the chest reward panel before the base close runs.
+/// </summary>
+public class OnPointerClickCloseChestRewardPanel : OnPointerClickClosePanel
+{
+    public ChestRewardPanel panel;
+    public override void OnPointerClick(PointerEventData eventData)
+    {
+        panel.ResetPanel();
+        base.OnPointerClick(eventData);
+        
+    }
+}

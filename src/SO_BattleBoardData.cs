@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds the BattleBoard layout asset.
+/// </summary>
+public class SO_BattleBoardData : ScriptableObject
+{
+    public BattleBoard boardData;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// No behaviour; only a component marker.
+/// </summary>
+public class S_BatteryIndicatorBar : MonoBehaviour {
+	
+}

@@ -1,0 +1,39 @@
+using GameDefine;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+/// <summary>
+/// Drag-to-use card for the poison cloud.
+/// </summary>
+public class S_ConCard_Skunk : S_ConsumableCard
+{
+    private Image _imgTargetAoe;
+
+    public override void SpecificCardInitialize()
+    {
+        _imgTargetAoe = transform.Find("Img_TargetAoE").GetComponent<Image>();
+        _imgTargetAoe.enabled = false;
+    }
+
+    public override void OnCardDragBegin(PointerEventData eventData)
+    {
+        _imgTargetAoe.enabled = true;
+    }
+
+    public override void OnCardDragEnd(PointerEventData eventData)
+    {
+        // A drop near the slot counts as cancelled and uses nothing.
+        if (!CardInSlotReturnBorder())
+        {
+            _towerControl.OnConsumableCardActivated(this, new ConsumableInitInfo()
+            {
+                var1 = consumableStaticInfo.variable1,
+                var2 = consumableStaticInfo.variable2,
+                var3 = consumableStaticInfo.variable3
+            });
+            IncrementConsumableCount(-1);
+        }
+        _imgTargetAoe.enabled = false;
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class S_CoreCollection : MonoBehaviour
+{
+    public Transform[] coreCollectionContainer;
+}
