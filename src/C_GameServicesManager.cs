@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
-using UnityEngine.Networking;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;
 

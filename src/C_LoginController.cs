@@ -5,7 +5,6 @@ using UnityEngine;
 using PlayFab.AdminModels;
 
 using CodeStage.AntiCheat.ObscuredTypes;
-using SignInPlugin;
 
 public class C_LoginController : C_ScreenManager
 {

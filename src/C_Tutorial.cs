@@ -1,13 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using BW.BezierWalker2D;
 using System;
 using UnityEngine.UI;
-using DG.Tweening;
-using TelsaTo.MVC;
-using Spine.Unity;
-using Spine;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 [Serializable]

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
-using FullInspector;
 using UnityEngine;
 using UnityEngine.UI;
 using I2.Loc;

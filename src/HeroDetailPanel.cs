@@ -1,6 +1,4 @@
-using Framework.Common.Debugger;
 using Framework.Common.Event;
-using Framework.Common.Util;
 using I2.Loc;
 using System;
 using System.Collections;

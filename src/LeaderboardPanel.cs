@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using PlayFab.DataModels;
 
 using PlayFab;
 using PlayFab.ClientModels;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;
-using DG.Tweening;
 
 /// <summary>
 /// Audio and shake settings shown from level select; restart and quit are hidden here.

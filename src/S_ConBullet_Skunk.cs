@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using CodeStage.AntiCheat.ObscuredTypes;
-using DG.Tweening;
 
 /// <summary>
 /// Poison attached to a unit. It deals a share of max health each tick until the second counter

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine.EventSystems;
-using Settings;
 
 /// <summary>
 /// Consumable card that, dropped on a free platform, starts a timed spawn of deck heroes.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Spine.Unity;
 
 // Ogglitar Buff available in each unit
 public class S_ConFireBuff_Ogglitar : S_Consumable

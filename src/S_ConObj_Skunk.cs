@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using CodeStage.AntiCheat.ObscuredTypes;
-using DG.Tweening;
 
 /// <summary>
 /// Short-lived cloud that poisons every unit it touches while its collider is on.

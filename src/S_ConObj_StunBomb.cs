@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using CodeStage.AntiCheat.ObscuredTypes;
-using DG.Tweening;
 
 /// <summary>
 /// Flash that stuns every unit it touches and removes itself once the screen flash has faded.

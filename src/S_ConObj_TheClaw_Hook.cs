@@ -1,4 +1,3 @@
-using Settings;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

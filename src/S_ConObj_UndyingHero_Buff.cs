@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using CodeStage.AntiCheat.Detectors;
 
 /// <summary>
 /// Keeps one half-health hero on the platform and respawns the next one whenever it dies, until

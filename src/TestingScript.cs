@@ -1,7 +1,4 @@
 using UnityEngine;
-using PELVATO.BattleField.Core;
-using TelsaTo.MVC;
-using DG.Tweening;
 using UnityEngine.UI;
 using System;
 

@@ -1,0 +1,6 @@
+public interface IEventListener
+{
+    void AddListener();
+
+    void RemoveListener();
+}

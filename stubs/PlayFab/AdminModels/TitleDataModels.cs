@@ -1,0 +1,17 @@
+// Stand-in for the PlayFab.AdminModels title data types (PlayFab Unity SDK admin API).
+using System.Collections.Generic;
+using PlayFab.SharedModels;
+
+namespace PlayFab.AdminModels
+{
+    public class GetTitleDataRequest : PlayFabRequestCommon
+    {
+        public List<string> Keys;
+        public string OverrideLabel;
+    }
+
+    public class GetTitleDataResult : PlayFabResultCommon
+    {
+        public Dictionary<string, string> Data;
+    }
+}

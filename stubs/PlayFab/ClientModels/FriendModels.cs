@@ -1,0 +1,50 @@
+// Stand-in for the PlayFab.ClientModels friends types (PlayFab Unity SDK).
+using System.Collections.Generic;
+using PlayFab.SharedModels;
+
+namespace PlayFab.ClientModels
+{
+    public class AddFriendRequest : PlayFabRequestCommon
+    {
+        public string FriendPlayFabId;
+        public string FriendUsername;
+        public string FriendEmail;
+        public string FriendTitleDisplayName;
+    }
+
+    public class AddFriendResult : PlayFabResultCommon
+    {
+        public bool Created;
+    }
+
+    public class RemoveFriendRequest : PlayFabRequestCommon
+    {
+        public string FriendPlayFabId;
+    }
+
+    public class RemoveFriendResult : PlayFabResultCommon
+    {
+    }
+
+    public class GetFriendsListRequest : PlayFabRequestCommon
+    {
+        public bool? IncludeSteamFriends;
+        public bool? IncludeFacebookFriends;
+        public PlayerProfileViewConstraints ProfileConstraints;
+    }
+
+    public class GetFriendsListResult : PlayFabResultCommon
+    {
+        public List<FriendInfo> Friends;
+    }
+
+    public class FriendInfo
+    {
+        public string FriendPlayFabId;
+        public string TitleDisplayName;
+        public string Username;
+        public List<string> Tags;
+        public PlayerProfileModel Profile;
+        public string CurrentMatchmakerLobbyId;
+    }
+}

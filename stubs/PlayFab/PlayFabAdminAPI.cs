@@ -1,0 +1,21 @@
+// Stand-in for PlayFab.PlayFabAdminAPI (PlayFab Unity SDK admin API): the title internal data call, answered by the stand-in server.
+using System;
+using System.Collections.Generic;
+using PlayFab.AdminModels;
+using PlayFab.StandIn;
+
+namespace PlayFab
+{
+    public static class PlayFabAdminAPI
+    {
+        private const string Endpoint = "/Admin/";
+
+        public static void GetTitleInternalData(GetTitleDataRequest request, Action<GetTitleDataResult> resultCallback,
+            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+        {
+            PlayFabServer.Call(Endpoint + "GetTitleInternalData", request,
+                () => new GetTitleDataResult { Data = PlayFabServer.TitleData(true, request.Keys) },
+                resultCallback, errorCallback, customData);
+        }
+    }
+}

@@ -1,0 +1,464 @@
+// Stand-in for PlayFab.PlayFabClientAPI (PlayFab Unity SDK): client calls answered by the in-process stand-in server.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using PlayFab.ClientModels;
+using PlayFab.StandIn;
+
+namespace PlayFab
+{
+    public static class PlayFabClientAPI
+    {
+        private const string Endpoint = "/Client/";
+
+        public static bool IsClientLoggedIn()
+        {
+            return PlayFabServer.SessionPlayFabId != null;
+        }
+
+        public static void ForgetAllCredentials()
+        {
+            PlayFabServer.SessionPlayFabId = null;
+            PlayFabServer.SessionTicket = null;
+        }
+
+        // ------------------------------------------------------------------ login
+
+        public static void LoginWithCustomID(LoginWithCustomIDRequest request, Action<LoginResult> resultCallback,
+            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+        {
+            PlayFabServer.Call(Endpoint + "LoginWithCustomID", request, () =>
+            {
+                string customId = request.CustomId;
+                if (string.IsNullOrEmpty(customId))
+                {
+                    throw new ServerError(PlayFabErrorCode.InvalidParams, "CustomId is required.");
+                }
+                PlayerRecord existing = PlayFabServer.State.Players.Values.FirstOrDefault(p => p.CustomIds.Contains(customId));
+                return PlayFabServer.Login(existing, () =>
+                {
+                    PlayerRecord created = PlayFabServer.CreatePlayer();
+                    created.CustomIds.Add(customId);
+                    return created;
+                }, request.CreateAccount, request.InfoRequestParameters);
+            }, resultCallback, errorCallback, customData);
+        }
+
+        public static void LoginWithAndroidDeviceID(LoginWithAndroidDeviceIDRequest request, Action<LoginResult> resultCallback,
+            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+        {
+            PlayFabServer.Call(Endpoint + "LoginWithAndroidDeviceID", request, () =>
+            {
+                string deviceId = request.AndroidDeviceId;
+                if (string.IsNullOrEmpty(deviceId))
+                {
+                    throw new ServerError(PlayFabErrorCode.InvalidParams, "AndroidDeviceId is required.");
+                }
+                PlayerRecord existing = PlayFabServer.State.Players.Values.FirstOrDefault(p => p.AndroidDeviceIds.Contains(deviceId));
+                return PlayFabServer.Login(existing, () =>
+                {
+                    PlayerRecord created = PlayFabServer.CreatePlayer();
+                    created.AndroidDeviceIds.Add(deviceId);
+                    return created;
+                }, request.CreateAccount, request.InfoRequestParameters);
+            }, resultCallback, errorCallback, customData);
+        }
+
+        public static void LoginWithGoogleAccount(LoginWithGoogleAccountRequest request, Action<LoginResult> resultCallback,
+            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+        {
+            PlayFabServer.Call(Endpoint + "LoginWithGoogleAccount", request, () =>
+            {
+                if (!GooglePlayGames.GoogleAuthCodes.TryReadAccount(request.ServerAuthCode, out string googleId))
+                {
+                    throw new ServerError(PlayFabErrorCode.InvalidGoogleToken, "Invalid Google server auth code.");
+                }
+                PlayerRecord existing = PlayFabServer.State.Players.Values.FirstOrDefault(p => p.GoogleId == googleId);
+                return PlayFabServer.Login(existing, () =>
+                {
+                    PlayerRecord created = PlayFabServer.CreatePlayer();
+                    created.GoogleId = googleId;
+                    return created;
+                }, request.CreateAccount, request.InfoRequestParameters);
+            }, resultCallback, errorCallback, customData);
+        }
+
+        // ------------------------------------------------------------------ account and profile
+
+        public static void UpdateUserTitleDisplayName(UpdateUserTitleDisplayNameRequest request,
+            Action<UpdateUserTitleDisplayNameResult> resultCallback, Action<PlayFabError> errorCallback,
+            object customData = null, Dictionary<string, string> extraHeaders = null)
+        {
+            PlayFabServer.Call(Endpoint + "UpdateUserTitleDisplayName", request, () =>
+            {
+                PlayerRecord player = PlayFabServer.CurrentPlayer;
+                string name = request.DisplayName;
+                if (string.IsNullOrEmpty(name) || name.Length < 3 || name.Length > 25)
+                {
+                    throw new ServerError(PlayFabErrorCode.InvalidParams, "DisplayName must be between 3 and 25 characters.");
+                }
+                PlayerRecord holder = PlayFabServer.FindByDisplayName(name);
+                if (holder != null && holder != player)
+                {
+                    throw new ServerError(PlayFabErrorCode.NameNotAvailable, "Name not available");
+                }
+                player.DisplayName = name;
+                PlayFabServer.Save();
+                return new UpdateUserTitleDisplayNameResult { DisplayName = name };
+            }, resultCallback, errorCallback, customData);
+        }
+
+        public static void GetAccountInfo(GetAccountInfoRequest request, Action<GetAccountInfoResult> resultCallback,
+            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+        {
+            PlayFabServer.Call(Endpoint + "GetAccountInfo", request, () =>
+            {
+                PlayerRecord self = PlayFabServer.CurrentPlayer;
+                PlayerRecord player = self;
+                if (!string.IsNullOrEmpty(request.PlayFabId))
+                {
+                    player = PlayFabServer.Player(request.PlayFabId);
+                }
+                else if (!string.IsNullOrEmpty(request.TitleDisplayName))
+                {
+                    player = PlayFabServer.FindByDisplayName(request.TitleDisplayName);
+                    if (player == null)
+                    {
+                        throw new ServerError(PlayFabErrorCode.AccountNotFound, "User not found");
+                    }
+                }
+                return new GetAccountInfoResult { AccountInfo = PlayFabServer.AccountInfo(player) };
+            }, resultCallback, errorCallback, customData);
+        }
+
+        public static void GetPlayerProfile(GetPlayerProfileRequest request, Action<GetPlayerProfileResult> resultCallback,
+            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+        {
+            PlayFabServer.Call(Endpoint + "GetPlayerProfile", request, () =>
+            {
+                PlayerRecord player = PlayFabServer.CurrentPlayer;
+                if (!string.IsNullOrEmpty(request.PlayFabId))
+                {
+                    player = PlayFabServer.Player(request.PlayFabId);
+                }
+                return new GetPlayerProfileResult { PlayerProfile = PlayFabServer.Profile(player) };
+            }, resultCallback, errorCallback, customData);
+        }
+
+        public static void GetPlayerCombinedInfo(GetPlayerCombinedInfoRequest request,
+            Action<GetPlayerCombinedInfoResult> resultCallback, Action<PlayFabError> errorCallback,
+            object customData = null, Dictionary<string, string> extraHeaders = null)
+        {
+            PlayFabServer.Call(Endpoint + "GetPlayerCombinedInfo", request, () =>
+            {
+                PlayerRecord player = PlayFabServer.CurrentPlayer;
+                if (!string.IsNullOrEmpty(request.PlayFabId))
+                {
+                    player = PlayFabServer.Player(request.PlayFabId);
+                }
+                if (request.InfoRequestParameters == null)
+                {
+                    throw new ServerError(PlayFabErrorCode.InvalidParams, "InfoRequestParameters is required.");
+                }
+                return new GetPlayerCombinedInfoResult
+                {
+                    PlayFabId = player.PlayFabId,
+                    InfoResultPayload = PlayFabServer.CombinedInfo(player, request.InfoRequestParameters)
+                };
+            }, resultCallback, errorCallback, customData);
+        }
+
+        // ------------------------------------------------------------------ player data and title data
+
+        public static void GetUserData(GetUserDataRequest request, Action<GetUserDataResult> resultCallback,
+            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+        {
+            PlayFabServer.Call(Endpoint + "GetUserData", request, () =>
+            {
+                PlayerRecord player = PlayFabServer.CurrentPlayer;
+                if (!string.IsNullOrEmpty(request.PlayFabId))
+                {
+                    player = PlayFabServer.Player(request.PlayFabId);
+                }
+                return new GetUserDataResult
+                {
+                    Data = PlayFabServer.UserData(player, request.Keys),
+                    DataVersion = player.DataVersion
+                };
+            }, resultCallback, errorCallback, customData);
+        }
+
+        public static void UpdateUserData(UpdateUserDataRequest request, Action<UpdateUserDataResult> resultCallback,
+            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+        {
+            PlayFabServer.Call(Endpoint + "UpdateUserData", request, () =>
+            {
+                PlayerRecord player = PlayFabServer.CurrentPlayer;
+                if ((request.Data == null || request.Data.Count == 0) && (request.KeysToRemove == null || request.KeysToRemove.Count == 0))
+                {
+                    throw new ServerError(PlayFabErrorCode.InvalidParams, "Data or KeysToRemove is required.");
+                }
+                bool? isPublic = request.Permission.HasValue ? request.Permission == UserDataPermission.Public : (bool?)null;
+                if (request.Data != null)
+                {
+                    foreach (KeyValuePair<string, string> entry in request.Data)
+                    {
+                        PlayFabServer.SetUserData(player, entry.Key, entry.Value, isPublic);
+                    }
+                }
+                if (request.KeysToRemove != null)
+                {
+                    foreach (string key in request.KeysToRemove)
+                    {
+                        player.Data.Remove(key);
+                    }
+                }
+                player.DataVersion++;
+                PlayFabServer.Save();
+                return new UpdateUserDataResult { DataVersion = player.DataVersion };
+            }, resultCallback, errorCallback, customData);
+        }
+
+        public static void GetTitleData(GetTitleDataRequest request, Action<GetTitleDataResult> resultCallback,
+            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+        {
+            PlayFabServer.Call(Endpoint + "GetTitleData", request, () =>
+            {
+                PlayerRecord player = PlayFabServer.CurrentPlayer;
+                return new GetTitleDataResult { Data = PlayFabServer.TitleData(false, request.Keys) };
+            }, resultCallback, errorCallback, customData);
+        }
+
+        // ------------------------------------------------------------------ statistics and leaderboards
+
+        public static void UpdatePlayerStatistics(UpdatePlayerStatisticsRequest request,
+            Action<UpdatePlayerStatisticsResult> resultCallback, Action<PlayFabError> errorCallback,
+            object customData = null, Dictionary<string, string> extraHeaders = null)
+        {
+            PlayFabServer.Call(Endpoint + "UpdatePlayerStatistics", request, () =>
+            {
+                PlayerRecord player = PlayFabServer.CurrentPlayer;
+                if (request.Statistics == null || request.Statistics.Count == 0)
+                {
+                    throw new ServerError(PlayFabErrorCode.InvalidParams, "Statistics is required.");
+                }
+                foreach (StatisticUpdate update in request.Statistics)
+                {
+                    PlayFabServer.SetStatistic(player, update.StatisticName, update.Value);
+                }
+                PlayFabServer.Save();
+                return new UpdatePlayerStatisticsResult();
+            }, resultCallback, errorCallback, customData);
+        }
+
+        public static void GetPlayerStatistics(GetPlayerStatisticsRequest request,
+            Action<GetPlayerStatisticsResult> resultCallback, Action<PlayFabError> errorCallback,
+            object customData = null, Dictionary<string, string> extraHeaders = null)
+        {
+            PlayFabServer.Call(Endpoint + "GetPlayerStatistics", request, () =>
+            {
+                PlayerRecord player = PlayFabServer.CurrentPlayer;
+                return new GetPlayerStatisticsResult { Statistics = PlayFabServer.Statistics(player, request.StatisticNames) };
+            }, resultCallback, errorCallback, customData);
+        }
+
+        public static void GetLeaderboard(GetLeaderboardRequest request, Action<GetLeaderboardResult> resultCallback,
+            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+        {
+            PlayFabServer.Call(Endpoint + "GetLeaderboard", request, () =>
+            {
+                PlayerRecord player = PlayFabServer.CurrentPlayer;
+                int count = Math.Clamp(request.MaxResultsCount ?? 10, 0, 100);
+                List<PlayerLeaderboardEntry> ranking = PlayFabServer.Ranking(request.StatisticName, null);
+                return new GetLeaderboardResult
+                {
+                    Leaderboard = ranking.Skip(Math.Max(0, request.StartPosition)).Take(count).ToList()
+                };
+            }, resultCallback, errorCallback, customData);
+        }
+
+        public static void GetLeaderboardAroundPlayer(GetLeaderboardAroundPlayerRequest request,
+            Action<GetLeaderboardAroundPlayerResult> resultCallback, Action<PlayFabError> errorCallback,
+            object customData = null, Dictionary<string, string> extraHeaders = null)
+        {
+            PlayFabServer.Call(Endpoint + "GetLeaderboardAroundPlayer", request, () =>
+            {
+                PlayerRecord player = PlayFabServer.CurrentPlayer;
+                if (!string.IsNullOrEmpty(request.PlayFabId))
+                {
+                    player = PlayFabServer.Player(request.PlayFabId);
+                }
+                int count = Math.Clamp(request.MaxResultsCount ?? 10, 0, 100);
+                List<PlayerLeaderboardEntry> ranking = PlayFabServer.Ranking(request.StatisticName, player.PlayFabId);
+                int index = ranking.FindIndex(e => e.PlayFabId == player.PlayFabId);
+                int start = Math.Max(0, Math.Min(index - count / 2, ranking.Count - count));
+                return new GetLeaderboardAroundPlayerResult { Leaderboard = ranking.Skip(start).Take(count).ToList() };
+            }, resultCallback, errorCallback, customData);
+        }
+
+        // ------------------------------------------------------------------ friends
+
+        public static void AddFriend(AddFriendRequest request, Action<AddFriendResult> resultCallback,
+            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+        {
+            PlayFabServer.Call(Endpoint + "AddFriend", request, () =>
+            {
+                PlayerRecord player = PlayFabServer.CurrentPlayer;
+                PlayerRecord friend;
+                if (!string.IsNullOrEmpty(request.FriendPlayFabId))
+                {
+                    friend = PlayFabServer.Player(request.FriendPlayFabId);
+                }
+                else if (!string.IsNullOrEmpty(request.FriendTitleDisplayName))
+                {
+                    friend = PlayFabServer.FindByDisplayName(request.FriendTitleDisplayName);
+                }
+                else if (!string.IsNullOrEmpty(request.FriendUsername) || !string.IsNullOrEmpty(request.FriendEmail))
+                {
+                    // Accounts here have no user names or e-mail addresses.
+                    friend = null;
+                }
+                else
+                {
+                    throw new ServerError(PlayFabErrorCode.InvalidParams, "A friend identifier is required.");
+                }
+                if (friend == null)
+                {
+                    throw new ServerError(PlayFabErrorCode.AccountNotFound, "User not found");
+                }
+                if (friend == player)
+                {
+                    throw new ServerError(PlayFabErrorCode.InvalidParams, "Players cannot add themselves as friends.");
+                }
+                if (player.Friends.Contains(friend.PlayFabId))
+                {
+                    throw new ServerError(PlayFabErrorCode.UsersAlreadyFriends, "The users are already friends.");
+                }
+                player.Friends.Add(friend.PlayFabId);
+                PlayFabServer.Save();
+                return new AddFriendResult { Created = true };
+            }, resultCallback, errorCallback, customData);
+        }
+
+        public static void RemoveFriend(RemoveFriendRequest request, Action<RemoveFriendResult> resultCallback,
+            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+        {
+            PlayFabServer.Call(Endpoint + "RemoveFriend", request, () =>
+            {
+                PlayerRecord player = PlayFabServer.CurrentPlayer;
+                if (string.IsNullOrEmpty(request.FriendPlayFabId))
+                {
+                    throw new ServerError(PlayFabErrorCode.InvalidParams, "FriendPlayFabId is required.");
+                }
+                if (!player.Friends.Remove(request.FriendPlayFabId))
+                {
+                    PlayFabServer.Player(request.FriendPlayFabId);
+                }
+                PlayFabServer.Save();
+                return new RemoveFriendResult();
+            }, resultCallback, errorCallback, customData);
+        }
+
+        public static void GetFriendsList(GetFriendsListRequest request, Action<GetFriendsListResult> resultCallback,
+            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+        {
+            PlayFabServer.Call(Endpoint + "GetFriendsList", request, () =>
+            {
+                PlayerRecord player = PlayFabServer.CurrentPlayer;
+                List<PlayFab.ClientModels.FriendInfo> friends = new List<PlayFab.ClientModels.FriendInfo>();
+                foreach (string friendId in player.Friends)
+                {
+                    if (PlayFabServer.State.Players.TryGetValue(friendId, out PlayerRecord friend))
+                    {
+                        friends.Add(new PlayFab.ClientModels.FriendInfo
+                        {
+                            FriendPlayFabId = friend.PlayFabId,
+                            TitleDisplayName = friend.DisplayName,
+                            Tags = new List<string>(),
+                            Profile = PlayFabServer.Profile(friend)
+                        });
+                    }
+                }
+                return new GetFriendsListResult { Friends = friends };
+            }, resultCallback, errorCallback, customData);
+        }
+
+        // ------------------------------------------------------------------ inventory
+
+        public static void GetUserInventory(GetUserInventoryRequest request, Action<GetUserInventoryResult> resultCallback,
+            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+        {
+            PlayFabServer.Call(Endpoint + "GetUserInventory", request, () =>
+            {
+                PlayerRecord player = PlayFabServer.CurrentPlayer;
+                return new GetUserInventoryResult
+                {
+                    Inventory = PlayFabServer.Inventory(player),
+                    VirtualCurrency = new Dictionary<string, int>()
+                };
+            }, resultCallback, errorCallback, customData);
+        }
+
+        public static void ConsumeItem(ConsumeItemRequest request, Action<ConsumeItemResult> resultCallback,
+            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+        {
+            PlayFabServer.Call(Endpoint + "ConsumeItem", request, () =>
+            {
+                PlayerRecord player = PlayFabServer.CurrentPlayer;
+                ItemRecord item = player.Inventory.FirstOrDefault(i => i.ItemInstanceId == request.ItemInstanceId);
+                if (item == null)
+                {
+                    throw new ServerError(PlayFabErrorCode.ItemNotOwned, "Item not owned: " + request.ItemInstanceId);
+                }
+                if (request.ConsumeCount <= 0)
+                {
+                    throw new ServerError(PlayFabErrorCode.InvalidParams, "ConsumeCount must be positive.");
+                }
+                if (item.RemainingUses < request.ConsumeCount)
+                {
+                    throw new ServerError(PlayFabErrorCode.NoRemainingUses, "Not enough uses left.");
+                }
+                item.RemainingUses -= request.ConsumeCount;
+                if (item.RemainingUses == 0)
+                {
+                    player.Inventory.Remove(item);
+                }
+                PlayFabServer.Save();
+                return new ConsumeItemResult { ItemInstanceId = item.ItemInstanceId, RemainingUses = item.RemainingUses };
+            }, resultCallback, errorCallback, customData);
+        }
+
+        // ------------------------------------------------------------------ events and CloudScript
+
+        public static void WritePlayerEvent(WriteClientPlayerEventRequest request, Action<WriteEventResponse> resultCallback,
+            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+        {
+            PlayFabServer.Call(Endpoint + "WritePlayerEvent", request, () =>
+            {
+                PlayerRecord player = PlayFabServer.CurrentPlayer;
+                if (string.IsNullOrEmpty(request.EventName))
+                {
+                    throw new ServerError(PlayFabErrorCode.InvalidParams, "EventName is required.");
+                }
+                string eventId = PlayFabServer.RecordEvent(player.PlayFabId, request.EventName, request.Body, request.Timestamp);
+                return new WriteEventResponse { EventId = eventId };
+            }, resultCallback, errorCallback, customData);
+        }
+
+        /// <summary>Runs the title's CloudScript handlers (see CloudScript). As on the service, a script failure comes
+        /// back in the result's Error, not through the error callback.</summary>
+        public static void ExecuteCloudScript(ExecuteCloudScriptRequest request, Action<ExecuteCloudScriptResult> resultCallback,
+            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+        {
+            PlayFabServer.Call(Endpoint + "ExecuteCloudScript", request, () =>
+            {
+                PlayerRecord player = PlayFabServer.CurrentPlayer;
+                if (string.IsNullOrEmpty(request.FunctionName))
+                {
+                    throw new ServerError(PlayFabErrorCode.InvalidParams, "FunctionName is required.");
+                }
+                return CloudScript.Execute(player, request);
+            }, resultCallback, errorCallback, customData);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for PlayFab.PlayFabSettings (PlayFab Unity SDK): the title settings the game sets.
+namespace PlayFab
+{
+    public static class PlayFabSettings
+    {
+        public static string TitleId;
+        public static string DeveloperSecretKey;
+        public static string ProductionEnvironmentUrl = "playfabapi.com";
+        public static string VerticalName;
+    }
+}

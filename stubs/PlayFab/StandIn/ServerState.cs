@@ -1,0 +1,63 @@
+// Stand-in for the PlayFab game server's stored data (accounts, player data, statistics, friends, events), kept as JSON.
+using System;
+using System.Collections.Generic;
+
+namespace PlayFab.StandIn
+{
+    internal sealed class ServerState
+    {
+        public long NextNumber;
+        public Dictionary<string, PlayerRecord> Players = new Dictionary<string, PlayerRecord>();
+        // Title data written at run time (test hook or admin call); null removes a key of the shipped file.
+        public Dictionary<string, string> TitleData = new Dictionary<string, string>();
+        public Dictionary<string, string> TitleInternalData = new Dictionary<string, string>();
+        public List<EventRecord> Events = new List<EventRecord>();
+    }
+
+    internal sealed class PlayerRecord
+    {
+        public string PlayFabId;
+        public string DisplayName;
+        public DateTime Created;
+        public DateTime? LastLogin;
+        public List<string> CustomIds = new List<string>();
+        public List<string> AndroidDeviceIds = new List<string>();
+        public string GoogleId;
+        public uint DataVersion;
+        public Dictionary<string, DataRecord> Data = new Dictionary<string, DataRecord>();
+        public Dictionary<string, StatRecord> Statistics = new Dictionary<string, StatRecord>();
+        public List<string> Friends = new List<string>();
+        public List<ItemRecord> Inventory = new List<ItemRecord>();
+    }
+
+    internal sealed class DataRecord
+    {
+        public string Value;
+        public DateTime LastUpdated;
+        public bool Public;
+    }
+
+    internal sealed class StatRecord
+    {
+        public int Value;
+        // Order of the last change, so equal values rank the earlier one first.
+        public long Order;
+    }
+
+    internal sealed class ItemRecord
+    {
+        public string ItemId;
+        public string ItemInstanceId;
+        public int RemainingUses;
+        public DateTime PurchaseDate;
+    }
+
+    internal sealed class EventRecord
+    {
+        public string EventId;
+        public string PlayFabId;
+        public string EventName;
+        public DateTime Timestamp;
+        public string BodyJson;
+    }
+}

@@ -1,0 +1,18 @@
+// Stand-in for UnityEngine.Advertisements.ShowOptions and ShowResult (Unity Ads 3.x legacy API).
+using System;
+
+namespace UnityEngine.Advertisements
+{
+    public enum ShowResult
+    {
+        Failed,
+        Skipped,
+        Finished
+    }
+
+    public class ShowOptions
+    {
+        public Action<ShowResult> resultCallback { get; set; }
+        public string gamerSid { get; set; }
+    }
+}

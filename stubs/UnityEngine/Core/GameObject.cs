@@ -1,0 +1,477 @@
+// Stand-in for UnityEngine.GameObject (Unity engine): components, activation, tags and the scene finders.
+using System;
+using System.Collections.Generic;
+using UnityEngine.StandIn;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> standInComponents = new List<Component>();
+        internal Transform standInTransform;
+        internal bool standInActiveSelf = true;
+
+        // An asset (a loaded prefab, or a view or copy still being built) lives outside every scene and gets no messages.
+        internal bool standInIsAsset;
+
+        // A blank placeholder made by the view loader for an unset engine reference: left out of child lookups.
+        internal bool standInPlaceholder;
+
+        // The scene a root object belongs to (SceneManager handles); children follow their root.
+        internal int standInSceneHandle;
+
+        private string objectTag = "Untagged";
+
+        public GameObject() : this("New Game Object", false)
+        {
+        }
+
+        public GameObject(string name) : this(name, false)
+        {
+        }
+
+        public GameObject(string name, params Type[] components) : this(name, false)
+        {
+            foreach (Type t in components)
+            {
+                AddComponent(t);
+            }
+        }
+
+        internal GameObject(string name, bool asAsset)
+        {
+            this.name = name ?? string.Empty;
+            standInIsAsset = asAsset;
+            standInSceneHandle = SceneManagement.SceneManager.CurrentHandleForNewObjects;
+            standInTransform = new Transform();
+            standInTransform.standInGameObject = this;
+            standInComponents.Add(standInTransform);
+            Lifecycle.Register(this);
+        }
+
+        public Transform transform
+        {
+            get { return standInTransform; }
+        }
+
+        public GameObject gameObject
+        {
+            get { return this; }
+        }
+
+        public string tag
+        {
+            get { return objectTag; }
+            set { objectTag = string.IsNullOrEmpty(value) ? "Untagged" : value; }
+        }
+
+        public int layer { get; set; }
+
+        public bool activeSelf
+        {
+            get { return standInActiveSelf; }
+        }
+
+        public bool activeInHierarchy
+        {
+            get
+            {
+                if (standInIsAsset || standInDestroyed)
+                {
+                    return false;
+                }
+                return ActiveChain();
+            }
+        }
+
+        // activeSelf of this object and all its parents (ignores the asset flag).
+        internal bool ActiveChain()
+        {
+            Transform t = standInTransform;
+            while (t != null)
+            {
+                if (!t.standInGameObject.standInActiveSelf)
+                {
+                    return false;
+                }
+                t = t.parent;
+            }
+            return true;
+        }
+
+        public UnityEngine.SceneManagement.Scene scene
+        {
+            get { return SceneManagement.SceneManager.SceneOf(this); }
+        }
+
+        public void SetActive(bool value)
+        {
+            if (standInActiveSelf == value)
+            {
+                return;
+            }
+            bool before = activeInHierarchy;
+            standInActiveSelf = value;
+            bool after = activeInHierarchy;
+            if (before && !after)
+            {
+                Lifecycle.Deactivate(this);
+            }
+            else if (!before && after)
+            {
+                Lifecycle.Activate(this);
+            }
+        }
+
+        public bool CompareTag(string tag)
+        {
+            return objectTag == tag;
+        }
+
+        // --- components ------------------------------------------------------------------------------------------
+
+        public T AddComponent<T>() where T : Component
+        {
+            return (T)AddComponent(typeof(T));
+        }
+
+        public Component AddComponent(Type componentType)
+        {
+            return Lifecycle.AddComponent(this, componentType);
+        }
+
+        public T GetComponent<T>()
+        {
+            return (T)(object)GetComponent(typeof(T));
+        }
+
+        public Component GetComponent(Type type)
+        {
+            foreach (Component c in standInComponents)
+            {
+                if (!c.standInDestroyed && type.IsInstanceOfType(c))
+                {
+                    return c;
+                }
+            }
+            return null;
+        }
+
+        public Component GetComponent(string type)
+        {
+            foreach (Component c in standInComponents)
+            {
+                if (!c.standInDestroyed && (c.GetType().Name == type || c.GetType().FullName == type))
+                {
+                    return c;
+                }
+            }
+            return null;
+        }
+
+        public bool TryGetComponent<T>(out T component)
+        {
+            component = GetComponent<T>();
+            return component != null;
+        }
+
+        public T[] GetComponents<T>()
+        {
+            List<T> results = new List<T>();
+            GetComponents(results);
+            return results.ToArray();
+        }
+
+        public void GetComponents<T>(List<T> results)
+        {
+            results.Clear();
+            foreach (Component c in standInComponents)
+            {
+                if (!c.standInDestroyed && c is T t)
+                {
+                    results.Add(t);
+                }
+            }
+        }
+
+        public Component[] GetComponents(Type type)
+        {
+            List<Component> results = new List<Component>();
+            foreach (Component c in standInComponents)
+            {
+                if (!c.standInDestroyed && type.IsInstanceOfType(c))
+                {
+                    results.Add(c);
+                }
+            }
+            return results.ToArray();
+        }
+
+        public T GetComponentInChildren<T>()
+        {
+            return GetComponentInChildren<T>(false);
+        }
+
+        public T GetComponentInChildren<T>(bool includeInactive)
+        {
+            return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
+        }
+
+        public Component GetComponentInChildren(Type type)
+        {
+            return GetComponentInChildren(type, false);
+        }
+
+        public Component GetComponentInChildren(Type type, bool includeInactive)
+        {
+            if (includeInactive || activeInHierarchy || standInIsAsset)
+            {
+                Component c = GetComponent(type);
+                if (c != null)
+                {
+                    return c;
+                }
+            }
+            foreach (Transform child in standInTransform.standInChildren)
+            {
+                if (child.standInGameObject.standInPlaceholder)
+                {
+                    continue;
+                }
+                Component c = child.standInGameObject.GetComponentInChildren(type, includeInactive);
+                if (c != null)
+                {
+                    return c;
+                }
+            }
+            return null;
+        }
+
+        public T[] GetComponentsInChildren<T>()
+        {
+            return GetComponentsInChildren<T>(false);
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
+            List<T> results = new List<T>();
+            GetComponentsInChildren(includeInactive, results);
+            return results.ToArray();
+        }
+
+        public void GetComponentsInChildren<T>(List<T> results)
+        {
+            GetComponentsInChildren(false, results);
+        }
+
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
+        {
+            results.Clear();
+            foreach (Component c in CollectInChildren(typeof(T), includeInactive))
+            {
+                results.Add((T)(object)c);
+            }
+        }
+
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+        {
+            return CollectInChildren(type, includeInactive).ToArray();
+        }
+
+        private List<Component> CollectInChildren(Type type, bool includeInactive)
+        {
+            List<Component> results = new List<Component>();
+            CollectInChildren(type, includeInactive, results);
+            return results;
+        }
+
+        private void CollectInChildren(Type type, bool includeInactive, List<Component> results)
+        {
+            if (!includeInactive && !(activeInHierarchy || (standInIsAsset && ActiveChain())))
+            {
+                return;
+            }
+            foreach (Component c in standInComponents)
+            {
+                if (!c.standInDestroyed && type.IsInstanceOfType(c))
+                {
+                    results.Add(c);
+                }
+            }
+            foreach (Transform child in standInTransform.standInChildren)
+            {
+                if (!child.standInGameObject.standInPlaceholder)
+                {
+                    child.standInGameObject.CollectInChildren(type, includeInactive, results);
+                }
+            }
+        }
+
+        public T GetComponentInParent<T>()
+        {
+            return GetComponentInParent<T>(false);
+        }
+
+        public T GetComponentInParent<T>(bool includeInactive)
+        {
+            return (T)(object)GetComponentInParent(typeof(T), includeInactive);
+        }
+
+        public Component GetComponentInParent(Type type, bool includeInactive = false)
+        {
+            Transform t = standInTransform;
+            while (t != null)
+            {
+                GameObject go = t.standInGameObject;
+                if (includeInactive || go.activeInHierarchy || go.standInIsAsset)
+                {
+                    Component c = go.GetComponent(type);
+                    if (c != null)
+                    {
+                        return c;
+                    }
+                }
+                t = t.parent;
+            }
+            return null;
+        }
+
+        public T[] GetComponentsInParent<T>(bool includeInactive = false)
+        {
+            List<T> results = new List<T>();
+            Transform t = standInTransform;
+            while (t != null)
+            {
+                GameObject go = t.standInGameObject;
+                if (includeInactive || go.activeInHierarchy || go.standInIsAsset)
+                {
+                    foreach (T c in go.GetComponents<T>())
+                    {
+                        results.Add(c);
+                    }
+                }
+                t = t.parent;
+            }
+            return results.ToArray();
+        }
+
+        // --- messages --------------------------------------------------------------------------------------------
+
+        public void SendMessage(string methodName)
+        {
+            SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
+        }
+
+        public void SendMessage(string methodName, object value)
+        {
+            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
+        }
+
+        public void SendMessage(string methodName, SendMessageOptions options)
+        {
+            SendMessage(methodName, null, options);
+        }
+
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            bool received = Messages.SendToGameObject(this, methodName, value);
+            if (!received && options == SendMessageOptions.RequireReceiver)
+            {
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+            }
+        }
+
+        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            bool received = false;
+            Transform t = standInTransform;
+            while (t != null)
+            {
+                received |= Messages.SendToGameObject(t.standInGameObject, methodName, value);
+                t = t.parent;
+            }
+            if (!received && options == SendMessageOptions.RequireReceiver)
+            {
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+            }
+        }
+
+        public void BroadcastMessage(string methodName)
+        {
+            BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
+        }
+
+        public void BroadcastMessage(string methodName, object parameter)
+        {
+            BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
+        }
+
+        public void BroadcastMessage(string methodName, SendMessageOptions options)
+        {
+            BroadcastMessage(methodName, null, options);
+        }
+
+        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
+        {
+            bool received = Broadcast(this, methodName, parameter);
+            if (!received && options == SendMessageOptions.RequireReceiver)
+            {
+                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+            }
+        }
+
+        private static bool Broadcast(GameObject go, string methodName, object parameter)
+        {
+            bool received = Messages.SendToGameObject(go, methodName, parameter);
+            foreach (Transform child in go.standInTransform.standInChildren.ToArray())
+            {
+                received |= Broadcast(child.standInGameObject, methodName, parameter);
+            }
+            return received;
+        }
+
+        // --- static finders --------------------------------------------------------------------------------------
+
+        public static GameObject Find(string name)
+        {
+            return Lifecycle.FindByNameOrPath(name);
+        }
+
+        public static GameObject FindWithTag(string tag)
+        {
+            return FindGameObjectWithTag(tag);
+        }
+
+        public static GameObject FindGameObjectWithTag(string tag)
+        {
+            foreach (GameObject go in Lifecycle.LiveObjects())
+            {
+                if (go.activeInHierarchy && go.objectTag == tag)
+                {
+                    return go;
+                }
+            }
+            return null;
+        }
+
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+        {
+            List<GameObject> results = new List<GameObject>();
+            foreach (GameObject go in Lifecycle.LiveObjects())
+            {
+                if (go.activeInHierarchy && go.objectTag == tag)
+                {
+                    results.Add(go);
+                }
+            }
+            return results.ToArray();
+        }
+    }
+
+    // Stand-in for UnityEngine.SendMessageOptions (Unity engine).
+    public enum SendMessageOptions
+    {
+        RequireReceiver = 0,
+        DontRequireReceiver = 1
+    }
+}

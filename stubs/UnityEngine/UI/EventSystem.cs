@@ -1,0 +1,59 @@
+// Stand-in for UnityEngine.EventSystems.EventSystem (Unity engine).
+using UnityEngine.StandIn;
+
+namespace UnityEngine.EventSystems
+{
+    /// <summary>The scene's event system: the current one and the selected object. Input is delivered by Engine.Click/Drag.</summary>
+    public class EventSystem : UIBehaviour
+    {
+        private static EventSystem _current;
+
+        [System.NonSerialized]
+        private GameObject _selected;
+
+        static EventSystem()
+        {
+            Engine.Resetting += () => _current = null;
+        }
+
+        public static EventSystem current
+        {
+            get { return _current; }
+            set { _current = value; }
+        }
+
+        public GameObject currentSelectedGameObject
+        {
+            get { return _selected; }
+        }
+
+        public void SetSelectedGameObject(GameObject selected)
+        {
+            _selected = selected;
+        }
+
+        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
+        {
+            _selected = selected;
+        }
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            if (_current == null)
+            {
+                _current = this;
+            }
+        }
+
+        protected override void OnDisable()
+        {
+            if (_current == this)
+            {
+                _current = null;
+            }
+
+            base.OnDisable();
+        }
+    }
+}

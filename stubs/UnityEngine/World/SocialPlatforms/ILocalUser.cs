@@ -1,0 +1,21 @@
+// Stand-in for UnityEngine.SocialPlatforms.ILocalUser and IUserProfile (Unity engine).
+using System;
+
+namespace UnityEngine.SocialPlatforms
+{
+    public interface IUserProfile
+    {
+        string userName { get; }
+
+        string id { get; }
+    }
+
+    public interface ILocalUser : IUserProfile
+    {
+        bool authenticated { get; }
+
+        void Authenticate(Action<bool> callback);
+
+        void Authenticate(Action<bool, string> callback);
+    }
+}
