@@ -151,7 +151,7 @@ public class BuyChestPanel : PopUpPanel
 			// callback does nothing.
 			C_PlayerManager.Instance.SaveChestRewards(false, () => 
 			{
-				Locator.UIManager.OpenPanel<ChestRewardPanel>(result, _thisChestInfo);
+				Locator.UIManager.OpenPanel<ChestCardPanel>(result, _thisChestInfo);
 			}, () => {});
 
 		}

@@ -386,7 +386,7 @@ public class C_GameManager : MonoBehaviour {
         SceneManager.LoadScene(sceneName);
     }
 
-    public IEnumerator FakeLoad (float initialValue, float targetValue, float loadSpeed) {
+    public IEnumerator FakeLoad (float initialValue = 0f, float targetValue = 0.5f, float loadSpeed = 1f) {
         S_LoadingTransition loading = loadingTransition;
         loading.loadingSlider.value = initialValue;
         while (loading.loadingSlider.value < targetValue) {

@@ -109,7 +109,7 @@ public class C_GameServicesManager : MonoBehaviour
         }
 
         Debug.LogWarning("Timeout...");
-        StartCoroutine(C_GameManager.Instance.SwitchScene("LoginScreen", new LoadingTransitionInfo(LoadingTransitionType.FADE_IMAGE, 1), C_GameManager.Instance.FakeLoad(progress: 0.0f, progressStep: 0.5f, loadingMin: 1f)));
+        StartCoroutine(C_GameManager.Instance.SwitchScene("LoginScreen", new LoadingTransitionInfo(LoadingTransitionType.FADE_IMAGE, 1), C_GameManager.Instance.FakeLoad(0.0f, 0.5f, 1f)));
         C_GameManager.Instance.ShowPopupMessage("Common/GPFail");
         PlayerPrefs.DeleteKey("CurrentLoginSession");
     }

@@ -231,10 +231,10 @@ public class C_LoginController : C_ScreenManager
         switch (currentLoginType)
         {
             case LoginType.GUEST_LOGIN:
-                C_PlayerManager.Instance.CurrentLoginSession = LoginType.GUEST_LOGIN;
+                C_PlayerManager.Instance.CurrentLoginSession = (int)LoginType.GUEST_LOGIN;
                 break;
             case LoginType.SOCIAL_LOGIN:
-                C_PlayerManager.Instance.CurrentLoginSession = LoginType.SOCIAL_LOGIN;
+                C_PlayerManager.Instance.CurrentLoginSession = (int)LoginType.SOCIAL_LOGIN;
                 break;
             default:
                 break;

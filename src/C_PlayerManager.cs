@@ -582,7 +582,7 @@ public class C_PlayerManager : MonoBehaviour
       RefreshConsUI();
    }
 
-   public void AddPlayerConsumables(ConsumableType type, int amount, bool localSave)
+   public void AddPlayerConsumables(ConsumableType type, int amount, bool localSave = false)
    {
       if (!_consumableDictionary.ContainsKey(type))
       {
@@ -681,7 +681,7 @@ public class C_PlayerManager : MonoBehaviour
          });
       }
    }
-   public void SaveUnlockChest(bool showLoading) //Crown and all
+   public void SaveUnlockChest(bool showLoading = false) //Crown and all
    {
       if (C_PlayFabManager.Instance.testMode)
       {

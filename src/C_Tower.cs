@@ -553,7 +553,7 @@ public class C_Tower : C_GameController
         Destroy(unit.gameObject);
     }
 
-    public S_Unit PlaceHero(HeroCard heroCard, int platformId, bool showEnergyDeductVisual, bool showBeamEffect, System.Action<S_TowerObject> OnPlaceEnd = null, bool isPlayer = true, bool playSound = true) {
+    public S_Unit PlaceHero(HeroCard heroCard, int platformId, bool showEnergyDeductVisual = false, bool showBeamEffect = true, System.Action<S_TowerObject> OnPlaceEnd = null, bool isPlayer = true, bool playSound = true) {
         // Only local placements are sent to the network. Calls that replay a remote placement pass
         // isPlayer = false, so they are not sent again.
         if(PhotonNetwork.connected && isPlayer) {

@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 /// </summary>
 public class OnPointerClickCloseChestRewardPanel : OnPointerClickClosePanel
 {
-    public ChestRewardPanel panel;
+    public ChestCardPanel panel;
     public override void OnPointerClick(PointerEventData eventData)
     {
         panel.ResetPanel();

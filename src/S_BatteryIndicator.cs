@@ -18,7 +18,7 @@ public class S_BatteryIndicator : MonoBehaviour {
     [SerializeField]
     private SpriteRenderer[] whiteBatteryBars2;    
 
-    public S_BatteryBar[] batteryBar;
+    public S_BatteryIndicatorBar[] batteryBar;
 
     public float thresholdFactor;
 

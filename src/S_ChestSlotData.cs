@@ -769,11 +769,11 @@ public class S_ChestSlotData : MonoBehaviour
         }
 
         C_PlayerManager.Instance.SaveChestRewards(false,
-            onSuccess: () =>
+            successCallback: () =>
             {
-                Locator.UIManager.OpenPanel<ChestRewardPanel>(chestReceived, _thisChestInfo);
+                Locator.UIManager.OpenPanel<ChestCardPanel>(chestReceived, _thisChestInfo);
             },
-            onFailure: () =>
+            failCallback: () =>
             {
             }
         );

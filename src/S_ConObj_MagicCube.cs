@@ -44,7 +44,7 @@ public class S_ConObj_MagicCube : S_Consumable
         switch (controllerTower.controlType)
         {
             // Only player towers get the energy effect; other control types return before the log.
-            case C_TowerControl.TowerControlType.PLAYER:
+            case ControlPanelType.PLAYER:
                 {
                     // An existing effect is found by clone name under the hand panel; a second use
                     // refreshes its timer instead of stacking.

@@ -8,7 +8,7 @@ public struct LoadingTransitionInfo
     public LoadingTransitionType loadingTransitionType;
     public float floatValue;
 
-    public LoadingTransitionInfo(LoadingTransitionType loadingTransitionType, float floatValue)
+    public LoadingTransitionInfo(LoadingTransitionType loadingTransitionType, float floatValue = 1f)
     {
         this.loadingTransitionType = loadingTransitionType;
         this.floatValue = floatValue;

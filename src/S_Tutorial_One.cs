@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -5,4 +6,18 @@ using UnityEngine;
 /// </summary>
 public class S_Tutorial_One : S_Tutorial
 {
+    public override IEnumerator InitializeController()
+    {
+        yield break;
+    }
+
+    public override IEnumerator PostInitSetting()
+    {
+        yield break;
+    }
+
+    public override IEnumerator TutorialRoutine()
+    {
+        yield break;
+    }
 }

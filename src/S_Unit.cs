@@ -607,7 +607,7 @@ public class S_Unit : S_TowerObject
 
     public virtual void OnPlatformPressed()
     {
-        if (controlType == ControlType.PLAYER)
+        if (controlType == ControlPanelType.PLAYER)
         {
             ActivateSpecial();
         }

@@ -1,0 +1,14 @@
+public enum AreaId
+{
+    NONE = -5,
+    AREA_NOAREA,
+    AREA_TUTORIAL,
+    AREA_FREECHEST,
+    AREA_CROWCHEST,
+    DIMENSION_0 = 0,
+    DIMENSION_1,
+    DIMENSION_2,
+    DIMENSION_3,
+    DIMENSION_4,
+    DIMENSION_5
+}

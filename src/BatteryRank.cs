@@ -1,0 +1,5 @@
+public enum BatteryRank
+{
+    MAIN,
+    NORMAL
+}

@@ -1,0 +1,5 @@
+public enum BulletType
+{
+    NORMAL,
+    SPECIAL
+}

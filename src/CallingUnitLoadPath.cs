@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public struct CallingUnitLoadPath
+{
+    public CallingUnitType unitType;
+    public string loadPath;
+}

@@ -1,0 +1,4 @@
+public enum CallingUnitType
+{
+    ROBOMAN_HEAVY
+}

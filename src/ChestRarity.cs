@@ -1,0 +1,7 @@
+public enum ChestRarity
+{
+    COMMON,
+    RARE,
+    EPIC,
+    NONE
+}

@@ -1,0 +1,8 @@
+public enum ChestType
+{
+    COMMON,
+    RARE,
+    EPIC,
+    FREE,
+    CELL
+}

@@ -1,0 +1,8 @@
+public enum ColorCodeName
+{
+    BLUE,
+    GREEN,
+    PURPLE,
+    RED,
+    YELLOW
+}

@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public struct ColorSprite
+{
+    public ColorType color;
+    public Sprite sprite;
+}

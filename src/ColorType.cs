@@ -1,0 +1,9 @@
+public enum ColorType
+{
+    RED,
+    GREEN,
+    BLUE,
+    PURPLE,
+    YELLOW,
+    ANY
+}

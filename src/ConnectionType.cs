@@ -1,0 +1,6 @@
+public enum ConnectionType
+{
+    Start,
+    Friendly,
+    Reconnect
+}

@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public struct ConsumableLoadPath
+{
+    public ConsumableType consumableId;
+    public string objectPrefabLoadPath;
+    public string cardPrefabLoadPath;
+}

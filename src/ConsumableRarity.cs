@@ -1,0 +1,6 @@
+public enum ConsumableRarity
+{
+    COMMON,
+    RARE,
+    EPIC
+}

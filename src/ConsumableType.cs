@@ -1,0 +1,16 @@
+public enum ConsumableType
+{
+    CALLING_CARD,
+    ENERGY_BAR,
+    FLASH_BANG,
+    HONEYCOMB_BARRIER,
+    JOLLY_BOMB,
+    MAGIC_CUBE,
+    OOGLITAR,
+    OOGLY_STATUE,
+    REPLICATOR_3000,
+    SKUNK,
+    THE_CLAW,
+    UNDYING_HERO,
+    NO_CONSUMABLE
+}

@@ -1,0 +1,8 @@
+public enum ControlPanelType
+{
+    NONE,
+    PLAYER,
+    AI,
+    ONLINE,
+    HUMAN = PLAYER
+}

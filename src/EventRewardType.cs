@@ -1,0 +1,7 @@
+public enum EventRewardType
+{
+    GOLD,
+    GEM,
+    CHEST,
+    CARD
+}

@@ -1,0 +1,6 @@
+public enum GenericTileType
+{
+    NORMAL,
+    POWER,
+    LIGHTNING_CRYSTAL
+}

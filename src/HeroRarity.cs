@@ -1,0 +1,6 @@
+public enum HeroRarity
+{
+    COMMON,
+    RARE,
+    EPIC
+}

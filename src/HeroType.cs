@@ -1,0 +1,7 @@
+public enum HeroType
+{
+    HERO_TYPE_ATTACKER,
+    HERO_TYPE_HEALER,
+    HERO_TYPE_DISRUPTOR,
+    HERO_TYPE_DEFENDER
+}

@@ -1,0 +1,5 @@
+public enum LoadingTransitionType
+{
+    FADE_IMAGE,
+    FADE_IN_OUT
+}

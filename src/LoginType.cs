@@ -1,0 +1,5 @@
+public enum LoginType
+{
+    GUEST_LOGIN,
+    SOCIAL_LOGIN
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class PlayerExpInfo
+{
+    public int level;
+    public int expNeeded;
+}

@@ -1,0 +1,5 @@
+public enum PlusButtonType
+{
+    GOLD,
+    GEM
+}

@@ -1,0 +1,5 @@
+public enum StatsModifierName
+{
+    DAMAGE_TAKEN,
+    SKILL_GAIN
+}

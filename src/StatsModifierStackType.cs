@@ -1,0 +1,5 @@
+public enum StatsModifierStackType
+{
+    REPLACE,
+    ADDITIVE
+}

@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public struct Timer
+{
+    public int hour;
+    public int mins;
+    public int sec;
+}

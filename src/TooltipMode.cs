@@ -1,0 +1,5 @@
+public enum TooltipMode
+{
+    TOP_DOWN,
+    BOTTOM_UP
+}

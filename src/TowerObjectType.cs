@@ -1,0 +1,10 @@
+public enum TowerObjectType
+{
+    UNIT,
+    BULLET,
+    BATTERY,
+    CONSUMABLE,
+    TILE,
+    CALLING_UNIT,
+    CALLING_UNIT_BULLET
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public struct TutorialDataLoadPath
+{
+    public int tutorialIndex;
+    public string loadPath;
+}

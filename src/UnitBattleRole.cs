@@ -1,0 +1,5 @@
+public enum UnitBattleRole
+{
+    ATTACKER,
+    SUPPORT
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public struct UnitLoadPath
+{
+    public HeroId unitId;
+    public string assetLoadPath;
+}
