@@ -6,7 +6,7 @@ using UnityEngine.StandIn;
 public static class Program
 {
     // The first scene Unity would load.
-    private const string FirstScene = "00_Launcher";
+    private const string FirstScene = "Splash";
 
     public static int Main()
     {

@@ -256,7 +256,7 @@ public class BottomMainMenuPanel : BasePanel
     {
         // The quit prompt opens only when no tutorial is running, no pop-up is flagged open and
         // the settings panel is closed. Otherwise Escape is left to those screens.
-        if (Input.GetKeyDown(KeyCode.Escape) && !Locator.TutorialUIManager.IsTutorialRunning && !m_isPopUpPanelOpen && SettingPanel.instance.isClose)
+        if (Input.GetKeyDown(KeyCode.Escape) && !Locator.TutorialUIManager.IsTutorialRunning && !m_isPopUpPanelOpen && (SettingPanel.instance == null || SettingPanel.instance.isClose))
         {
             Framework.Common.Event.EventDispatcher.TriggerEvent("DeckPanelEvent.DisableCollectionAndCurrentCardsButtons");
             Locator.UIManager.OpenPanel<QuitGamePanel>();

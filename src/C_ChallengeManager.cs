@@ -86,11 +86,10 @@ public class C_ChallengeManager : MonoBehaviour
     public void BtnCancelChallenge()
     {
         MatchmakingManager.instance.StopFriendlyGame();
-        // dataReceived stays null until a command arrives. In that case only the local room and
-        // state are torn down.
-        if (dataReceived != null)
+        // The cancel goes to the friend who was challenged.
+        if (target != null)
         {
-            MatchmakingManager.instance.SendCommand(new ChallengeCommandData { sender = C_PlayFabManager.playFabId.Value, command = "cancel" }, dataReceived.sender);
+            MatchmakingManager.instance.SendCommand(new ChallengeCommandData { sender = C_PlayFabManager.playFabId.Value, command = "cancel" }, target);
         }
         MatchmakingManager.instance.LeaveRoom();
         waitingForOpponentGO.SetActive(false);

@@ -111,7 +111,7 @@ public class C_GameServicesManager : MonoBehaviour
         Debug.LogWarning("Timeout...");
         StartCoroutine(C_GameManager.Instance.SwitchScene("LoginScreen", new LoadingTransitionInfo(LoadingTransitionType.FADE_IMAGE, 1), C_GameManager.Instance.FakeLoad(0.0f, 0.5f, 1f)));
         C_GameManager.Instance.ShowPopupMessage("Common/GPFail");
-        PlayerPrefs.DeleteKey("CurrentLoginSession");
+        CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.DeleteKey("CurrentLoginSession");
     }
 
     private void StopTimeoutRoutine()

@@ -238,6 +238,14 @@ public class C_TowerControl_AI : C_TowerControl {
                     {
                         controllerTower.PlaceHero(chosenCard, chosenPlatform, false, true, null, false, true);
                         OnTowerPlayedHero(this, new PlayHeroInfo(chosenCard, chosenPlatform));
+                        foreach (AICard card in _cards)
+                        {
+                            if (card.heroCard == chosenCard)
+                            {
+                                PlayCard(card);
+                                break;
+                            }
+                        }
                     }
                 }
             }
@@ -411,8 +419,8 @@ public class C_TowerControl_AI : C_TowerControl {
     public void OnHandStateChanged()
     {
         // Restarts drawing with the refill wait only when no draw routine is running and the hand
-        // is full.
-        if (!_drawingCard && HandsFull)
+        // has room.
+        if (!_drawingCard && !HandsFull)
         {
             StartCoroutine(DrawCardRoutine(_playerBattleSettings.refillDrawWaitTime));
         }

@@ -146,7 +146,7 @@ public class ChestPanel : PopUpPanel
     #region Chest Data
     private void InitChestUIData()
     {
-        if(!C_AdsManager.Instance.RewardedAdsReady() && counter > 20)
+        if(!C_AdsManager.Instance.RewardedAdsReady() || counter >= 20)
         {
             watchAdsButton.interactable = false;
         }

@@ -522,7 +522,7 @@ public class ChestSystem : MonoBehaviour
 
         // The int Range upper bound is exclusive, so +1 makes the max gold reachable.
         newChest.goldamount = Random.Range(G_FormulaOne.GetChestGoldRewardCount(distribution.chestType, 0, playerLevel), G_FormulaOne.GetChestGoldRewardCount(distribution.chestType, 1, playerLevel) + 1);
-        newChest.gemAmount = G_FormulaOne.GetChestGemRewardCount(distribution.chestType);
+        newChest.gemAmount = Mathf.Max(0, G_FormulaOne.GetChestGemRewardCount(distribution.chestType));
 
         //=========
 
@@ -623,17 +623,16 @@ public class ChestSystem : MonoBehaviour
                 //Legnedary chance
                 dropChances[0] = 0;
 
-                // The consumable draw takes its rarity weights from heroPack, not consumablePack.
-                for (int i = 0; i < chestRarityCount.heroPack.Length; i++)
-                    dropChances[i + 1] = (int)chestRarityCount.heroPack[i].value;
+                for (int i = 0; i < chestRarityCount.consumablePack.Length; i++)
+                    dropChances[i + 1] = (int)chestRarityCount.consumablePack[i].value;
 
                 for (int i = 0; i < dropChances.Length; i++)
                     _totalWeightage += dropChances[i];
 
 
-                for (int i = 0; i < chestRarityCount.heroPack.Length; i++)
+                for (int i = 0; i < chestRarityCount.consumablePack.Length; i++)
                 {
-                    dropChances[i + 1] = ((int)chestRarityCount.heroPack[i].value / _totalWeightage);
+                    dropChances[i + 1] = ((int)chestRarityCount.consumablePack[i].value / _totalWeightage);
                     dropChances[i + 1] += dropChances[i];
                 }
 

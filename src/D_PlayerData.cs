@@ -140,15 +140,15 @@ public class D_PlayerData {
         _shopHeroes = new PD_ShopHeroesInfo();
 
         //initialize starter chests
-        _chestOwned.allOwnedChest.Add(new PD_OwnedChestInfo(DateTime.Now.AddSeconds(D_AllStaticDatas.GetThisChestUnlockDura(ChestRarity.COMMON, AreaId.AREA_FREECHEST) + 1).ToString(),
+        _chestOwned.allOwnedChest.Add(new PD_OwnedChestInfo(ServerTimeGetter.singleton.GetCurrentDateTimeInUTC8().AddSeconds(D_AllStaticDatas.GetThisChestUnlockDura(ChestRarity.COMMON, AreaId.AREA_FREECHEST) + 1).ToString(),
             ChestRarity.COMMON, AreaId.AREA_FREECHEST, ChestSlotId.CHEST_SLOT_FREECHEST));
         // Both free chests unlock one second after their configured duration from now. Timestamps
-        // are local-time strings from DateTime.ToString, so parsing them back depends on the same
+        // are server-time (UTC+8) strings from DateTime.ToString, so parsing them back depends on the same
         // culture settings.
-        _chestOwned.allOwnedChest.Add(new PD_OwnedChestInfo(DateTime.Now.AddSeconds(D_AllStaticDatas.GetThisChestUnlockDura(ChestRarity.COMMON, AreaId.AREA_FREECHEST) + 1).ToString(),
+        _chestOwned.allOwnedChest.Add(new PD_OwnedChestInfo(ServerTimeGetter.singleton.GetCurrentDateTimeInUTC8().AddSeconds(D_AllStaticDatas.GetThisChestUnlockDura(ChestRarity.COMMON, AreaId.AREA_FREECHEST) + 1).ToString(),
             ChestRarity.COMMON, AreaId.AREA_FREECHEST, ChestSlotId.CHEST_SLOT_FREECHEST2));
         // The crown chest timestamp is now, so its timer counts from profile creation.
-        _chestOwned.allOwnedChest.Add(new PD_OwnedChestInfo(DateTime.Now.ToString(), ChestRarity.COMMON, AreaId.AREA_CROWCHEST, ChestSlotId.CHEST_SLOT_CROWNCHEST));
+        _chestOwned.allOwnedChest.Add(new PD_OwnedChestInfo(ServerTimeGetter.singleton.GetCurrentDateTimeInUTC8().ToString(), ChestRarity.COMMON, AreaId.AREA_CROWCHEST, ChestSlotId.CHEST_SLOT_CROWNCHEST));
 
         // Deck positions follow the default six-slot layout.
         _currentDeck.currentDeckHeroes = _defaultCurrentDeck;

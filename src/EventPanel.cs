@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -21,6 +22,7 @@ public class EventPanel : BasePanel
     [SerializeField] private Text[] tierTexts;
     [SerializeField] private Text[] rewardAmountTexts;
     [SerializeField] private Button[] claimButtons;
+    [SerializeField] private Button battleButton;
 
     private EventRewardItem[] _rewards = new EventRewardItem[TierCount];
     private Coroutine _timerRoutine;
@@ -35,6 +37,7 @@ public class EventPanel : BasePanel
             int tier = i;
             claimButtons[i].onClick.AddListener(() => OnClaimButton(tier));
         }
+        battleButton.onClick.AddListener(OnBattleButton);
     }
 
     /// <summary>
@@ -97,6 +100,39 @@ public class EventPanel : BasePanel
             (int)timeLeft.TotalHours + C_LocalizationManager.instance.GetLocalizeHour() + " " +
             timeLeft.Minutes + C_LocalizationManager.instance.GetLocalizeMinute() + " " +
             timeLeft.Seconds + C_LocalizationManager.instance.GetLocalizeSecond();
+    }
+
+    /// <summary>
+    /// An AI battle with the player's deck against the event's own AI. The board carries the
+    /// "event" tag, so C_Battle counts a win toward the progress instead of granting a chest, and
+    /// played spares the loading popup when the event page is opened again.
+    /// </summary>
+    private void OnBattleButton()
+    {
+        if (GameEventManager.Instance.eventHero == null) return;
+
+        C_GameManager.Instance.ButtonSFX();
+        D_PlayerData playerData = C_PlayerManager.Instance.playerData;
+        SO_AISettings aiSettings = GameEventManager.Instance.GetGameEvent(GameEventManager.Instance.eventHero.heroId.ToString()).aiSettings[0];
+        List<CardInfo> cards = new List<CardInfo>();
+        foreach (HeroId heroId in playerData.CurrentDeck.currentDeckHeroes)
+        {
+            if (heroId != HeroId.HERO_ID_NOHERO)
+            {
+                cards.Add(new CardInfo { heroId = heroId, level = playerData.GetHeroDataByHeroId(heroId).heroLevel });
+            }
+        }
+
+        BattleBoard board = C_GameManager.Instance.GenerateBattleBoard(C_PlayerManager.Instance.Dimension,
+            new DeckInfo { cards = cards.ToArray() }, playerData.PlayerConsumables.consumablesList, C_PlayerManager.Instance.PlayerLevel,
+            playerData.PlayerTrophies, playerData.PlayerName, aiSettings.aiDeck, null, (int)aiSettings.aiLevel, playerData.PlayerTrophies,
+            aiSettings.aiNamePool[0], new BattleReward(), new BattlePenalty(), aiSettings);
+        board.players[1].controlType = ControlPanelType.AI;
+        board.tags = new KeyTag[] { new KeyTag { tagName = "event" } };
+        GameEventManager.Instance.played = true;
+        C_GameManager.Instance.battleBoard = board;
+        C_GameManager.Instance.StartCoroutine(C_GameManager.Instance.SwitchScene("10_BattleScreen", new LoadingTransitionInfo(LoadingTransitionType.FADE_IMAGE, 1f),
+            C_GameManager.Instance.FakeLoad(0f, 0.5f, 1f)));
     }
 
     /// <summary>

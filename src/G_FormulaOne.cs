@@ -2076,6 +2076,12 @@ public class G_FormulaOne {
             case AreaId.DIMENSION_3:
                 resultPrice = 73;//73 //dim2 * 1.1 = 66 * 1.1
                 break;
+            case AreaId.DIMENSION_4:
+                resultPrice = 80;//dim3 * 1.1 = 73 * 1.1
+                break;
+            case AreaId.DIMENSION_5:
+                resultPrice = 88;//dim4 * 1.1 = 80 * 1.1
+                break;
             default:
                 break;
         }

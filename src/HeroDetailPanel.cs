@@ -478,6 +478,7 @@ public class HeroDetailPanel : PopUpPanel
 		// this field is null.
 		collectionCardPrefab.OnUseButton();
 		Locator.UIManager.ClosePanel(this.GetType(), false);
+		EventDispatcher.TriggerEvent<bool>("PanelEvent.OnOpenPopUpPanel", false);
 	}
 
 	void OnXButton()

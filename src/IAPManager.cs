@@ -94,6 +94,7 @@ public class IAPManager : MonoBehaviour, IStoreListener
     {
         Debug.LogError(string.Format("OnPurchaseFailed: FAIL. Product: '{0}', PurchaseFailureReason: {1}",
                             product.definition.storeSpecificId, failureReason));
+        onPurchaseSuccess = null; // a declined purchase must not pay out with the next one
     }
 
     #region PRIVATE METHODS

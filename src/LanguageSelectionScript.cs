@@ -25,6 +25,12 @@ public class LanguageSelectionScript : MonoBehaviour
 
     void Update()
     {
+        // Only the current language's button stays disabled, so the player can switch back.
+        foreach (Button button in new Button[] { EnglishButton, JapaneseButton, KoreanButton, TCButton, SCButton, FrenchButton, italianButton, GermanyButton, SpanishButton, RussianButton })
+        {
+            button.interactable = true;
+        }
+
         if (LocalizationManager.CurrentLanguage == "English")
         {
             EnglishButton.interactable = false;

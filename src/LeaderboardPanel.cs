@@ -31,8 +31,8 @@ public class LeaderboardPanel : PopUpPanel
             OnXButton();
         }
 
-        // Loads only once the open animation reaches scale (1,1,0), then rearms when the panel
-        // shrinks back to zero scale, so each opening fetches one time.
+        // Loads only once the open animation reaches scale (1,1,0); closing rearms it, so each
+        // opening fetches one time.
         if (_justOpen && transform.localScale == new Vector3(1, 1, 0))
         {
             Debug.Log("Init leaderboard");
@@ -91,6 +91,11 @@ public class LeaderboardPanel : PopUpPanel
         { 
             C_GameManager.Instance.SetActiveLoadingPopUp(false); 
         });
+    }
+
+    public override void OnPanelClosed()
+    {
+        _justOpen = true;
     }
 
     private void OnXButton()

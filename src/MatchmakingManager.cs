@@ -315,7 +315,7 @@ public class MatchmakingManager : PunBehaviour, IChatClientListener
         isFriendly = true;
         randomRoomFound = false;
         RoomOptions roomOptions = new RoomOptions() { MaxPlayers = 2, IsOpen = true, IsVisible = false };
-        PhotonNetwork.CreateRoom(ServerTimeGetter.singleton.GetCurrentDateTimeInUTC8Long().ToString() + C_PlayFabManager.playFabId.Value, roomOptions, null);
+        PhotonNetwork.CreateRoom(C_PlayFabManager.playFabId.Value, roomOptions, null);
     }
 
     public void LeaveRoom()

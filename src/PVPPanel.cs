@@ -113,12 +113,12 @@ public class PVPPanel : BasePanel
         BattleButton.onClick.AddListener(OnBattleButton);
 
         LeftButton = transform.GetComponent<Button>("LeftButton");
-        LeftButton.onClick.AddListener(OnLeftButton);
+        LeftButton.onClick.AddListener(OnLeftArrow);
         // Starts with area 0 selected, so there is nothing to scroll back to.
         LeftButton.gameObject.SetActive(false);
 
         RightButton = transform.GetComponent<Button>("RightButton");
-        RightButton.onClick.AddListener(OnRightButton);
+        RightButton.onClick.AddListener(OnRightArrow);
 
         scrollViewContentRectTransform = transform.Find("Scroll View/Viewport/Content").GetComponent<RectTransform>();
         _playerName = transform.GetComponent<Text>("ProfileButton/userNameText");
@@ -187,6 +187,7 @@ public class PVPPanel : BasePanel
         }
 
         LeanTween.move(levelTransformList[dimensionIndex], levelImageMoveTargetPositon, 1f).setLoopType(LeanTweenType.linear).setLoopPingPong();
+        LeftButton.gameObject.SetActive(dimensionIndex > 0);
         yield return new WaitForSeconds(1f);
     }
 
@@ -271,7 +272,7 @@ public class PVPPanel : BasePanel
         levelTransformList[prevDimIndex].localScale = initialImageScale;
         levelTransformList[dimensionIndex].localScale = levelImageScale;
         LeanTween.cancel(levelTransformList[prevDimIndex]);
-        levelTransformList[dimensionIndex].GetComponent<Image>().color = alphaColor;
+        levelTransformList[prevDimIndex].GetComponent<Image>().color = alphaColor;
         Debug.Log("Dimension Index = " + dimensionIndex);
         levelTransformList[dimensionIndex].localScale = levelImageScale;
         levelTransformList[dimensionIndex].GetComponent<Image>().color = defaultColor;
@@ -312,6 +313,36 @@ public class PVPPanel : BasePanel
             levelTransformList[dimensionIndex].anchoredPosition = initialLevelImagePositon;
             LeanTween.move(levelTransformList[dimensionIndex], levelImageMoveTargetPositon, 1f).setLoopType(LeanTweenType.linear).setLoopPingPong();
         });
+    }
+
+    /// <summary>
+    /// The arrows step the selection one area, as CheckIfAreaUnlock does, and only onto areas that
+    /// are unlocked; the left arrow shows while there is an area to go back to.
+    /// </summary>
+    private void OnLeftArrow()
+    {
+        if (dimensionIndex <= 0)
+        {
+            return;
+        }
+        dimensionIndex--;
+        OnLeftButton();
+        prevDimIndex = dimensionIndex;
+        LeftButton.gameObject.SetActive(dimensionIndex > 0);
+    }
+
+    private void OnRightArrow()
+    {
+        AreaStaticInfo[] allAreas = D_AllStaticDatas.GetAllAreaInfo();
+        if (dimensionIndex + 1 >= levelCount || C_PlayerManager.Instance.playerData.TutorialProgress < 5
+            || C_PlayerManager.Instance.playerData.PlayerTrophies < allAreas[dimensionIndex + 1].throphyRequired)
+        {
+            return;
+        }
+        dimensionIndex++;
+        OnRightButton();
+        prevDimIndex = dimensionIndex;
+        LeftButton.gameObject.SetActive(true);
     }
 
     public void EnableBattleButton(bool isTrue)

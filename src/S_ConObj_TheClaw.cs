@@ -48,7 +48,7 @@ public class S_ConObj_TheClaw : S_Consumable
     private IEnumerator GrabThisUnit(S_Unit thisUnit)
     {
         //If the unit is from our side, no high tech marine for you!
-        if (thisUnit.towerId == controllerTower.towerId && !thisUnit.Immune)
+        if (thisUnit.towerId == controllerTower.towerId || thisUnit.Immune)
         {
             yield break;
         }

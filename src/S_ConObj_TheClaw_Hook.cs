@@ -42,9 +42,7 @@ public class S_ConObj_TheClaw_Hook : MonoBehaviour
         var targetOriginPos = _targetUnit.transform.position;
 
         var tempPos = transform.position;
-        // Adds startY, which already contains originY, so the claw starts at 2*originY +
-        // startingOffsetY. For example, origin 1 and offset 5 gives a start height of 7.
-        tempPos.y += startY;
+        tempPos.y = startY;
         transform.position = tempPos;
 
         var targetEndPos = transform.position;
@@ -108,7 +106,7 @@ public class S_ConObj_TheClaw_Hook : MonoBehaviour
 
 
         var tempPos = transform.position;
-        tempPos.y += startY;
+        tempPos.y = startY;
         transform.position = tempPos;
         
         var targetEndPos = transform.position;

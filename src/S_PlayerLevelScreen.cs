@@ -63,9 +63,9 @@ public class S_PlayerLevelScreen : MonoBehaviour, IPointerClickHandler
     {
         playerLevel.text = _currentLevel.ToString();
 
-        StartCoroutine(CountScore(_currentTowerHp, (_currentTowerHp + _currentTowerIncrement), towerCurrentHp));
-        StartCoroutine(CountScore(_mainTowerHp, (_mainTowerHp + _mainTowerIncrement), mainTowerCurrentHp));
-        StartCoroutine(CountScore(_maxEnergy, (_maxEnergy + _maxEnergyIncrement), maxEnergyCurrent));
+        StartCoroutine(CountScore(_currentTowerHp, (_currentTowerHp + _currentTowerIncrement), towerCurrentHp, "HP: "));
+        StartCoroutine(CountScore(_mainTowerHp, (_mainTowerHp + _mainTowerIncrement), mainTowerCurrentHp, "HP: "));
+        StartCoroutine(CountScore(_maxEnergy, (_maxEnergy + _maxEnergyIncrement), maxEnergyCurrent, "EN: "));
 
         StartCoroutine(CountScore(0, _currentTowerIncrement, towerIncrement));
         StartCoroutine(CountScore(0, _mainTowerIncrement, mainTowerIncrement));
@@ -88,7 +88,7 @@ public class S_PlayerLevelScreen : MonoBehaviour, IPointerClickHandler
         }
     }
 
-    private IEnumerator CountScore(int currentValue, int endValue, Text thisText)
+    private IEnumerator CountScore(int currentValue, int endValue, Text thisText, string prefix = " + ")
     {
         int scoreCountStep = 0;
 
@@ -123,9 +123,9 @@ public class S_PlayerLevelScreen : MonoBehaviour, IPointerClickHandler
                 currentValue = endValue;
             }
 
-            // Every counter, totals included, is written with a " + " prefix, replacing the "HP: "
-            // or "EN: " label set in InitTowerInfo.
-            thisText.text = " + " + currentValue;
+            // The increments are written with a " + " prefix, the totals keep their "HP: " or
+            // "EN: " label from InitTowerInfo.
+            thisText.text = prefix + currentValue;
             // Realtime wait, so counting continues even if Time.timeScale is 0.
             yield return new WaitForSecondsRealtime(_scoreCountWait);
         }

@@ -20,7 +20,7 @@ public class S_Shot_GhostBullet_CW : S_UnitBullet
         for (int i = 0; i < childs; i++)
         {
             Transform child = spawnObj.transform.Find("Damage_" + i);
-            child.GetComponent<S_UnitBullet>().InitializeBullet(this.controllerTower, shotDamage, this.bulletInfo, this.bulletType);
+            child.GetComponent<S_UnitBullet>().InitializeSpecialBullet(this.controllerTower, shotDamage, this.bulletType);
             child.GetComponent<BoxCollider2D>().enabled = true;
         }
 

@@ -18,10 +18,10 @@ public class S_Shot_GhostBullet_Guerriliphant : S_UnitBullet {
 
 
 
-		// Normal shots carry bullet info; specials pass none and use the special initialiser.
+		// The ghost's shotDamage already holds the charge, so it is passed on as it is.
 		if (bulletInfo != null) {
 
-			tempActualShot.transform.GetComponent <S_UnitBullet> ().InitializeBullet (controllerTower, shotDamage, bulletInfo, bulletType);
+			tempActualShot.transform.GetComponent <S_UnitBullet> ().InitializeSpecialBullet (controllerTower, shotDamage, bulletType);
 
 		} else {
 

@@ -31,7 +31,7 @@ public class S_Shot_SpaceMonkey_Normal : S_UnitBullet
             bullet = impactInst.transform.Find("Damage_" + i);
             if (bullet != null)
             {
-                bullet.GetComponent<S_UnitBullet>().InitializeBullet(controllerTower, shotDamage, bulletInfo, bulletType);
+                bullet.GetComponent<S_UnitBullet>().InitializeSpecialBullet(controllerTower, shotDamage, bulletType);
                 bullet.GetComponent<BoxCollider2D>().enabled = true;
             }
         }

@@ -157,6 +157,7 @@ public class SettingPanel : PopUpPanel
 		// Taken in Start rather than Awake so the localization manager has finished its own Awake;
 		// InitButtonsStatus uses it without a null check.
 		localizeManagerInst = C_LocalizationManager.instance;
+		OnPanelClosed();
 		InitButtonsStatus();
 	}
 
@@ -349,7 +350,7 @@ public class SettingPanel : PopUpPanel
 
 		// Removing the saved session key before the scene switch sends the player back to the
 		// login screen with no session.
-		PlayerPrefs.DeleteKey("CurrentLoginSession");
+		CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.DeleteKey("CurrentLoginSession");
 
 		Locator.AudioManager.StopMusic();
 		StartCoroutine(C_GameManager.Instance.SwitchScene("LoginScreen", new LoadingTransitionInfo(LoadingTransitionType.FADE_IMAGE), C_GameManager.Instance.FakeLoad()));

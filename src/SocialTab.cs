@@ -27,8 +27,8 @@ public class SocialTab : MonoBehaviour
         inLobby.SetActive(!_friend.isPlaying);
         playing.SetActive(_friend.isPlaying);
         trophyText.text = _friend.trophy.ToString();
-        // The invite button is shown only when isPlaying is true.
-        inviteButton.SetActive(_friend.isPlaying);
+        // The invite button is shown only while the friend is not in a room.
+        inviteButton.SetActive(!_friend.isPlaying);
 
         friend = _friend;
     }

@@ -36,6 +36,30 @@ public abstract class GameTest
         }
     }
 
+    /// <summary>
+    /// Makes a guest account on the PlayFab stand-in for this device (display name, trophies and user data such as
+    /// "PlayerTutorialProgress"), saves the guest session, starts at 00_Launcher and runs until the main menu is
+    /// loaded and ready (C_GameManager.IsDoneLoading). Returns the account's PlayFabId.
+    /// </summary>
+    protected static string StartLoggedIn(int trophies = 3000, System.Collections.Generic.Dictionary<string, string> userData = null)
+    {
+        string id = PlayFab.PlayFabStandIn.CreatePlayer("Tester", new System.Collections.Generic.Dictionary<string, int> { { "PlayerSavedTrophy", trophies } },
+            SystemInfo.deviceUniqueIdentifier);
+        PlayFab.PlayFabStandIn.SetUserData(id, "PlayerTutorialProgress", "6");
+        if (userData != null)
+        {
+            foreach (var entry in userData)
+            {
+                PlayFab.PlayFabStandIn.SetUserData(id, entry.Key, entry.Value);
+            }
+        }
+        CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetInt("CurrentLoginSession", 0);
+        Engine.Start("00_Launcher");
+        Assert.True(StepUntil(() => ActiveScene == "01_MainMenuScene" && C_GameManager.Instance.IsDoneLoading, 30f), "the main menu did not load");
+        Engine.Step(2f);
+        return id;
+    }
+
     protected static string ActiveScene
     {
         get { return SceneManager.GetActiveScene().name; }
@@ -81,6 +105,11 @@ public abstract class GameTest
                         || field.FieldType == typeof(Game.AudioManager))))
                 {
                     field.SetValue(null, null);
+                }
+                else if (!field.IsInitOnly && field.FieldType == typeof(bool))
+                {
+                    // "loaded once" flags (D_AllStaticDatas, GameLogic) start false in a fresh process.
+                    field.SetValue(null, false);
                 }
                 else if (field.IsInitOnly && typeof(IDictionary).IsAssignableFrom(field.FieldType))
                 {

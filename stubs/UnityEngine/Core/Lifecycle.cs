@@ -337,31 +337,30 @@ namespace UnityEngine.StandIn
         }
 
         // Sends a message to every enabled component of every active object (Update and friends only after Start).
+        // The receivers are taken when the pass begins: an object activated during the pass gets the message next time.
         internal static void Broadcast(string message, params object[] args)
         {
             bool needsStart = message == "Update" || message == "LateUpdate" || message == "FixedUpdate";
+            List<Component> receivers = new List<Component>();
             foreach (GameObject go in LiveObjects())
             {
                 if (!go.activeInHierarchy)
                 {
                     continue;
                 }
-                List<Component> comps = go.standInComponents;
-                for (int i = 0; i < comps.Count; i++)
+                foreach (Component c in go.standInComponents)
                 {
-                    Component c = comps[i];
-                    if (c.standInDestroyed || !IsEnabled(c) || (needsStart && !c.standInStarted))
+                    if (!c.standInDestroyed && IsEnabled(c) && !(needsStart && !c.standInStarted) && Messages.Has(c.GetType(), message, args.Length))
                     {
-                        continue;
+                        receivers.Add(c);
                     }
-                    if (Messages.Has(c.GetType(), message, args.Length))
-                    {
-                        Messages.Call(c, message, args);
-                        if (go.standInDestroyed || !go.activeInHierarchy)
-                        {
-                            break;
-                        }
-                    }
+                }
+            }
+            foreach (Component c in receivers)
+            {
+                if (!c.standInDestroyed && c.standInGameObject.activeInHierarchy && IsEnabled(c))
+                {
+                    Messages.Call(c, message, args);
                 }
             }
         }

@@ -143,7 +143,7 @@ namespace UnityEngine
 
         public void SetParent(Transform parent, bool worldPositionStays)
         {
-            if (parent == standInParent)
+            if (ReferenceEquals(parent, standInParent))
             {
                 return;
             }
@@ -158,7 +158,7 @@ namespace UnityEngine
             Quaternion worldRot = rotation;
             Vector3 worldScale = lossyScale;
             int oldScene = go.scene.handle;
-            if (standInParent != null)
+            if ((object)standInParent != null)
             {
                 standInParent.standInChildren.Remove(this);
             }
