@@ -1,0 +1,364 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// A battle against the AI in scene 10_BattleScreen, set up as PVPPanel/MatchmakingManager do when nobody is
+/// online: the game manager's battle board comes from C_GameManager.GenerateBattleBoard with the AI profile.
+/// </summary>
+public class BattleTests : GameTest
+{
+    private const string Left = "BattleScreen/TowerLeft";
+    private const string Right = "BattleScreen/TowerRight";
+
+    private System.IO.StringWriter _log;
+    private C_Battle _battle;
+    private C_Tower _left;
+    private C_Tower _right;
+
+    /// <summary>Game-wide objects the launcher normally creates, then the battle board and the scene.</summary>
+    private void StartAiBattle(params HeroId[] deck)
+    {
+        _log = new System.IO.StringWriter();
+        System.Console.SetOut(_log);
+        Framework.Base.Managers.Locator.Provide(new Game.AudioManager());
+        Object.Instantiate(Resources.Load<GameObject>("Global/P_GameManager"));
+        new GameObject("PlayFabManager").AddComponent<C_PlayFabManager>().testMode = true;
+        new GameObject("ServerTimeGetter").AddComponent<ServerTimeGetter>();
+        C_PlayerManager playerManager = new GameObject("PlayerManager").AddComponent<C_PlayerManager>();
+        playerManager.InitPlayer();
+        new GameObject("LocalizationManager").AddComponent<C_LocalizationManager>();
+        GameObject matchmaking = new GameObject("MatchmakingManager");
+        matchmaking.SetActive(false);
+        Object.DontDestroyOnLoad(matchmaking);
+        MatchmakingManager.instance = matchmaking.AddComponent<MatchmakingManager>();
+
+        List<CardInfo> cards = new List<CardInfo>();
+        foreach (HeroId heroId in deck)
+        {
+            cards.Add(new CardInfo { heroId = heroId, level = 1 });
+        }
+        SO_AISettings ai = D_AllStaticDatas.GetRandomAiProfile(0);
+        C_GameManager.Instance.battleBoard = C_GameManager.Instance.GenerateBattleBoard(AreaId.DIMENSION_1,
+            new DeckInfo { cards = cards.ToArray() }, new List<ConsumablesInfo>(), 1, 0, "Player",
+            ai.aiDeck, null, (int)ai.aiLevel, 0, ai.aiNamePool[0],
+            new BattleReward { coinGain = 1, trophyGain = 30, chestRarity = ChestRarity.COMMON }, new BattlePenalty { trophyLoss = 20 }, ai);
+        SceneManager.LoadScene("10_BattleScreen");
+        Engine.Frame();
+        _battle = Find<C_Battle>("BattleScreen/Battle");
+        _left = Find<C_Tower>(Left);
+        _right = Find<C_Tower>(Right);
+    }
+
+    private C_TowerControl_Player Control
+    {
+        get { return (C_TowerControl_Player)_left.towerControl; }
+    }
+
+    private bool BattleRunning()
+    {
+        return _battle.timeStarted;
+    }
+
+    private const string Hand = Left + "/P_TowerController_Player(Clone)/Hand/";
+
+    private S_BattleCard CardInSlot(int slot)
+    {
+        GameObject card = Engine.Find(Hand + "Slot_" + slot + "/P_Card(Clone)");
+        return card == null ? null : card.GetComponent<S_BattleCard>();
+    }
+
+    private S_BattleCard CardOf(HeroId heroId)
+    {
+        for (int slot = 0; slot < 4; slot++)
+        {
+            S_BattleCard card = CardInSlot(slot);
+            if (card != null && card.cardInfo.heroId == heroId)
+            {
+                return card;
+            }
+        }
+        return null;
+    }
+
+    private GameObject Platform(string tower, int id)
+    {
+        return Engine.Find(tower + "/Platforms/Platform_" + id);
+    }
+
+    private static bool ResultShown()
+    {
+        GameObject button = Engine.Find("BattleScreen/CameraSpace/P_WinLose(Clone)/BtnConfirm");
+        return button != null && button.activeInHierarchy;
+    }
+
+    private static GameObject ReadyButton()
+    {
+        S_ConsumableSelection selection = Object.FindObjectOfType<S_ConsumableSelection>();
+        return selection != null && selection.readyButton.gameObject.activeInHierarchy ? selection.readyButton.gameObject : null;
+    }
+
+    /// <summary>Runs through the intro; the pre-battle consumable selection, when shown, is closed with its ready button.</summary>
+    private void RunUntilBattle()
+    {
+        Assert.True(StepUntil(() => BattleRunning() || ReadyButton() != null, 15f));
+        if (!BattleRunning())
+        {
+            Engine.Click(ReadyButton());
+        }
+        Assert.True(StepUntil(BattleRunning, 15f));
+    }
+
+    /// <summary>Places a hero straight through the tower, as the AI and the tutorials do.</summary>
+    private S_Unit Place(C_Tower tower, HeroId heroId, int platformId)
+    {
+        HeroCard card = G_FormulaOne.GenerateHeroCard(1, D_AllStaticDatas.GetHeroCardInfo(heroId));
+        S_Unit unit = tower.PlaceHero(card, platformId, false, false, null, false);
+        return unit;
+    }
+
+    private S_Tile TileAt(C_Grid grid, int x, int y)
+    {
+        foreach (S_Tile tile in grid.GetComponentsInChildren<S_Tile>())
+        {
+            if (tile.XInfo == x && tile.YInfo == y)
+            {
+                return tile;
+            }
+        }
+        return null;
+    }
+
+    private static bool Line(ColorType?[,] c, int x, int y)
+    {
+        ColorType? color = c[x, y];
+        int w = c.GetLength(0), h = c.GetLength(1);
+        int run = 1;
+        for (int i = x - 1; i >= 0 && c[i, y] == color; i--) run++;
+        for (int i = x + 1; i < w && c[i, y] == color; i++) run++;
+        if (run >= 3) return true;
+        run = 1;
+        for (int j = y - 1; j >= 0 && c[x, j] == color; j--) run++;
+        for (int j = y + 1; j < h && c[x, j] == color; j++) run++;
+        return run >= 3;
+    }
+
+    /// <summary>Finds two neighbouring tiles whose swap makes a line of three.</summary>
+    private (S_Tile, S_Tile) FindSwap(C_Grid grid)
+    {
+        ColorType?[,] c = new ColorType?[grid.xDim, grid.yDim];
+        foreach (S_Tile tile in grid.GetComponentsInChildren<S_Tile>())
+        {
+            c[tile.XInfo, tile.YInfo] = tile.GetComponent<S_Tile_Colored>().Color;
+        }
+        for (int x = 0; x < grid.xDim; x++)
+        {
+            for (int y = 0; y < grid.yDim; y++)
+            {
+                foreach ((int dx, int dy) in new[] { (1, 0), (0, 1) })
+                {
+                    int x2 = x + dx, y2 = y + dy;
+                    if (x2 >= grid.xDim || y2 >= grid.yDim) continue;
+                    (c[x, y], c[x2, y2]) = (c[x2, y2], c[x, y]);
+                    bool line = Line(c, x, y) || Line(c, x2, y2);
+                    (c[x, y], c[x2, y2]) = (c[x2, y2], c[x, y]);
+                    if (line) return (TileAt(grid, x, y), TileAt(grid, x2, y2));
+                }
+            }
+        }
+        throw new System.InvalidOperationException("no move on the board");
+    }
+
+    [Fact]
+    public void BattleStartsAfterTheIntroAndTheClockRuns()
+    {
+        StartAiBattle(HeroId.SQUARREL, HeroId.PENGUINATOR, HeroId.HAPPYHORSIE, HeroId.PLATYPUSREX);
+        Assert.True(StepUntil(() => Engine.Find("BattleScreen/Battle/P_Controller_BattleUI_ScreenSize(Clone)/P_PreBattle(Clone)") != null, 10f));
+        Assert.False(_battle.timeStarted);
+        RunUntilBattle();
+        Engine.Step(2f);
+        Assert.Equal(178f, _battle.gameTime, 0);
+        Assert.Equal("2:58", Find<Text>("BattleScreen/Battle/P_Controller_BattleUI_ScreenSize(Clone)/GameTime").text);
+        // Energy comes in over time: 50 at the start, +2 a second.
+        Assert.InRange(Control.CurrentEnergyCount, 52, 56);
+    }
+
+    [Fact]
+    public void TileMatchesGiveHeroesBulletsAndThePlayerEnergy()
+    {
+        StartAiBattle(HeroId.SQUARREL, HeroId.PENGUINATOR, HeroId.HAPPYHORSIE, HeroId.COMBATWOMBAT);
+        RunUntilBattle();
+        S_Unit[] heroes = { Place(_left, HeroId.PENGUINATOR, 0), Place(_left, HeroId.HAPPYHORSIE, 1), Place(_left, HeroId.SQUARREL, 2),
+            Place(_left, HeroId.COMBATWOMBAT, 3) };
+        List<int> gains = new List<int>();
+        int last = Control.CurrentEnergyCount;
+        Control.OnEnergyValueChanged += (sender, state) => { gains.Add((int)state.Value - last); last = state.Value; };
+        Engine.Step(1.5f);
+        (S_Tile a, S_Tile b) = FindSwap(Find<C_Grid>("BattleScreen/Grid"));
+        Engine.Drag(a.gameObject, b.gameObject);
+        Engine.Step(3f);
+        Assert.Contains(gains, g => g >= 3);
+        Assert.Contains(heroes, h => h.SpecialCount > 0);
+    }
+
+    [Fact]
+    public void ACardTappedThenAPlatformTappedPlacesTheHeroForItsEnergy()
+    {
+        StartAiBattle(HeroId.SQUARREL, HeroId.PENGUINATOR, HeroId.HAPPYHORSIE, HeroId.PLATYPUSREX);
+        RunUntilBattle();
+        Assert.True(StepUntil(() => CardInSlot(3) != null, 5f));
+        Engine.Step(0.5f);
+        S_BattleCard card = CardInSlot(0);
+        HeroId heroId = card.cardInfo.heroId;
+        int cost = card.cardInfo.energyCost;
+        int energy = Control.CurrentEnergyCount;
+        Engine.Click(card.gameObject);
+        Engine.Click(Platform(Left, 1));
+        S_Unit unit = _left.GetTowerUnitAtPlatform(1);
+        Assert.NotNull(unit);
+        Assert.Equal(heroId, unit.heroId);
+        Assert.Equal(energy - cost, Control.CurrentEnergyCount);
+        Assert.Null(CardInSlot(0));
+        // A new card is drawn into the free slot after the refill wait.
+        Assert.True(StepUntil(() => CardInSlot(0) != null, 3f));
+    }
+
+    [Fact]
+    public void TooLittleEnergyIsRefusedAndADraggedCardPlacesTheHero()
+    {
+        StartAiBattle(HeroId.SQUARREL, HeroId.PENGUINATOR, HeroId.HAPPYHORSIE, HeroId.PLATYPUSREX);
+        RunUntilBattle();
+        Assert.True(StepUntil(() => CardInSlot(3) != null, 5f));
+        Engine.Step(0.5f);
+        Control.SetEnergyValue(10);
+        S_BattleCard card = CardInSlot(1);
+        Engine.Click(card.gameObject);
+        Engine.Click(Platform(Left, 2));
+        Assert.Null(_left.GetTowerUnitAtPlatform(2));
+        Assert.True(card.CardActive);
+
+        Control.SetEnergyValue(100);
+        Engine.Drag(card.gameObject, Platform(Left, 2));
+        Assert.NotNull(_left.GetTowerUnitAtPlatform(2));
+        Assert.Equal(100 - card.cardInfo.energyCost, Control.CurrentEnergyCount);
+    }
+
+    [Fact]
+    public void DestroyingTheMainCoreEndsTheBattleWithRewardsSaved()
+    {
+        StartAiBattle(HeroId.SQUARREL, HeroId.PENGUINATOR, HeroId.HAPPYHORSIE, HeroId.PLATYPUSREX);
+        RunUntilBattle();
+        D_PlayerData data = C_PlayerManager.Instance.playerData;
+        int trophies = data.PlayerTrophies;
+        int chests = data.ChestOwned.allOwnedChest.Count;
+        S_BattleBattery core = _right.GetTowerBattery(2);
+        core.SetNormalizedBatteryValue(0.01);
+        S_Unit hero = Place(_left, HeroId.PENGUINATOR, 0);
+        Engine.Step(0.5f);
+        _left.DistributeBullets(HeroType.HERO_TYPE_ATTACKER, 3, false);
+        Assert.True(StepUntil(() => core.BatteryStateDestroyed, 3f));
+        string result = "BattleScreen/CameraSpace/P_WinLose(Clone)/";
+        Assert.True(StepUntil(() => ResultShown(), 15f));
+        Assert.Equal("+30", Find<Text>(result + "Rewards/Trophy/Count").text);
+        Assert.StartsWith("+", Find<Text>(result + "Rewards/Gold/Count").text);
+        Assert.True(Engine.Find(result + "Rewards/Chest/Image").activeSelf);
+        Assert.Equal(trophies + 30, data.PlayerTrophies);
+        Assert.Equal(chests + 1, data.ChestOwned.allOwnedChest.Count);
+        Assert.Equal(1, (int)data.GameFinished);
+    }
+
+    [Fact]
+    public void TheClockRunningOutEndsTheBattle()
+    {
+        StartAiBattle(HeroId.SQUARREL);
+        RunUntilBattle();
+        _battle.gameTime = 1f;
+        Assert.True(StepUntil(() => ResultShown(), 15f));
+    }
+
+    [Fact]
+    public void TheAiPlacesHeroesGivesThemBulletsAndUsesTheirSpecials()
+    {
+        StartAiBattle(HeroId.SQUARREL);
+        RunUntilBattle();
+        bool specialUsed = false;
+        _right.OnHeroSpawned += (sender, info) => info.unit.OnUnitGainSpecialAmmo += (unit, state) =>
+        {
+            if ((int)state.count == 0) specialUsed = true;
+        };
+        Assert.True(StepUntil(() => _right.unitList.Count > 0, 10f));
+        Assert.True(StepUntil(() => specialUsed, 60f));
+        Assert.DoesNotContain("Exception", _log.ToString());
+    }
+
+    [Fact]
+    public void EveryHeroShootsAndFiresItsAttackAndSupportSpecial()
+    {
+        HeroId[] all = { HeroId.COMBATWOMBAT, HeroId.GUERRILIPHANT, HeroId.HAPPYHORSIE, HeroId.LAZYLARVAE, HeroId.PENGUINATOR, HeroId.PLATYPUSREX,
+            HeroId.PONYTALE, HeroId.PSYCHICCAT, HeroId.SONICBELUGA, HeroId.SPACEMONKEY, HeroId.SQUARREL, HeroId.STRANGECREATURE };
+        StartAiBattle(all);
+        RunUntilBattle();
+        ((C_TowerControl_AI)_right.towerControl).stopAi = true;
+        Place(_right, HeroId.SQUARREL, 0);
+        Place(_right, HeroId.SQUARREL, 1);
+        S_BattleBattery core = _right.GetTowerBattery(2);
+        foreach (HeroId heroId in all)
+        {
+            foreach (int platform in new[] { 0, 1 })
+            {
+                S_Unit hero = Place(_left, heroId, platform);
+                Engine.Step(1.5f);
+                hero.AddBullet(new BulletInfo(3));
+                Engine.Step(0.5f);
+                Assert.True(hero.SpecialCount > 0, heroId + " did not shoot");
+                hero.SetSpecialBullet(20);
+                Assert.True(hero.SpecialReady, heroId + " special not ready");
+                Engine.Click(Platform(Left, platform));
+                Assert.Equal(0, hero.SpecialCount);
+                Engine.Step(2.5f);
+                _left.RemoveHero(platform);
+                Engine.Step(0.1f);
+            }
+        }
+        Assert.DoesNotContain("Exception", _log.ToString());
+    }
+
+    [Fact]
+    public void OvertimeAndDoubleEnergyStartAtTheirThresholds()
+    {
+        StartAiBattle(HeroId.SQUARREL);
+        RunUntilBattle();
+        _battle.gameTime = 61f;
+        Engine.Step(1.5f);
+        Assert.True(_left.overtime);
+        Assert.True(Control.overtime);
+        Assert.True(Engine.Find("BattleScreen/Battle/OvertimeIcons").activeSelf);
+        Assert.False(Control.doubleEnergy);
+        _battle.gameTime = 31f;
+        Engine.Step(1.5f);
+        Assert.True(Control.doubleEnergy);
+        Assert.True(_right.towerControl.doubleEnergy);
+        Assert.True(Engine.Find("BattleScreen/Battle/DoubleEnergyIcon").activeSelf);
+    }
+
+    [Fact]
+    public void TheComebackAtHalfCoreHealthMakesTheHandFree()
+    {
+        StartAiBattle(HeroId.SQUARREL, HeroId.PENGUINATOR, HeroId.HAPPYHORSIE, HeroId.PLATYPUSREX);
+        RunUntilBattle();
+        Assert.True(StepUntil(() => CardInSlot(3) != null, 5f));
+        S_BattleBattery core = _left.GetTowerBattery(2);
+        core.TakeDamage(core.GetBatteryMaxValue() * 0.6, false);
+        for (int slot = 0; slot < 4; slot++)
+        {
+            Assert.Equal(0, CardInSlot(slot).cardInfo.energyCost);
+        }
+        Control.SetEnergyValue(0);
+        Engine.Click(CardInSlot(0).gameObject);
+        Engine.Click(Platform(Left, 0));
+        Assert.NotNull(_left.GetTowerUnitAtPlatform(0));
+    }
+}
