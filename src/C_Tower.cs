@@ -847,19 +847,19 @@ public class C_Tower : C_GameController
     }
 
     /// <summary>
-    /// Assumes towerControl exists whenever controlType is not NONE.
+    /// NONE and ONLINE towers have no towerControl to tell.
     /// </summary>
     public void OnOvertimeInit() {
         overtime = true;
 
-        if(controlType != ControlPanelType.NONE) {
+        if(towerControl != null) {
             towerControl.overtime = true;
         }
     }
 
     public void SetDoubleEnergy(bool _val)
     {
-        if (controlType != ControlPanelType.NONE)
+        if (towerControl != null)
         {
             towerControl.doubleEnergy = true;
         }

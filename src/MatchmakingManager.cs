@@ -205,6 +205,7 @@ public class MatchmakingManager : PunBehaviour, IChatClientListener
         switch (theConnectionType)
         {
             case ConnectionType.Friendly:
+                StopFriendlyGame();
                 C_ChallengeManager.Instance.OpenMessageWindow(I2.Loc.ScriptLocalization.Get("ChallengePanel/Cancelled"));
                 break;
             case ConnectionType.Start:

@@ -120,8 +120,8 @@ public class MatchmakingPanel : BasePanel
         
         middleImg.sprite = D_AllStaticDatas.GetAreaInfo((AreaId)_pvpRef.dimensionIndex).areaSprite;
 
-        // The neighbours wrap around: left of area 0 is area levelCount, and right of area
-        // levelCount is DIMENSION_0.
+        // The neighbours wrap around: left of area 0 is area levelCount, and right of the last
+        // area (levelCount - 1) is DIMENSION_0.
         if (_pvpRef.dimensionIndex - 1 < 0)
         {
             leftImg.sprite = D_AllStaticDatas.GetAreaInfo((AreaId)_pvpRef.levelCount).areaSprite;
@@ -131,7 +131,7 @@ public class MatchmakingPanel : BasePanel
             leftImg.sprite = D_AllStaticDatas.GetAreaInfo((AreaId)_pvpRef.dimensionIndex - 1).areaSprite;
         }
 
-        if (_pvpRef.dimensionIndex + 1 > _pvpRef.levelCount)
+        if (_pvpRef.dimensionIndex + 1 >= _pvpRef.levelCount)
         {
             rightImg.sprite = D_AllStaticDatas.GetAreaInfo(AreaId.DIMENSION_0).areaSprite;
         }

@@ -96,6 +96,10 @@ public class NetworkValueSynchronizer : MonoBehaviour
             {
                 unitType = JsonUtility.FromJson<HeroCard>(unitTypeJson);
             }
+            else
+            {
+                unitType = null;
+            }
             unitHealth = (double)stream.ReceiveNext();
         }
     }

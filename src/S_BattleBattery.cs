@@ -116,7 +116,7 @@ public class S_BattleBattery : S_TowerObject
             Locator.AudioManager.PlaySound(GameDefine.AudioDefine.SFX_Catchup_Lightning);
         }
 
-        if (controllerTower != null)
+        if (controllerTower != null && controllerTower.towerControl != null)
             controllerTower.towerControl.ActivateComeback();
     }
 

@@ -314,7 +314,7 @@ public class S_BattlePlatform : MonoBehaviour
     {
         if (_unit == null)
         {
-            _controllerTower.PlaceHero(_unitID, platformId, false, false, null, true, true);
+            _controllerTower.PlaceHero(_unitID, platformId, false, false, null, false, true);
         }
     }
 

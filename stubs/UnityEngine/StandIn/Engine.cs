@@ -204,6 +204,7 @@ namespace UnityEngine.StandIn
         // --- finding and showing ---------------------------------------------------------------------------------
 
         // "Root/Child/..." among the loaded scenes' roots and DontDestroyOnLoad: the first active match, else any match.
+        // A segment "name#k" picks the k-th (from 0) of the same-named siblings, as `show` numbers them.
         public static GameObject Find(string path)
         {
             if (string.IsNullOrEmpty(path))
@@ -212,42 +213,41 @@ namespace UnityEngine.StandIn
             }
             string[] parts = path.Trim('/').Split('/');
             GameObject anyMatch = null;
+            List<Transform> roots = new List<Transform>();
             foreach (GameObject root in Lifecycle.Roots())
             {
-                if (root.standInPlaceholder || root.name != parts[0])
-                {
-                    continue;
-                }
-                GameObject found = FindBelow(root.transform, parts, 1, ref anyMatch);
-                if (found != null)
-                {
-                    return found;
-                }
+                roots.Add(root.transform);
             }
-            return anyMatch;
+            return FindAmong(roots, parts, 0, ref anyMatch) ?? anyMatch;
         }
 
-        private static GameObject FindBelow(Transform t, string[] parts, int index, ref GameObject anyMatch)
+        private static GameObject FindAmong(List<Transform> candidates, string[] parts, int index, ref GameObject anyMatch)
         {
-            if (index == parts.Length)
+            string name = parts[index];
+            int wanted = -1;
+            int hash = name.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int k))
             {
-                if (t.gameObject.activeInHierarchy)
-                {
-                    return t.gameObject;
-                }
-                if (anyMatch == null)
-                {
-                    anyMatch = t.gameObject;
-                }
-                return null;
+                name = name.Substring(0, hash);
+                wanted = k;
             }
-            foreach (Transform child in t.standInChildren.ToArray())
+            int seen = 0;
+            foreach (Transform t in candidates)
             {
-                if (child.standInGameObject.standInPlaceholder || child.name != parts[index])
+                if (t.standInGameObject.standInPlaceholder || t.name != name || (wanted >= 0 && seen++ != wanted))
                 {
                     continue;
                 }
-                GameObject found = FindBelow(child, parts, index + 1, ref anyMatch);
+                if (index + 1 == parts.Length)
+                {
+                    if (t.gameObject.activeInHierarchy)
+                    {
+                        return t.gameObject;
+                    }
+                    anyMatch = anyMatch ?? t.gameObject;
+                    continue;
+                }
+                GameObject found = FindAmong(new List<Transform>(t.standInChildren), parts, index + 1, ref anyMatch);
                 if (found != null)
                 {
                     return found;
@@ -289,10 +289,14 @@ namespace UnityEngine.StandIn
             return sb.ToString();
         }
 
-        private static void ShowObject(GameObject go, int depth, StringBuilder sb)
+        private static void ShowObject(GameObject go, int depth, StringBuilder sb, int sameNameIndex = -1)
         {
             sb.Append(' ', depth * 2);
             sb.Append(go.name);
+            if (sameNameIndex >= 0)
+            {
+                sb.Append('#').Append(sameNameIndex);
+            }
             foreach (Component c in go.standInComponents.ToArray())
             {
                 if (c.standInDestroyed)
@@ -318,12 +322,15 @@ namespace UnityEngine.StandIn
                 }
             }
             sb.AppendLine();
-            foreach (Transform child in go.transform.standInChildren.ToArray())
+            List<Transform> children = go.transform.standInChildren.FindAll(t => !t.standInGameObject.standInPlaceholder);
+            for (int i = 0; i < children.Count; i++)
             {
-                GameObject c = child.standInGameObject;
-                if (!c.standInPlaceholder && c.activeInHierarchy)
+                GameObject c = children[i].standInGameObject;
+                if (c.activeInHierarchy)
                 {
-                    ShowObject(c, depth + 1, sb);
+                    bool shared = children.Exists(t => t != children[i] && t.name == c.name);
+                    int index = children.FindAll(t => t.name == c.name).IndexOf(children[i]);
+                    ShowObject(c, depth + 1, sb, shared ? index : -1);
                 }
             }
         }

@@ -20,11 +20,14 @@
 //           { "time": 1.0, "function": "SetAlpha", "float": 0.5 },      calls SetAlpha(0.5f)
 //           { "time": 1.0, "function": "Say", "string": "x" },          calls Say("x")
 //           { "time": 1.0, "set": "battleOverAnimEnd", "value": true }  sets a bool/int/float/string field
+//           { "time": 1.0, "activate": "Child/Path", "value": false }  SetActive(false) on that child object
 //         ] } } }
 //
 // A "function" event calls the method of that name (any access level) on every MonoBehaviour of the
 // Animator's GameObject, with the event's argument when the method takes one parameter. A "set" event
-// sets the field of that name on the first MonoBehaviour of the GameObject that has it.
+// sets the field of that name on the first MonoBehaviour of the GameObject that has it. An "activate" event
+// switches a child object (a path under the Animator's object) on or off, as a clip's m_IsActive curve does
+// (for example a hit box that exists only for part of an attack).
 // Play(state) starts the clip named state; SetTrigger(name) starts the clip named name and consumes the
 // trigger (a trigger with no clip of its name stays set until ResetTrigger). Clips advance by
 // Time.deltaTime * speed each frame while the Animator is enabled on an active object.
@@ -359,6 +362,17 @@ namespace UnityEngine
 
         private void Fire(AnimatorClipEvent clipEvent)
         {
+            if (!string.IsNullOrEmpty(clipEvent.activate))
+            {
+                Transform child = transform.Find(clipEvent.activate);
+                if (child == null)
+                {
+                    Debug.LogWarning("Animator: " + gameObject.name + " has no child " + clipEvent.activate);
+                    return;
+                }
+                child.gameObject.SetActive(clipEvent.argValue == "true");
+                return;
+            }
             MonoBehaviour[] behaviours = gameObject.GetComponents<MonoBehaviour>();
             if (!string.IsNullOrEmpty(clipEvent.set))
             {
@@ -615,6 +629,7 @@ namespace UnityEngine
         public float time;
         public string function;
         public string set;
+        public string activate;
         public string argKind;
         public string argValue;
 
@@ -633,6 +648,10 @@ namespace UnityEngine
             if (element.TryGetProperty("set", out value) && value.ValueKind == JsonValueKind.String)
             {
                 clipEvent.set = value.GetString();
+            }
+            if (element.TryGetProperty("activate", out value) && value.ValueKind == JsonValueKind.String)
+            {
+                clipEvent.activate = value.GetString();
             }
             foreach (string kind in new[] { "int", "float", "string", "value" })
             {
