@@ -132,6 +132,7 @@ public class MatchmakingManager : PunBehaviour, IChatClientListener
         if (string.Equals(_scene.name, "01_MainMenuScene"))
         {
             inMatch = false;
+            selfDisconnected = otherDisconnected = false;
             StartCoroutine(IEnWaitAndLoadFriendList(false));
             if (PhotonNetwork.connectionState == ConnectionState.Disconnected)
             {
