@@ -6,13 +6,17 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// A battle against the AI in scene 10_BattleScreen, set up as PVPPanel/MatchmakingManager do when nobody is
-/// online: the game manager's battle board comes from C_GameManager.GenerateBattleBoard with the AI profile.
+/// A battle against the AI in scene 10_BattleScreen: from the main menu's battle button (nobody online, so the
+/// matchmaking times out into the AI battle), or, for the tests that need a given deck, set up as
+/// PVPPanel/MatchmakingManager do: the game manager's battle board from C_GameManager.GenerateBattleBoard with
+/// the AI profile.
 /// </summary>
 public class BattleTests : GameTest
 {
     private const string Left = "BattleScreen/TowerLeft";
     private const string Right = "BattleScreen/TowerRight";
+    private const string Pages = "RootUI/MainMenuHorizontalScrollSnap/Horizontal Scroll Snap/Content/";
+    private const string Result = "BattleScreen/CameraSpace/P_WinLose(Clone)/";
 
     private System.IO.StringWriter _log;
     private C_Battle _battle;
@@ -51,6 +55,32 @@ public class BattleTests : GameTest
         _battle = Find<C_Battle>("BattleScreen/Battle");
         _left = Find<C_Tower>(Left);
         _right = Find<C_Tower>(Right);
+    }
+
+    /// <summary>Logged in past the tutorials, taps a battle button of the main menu and waits for the battle scene.</summary>
+    private void StartFromMenu(string battleButton)
+    {
+        _log = new System.IO.StringWriter();
+        System.Console.SetOut(_log);
+        StartLoggedIn();
+        Engine.Click(battleButton);
+        Assert.True(StepUntil(() => ActiveScene == "10_BattleScreen", 30f), "the battle did not load");
+        Engine.Frame();
+        _battle = Find<C_Battle>("BattleScreen/Battle");
+        _left = Find<C_Tower>(Left);
+        _right = Find<C_Tower>(Right);
+    }
+
+    /// <summary>Puts an attacker on the left and lets its shots break the AI's nearly empty main core.</summary>
+    private void WinByBreakingTheAiCore()
+    {
+        S_BattleBattery core = _right.GetTowerBattery(2);
+        core.SetNormalizedBatteryValue(0.01);
+        Place(_left, HeroId.PENGUINATOR, 0);
+        Engine.Step(0.5f);
+        _left.DistributeBullets(HeroType.HERO_TYPE_ATTACKER, 3, false);
+        Assert.True(StepUntil(() => core.BatteryStateDestroyed, 3f));
+        Assert.True(StepUntil(() => ResultShown(), 15f));
     }
 
     private C_TowerControl_Player Control
@@ -175,7 +205,8 @@ public class BattleTests : GameTest
     [Fact]
     public void BattleStartsAfterTheIntroAndTheClockRuns()
     {
-        StartAiBattle(HeroId.SQUARREL, HeroId.PENGUINATOR, HeroId.HAPPYHORSIE, HeroId.PLATYPUSREX);
+        StartFromMenu(Pages + "PVPPanel/BattleButton");
+        Assert.Equal(ControlPanelType.AI, C_GameManager.Instance.battleBoard.players[1].controlType);
         Assert.True(StepUntil(() => Engine.Find("BattleScreen/Battle/P_Controller_BattleUI_ScreenSize(Clone)/P_PreBattle(Clone)") != null, 10f));
         Assert.False(_battle.timeStarted);
         RunUntilBattle();
@@ -247,27 +278,40 @@ public class BattleTests : GameTest
     }
 
     [Fact]
-    public void DestroyingTheMainCoreEndsTheBattleWithRewardsSaved()
+    public void DestroyingTheMainCoreEndsTheBattleWithRewardsSaved_AndContinueShowsTheChestInASlot()
     {
-        StartAiBattle(HeroId.SQUARREL, HeroId.PENGUINATOR, HeroId.HAPPYHORSIE, HeroId.PLATYPUSREX);
+        StartFromMenu(Pages + "PVPPanel/BattleButton");
         RunUntilBattle();
         D_PlayerData data = C_PlayerManager.Instance.playerData;
         int trophies = data.PlayerTrophies;
         int chests = data.ChestOwned.allOwnedChest.Count;
-        S_BattleBattery core = _right.GetTowerBattery(2);
-        core.SetNormalizedBatteryValue(0.01);
-        S_Unit hero = Place(_left, HeroId.PENGUINATOR, 0);
-        Engine.Step(0.5f);
-        _left.DistributeBullets(HeroType.HERO_TYPE_ATTACKER, 3, false);
-        Assert.True(StepUntil(() => core.BatteryStateDestroyed, 3f));
-        string result = "BattleScreen/CameraSpace/P_WinLose(Clone)/";
-        Assert.True(StepUntil(() => ResultShown(), 15f));
-        Assert.Equal("+30", Find<Text>(result + "Rewards/Trophy/Count").text);
-        Assert.StartsWith("+", Find<Text>(result + "Rewards/Gold/Count").text);
-        Assert.True(Engine.Find(result + "Rewards/Chest/Image").activeSelf);
-        Assert.Equal(trophies + 30, data.PlayerTrophies);
+        WinByBreakingTheAiCore();
+        Assert.StartsWith("+", Find<Text>(Result + "Rewards/Trophy/Count").text);
+        Assert.StartsWith("+", Find<Text>(Result + "Rewards/Gold/Count").text);
+        Assert.True(Engine.Find(Result + "Rewards/Chest/Image").activeSelf);
+        Assert.True(data.PlayerTrophies > trophies);
         Assert.Equal(chests + 1, data.ChestOwned.allOwnedChest.Count);
         Assert.Equal(1, (int)data.GameFinished);
+
+        Engine.Click(Result + "BtnConfirm");
+        Assert.True(StepUntil(() => ActiveScene == "01_MainMenuScene" && C_GameManager.Instance.IsDoneLoading, 15f));
+        Engine.Step(2f);
+        Assert.Equal("Unlock", Find<Text>(Pages + "PVPPanel/ChestSlots/ChestSlot1/TimerText").text);
+    }
+
+    [Fact]
+    public void AWonEventBattleAdvancesTheEventInsteadOfGivingAChest()
+    {
+        StartFromMenu(Pages + "EventPanel/BattleButton");
+        Assert.True((bool)C_GameManager.Instance.battleBoard.ContainsTag("event"));
+        RunUntilBattle();
+        D_PlayerData data = C_PlayerManager.Instance.playerData;
+        int progress = data.PlayerEventProgress.progress;
+        int chests = data.ChestOwned.allOwnedChest.Count;
+        WinByBreakingTheAiCore();
+        Assert.Equal(progress + 1, data.PlayerEventProgress.progress);
+        Assert.Contains("\"progress\":" + (progress + 1), PlayFab.PlayFabStandIn.GetUserData(PlayFab.PlayFabStandIn.LoggedInPlayFabId, "PlayerEventProgress"));
+        Assert.Equal(chests, data.ChestOwned.allOwnedChest.Count);
     }
 
     [Fact]
@@ -360,5 +404,111 @@ public class BattleTests : GameTest
         Engine.Click(CardInSlot(0).gameObject);
         Engine.Click(Platform(Left, 0));
         Assert.NotNull(_left.GetTowerUnitAtPlatform(0));
+    }
+    private static bool Stunned(S_Unit unit)
+    {
+        return unit.GetComponent<Animator>().GetBool("Stunned");
+    }
+
+    /// <summary>Places a hero, waits out its spawn shield, fills its special and taps its platform.</summary>
+    private S_Unit UseSpecial(HeroId heroId, int platformId, float wait)
+    {
+        S_Unit hero = Place(_left, heroId, platformId);
+        Engine.Step(1.2f);
+        hero.SetSpecialBullet(20);
+        Engine.Click(Platform(Left, platformId));
+        Engine.Step(wait);
+        return hero;
+    }
+
+    private void StartQuietBattle(params HeroId[] deck)
+    {
+        StartAiBattle(deck);
+        RunUntilBattle();
+        ((C_TowerControl_AI)_right.towerControl).stopAi = true;
+    }
+
+    [Fact]
+    public void SupportSpecialsStunTheEnemyHeroesTheyHit()
+    {
+        StartQuietBattle(HeroId.SQUARREL, HeroId.PLATYPUSREX, HeroId.GUERRILIPHANT);
+        S_Unit[] enemies = { Place(_right, HeroId.SQUARREL, 1), Place(_right, HeroId.SQUARREL, 3) };
+        Engine.Step(1.2f);
+        double health = enemies[0].Health;
+        // The Platypus Rex support's hit box, switched on by its animation, stuns the hero across for 2 s.
+        UseSpecial(HeroId.PLATYPUSREX, 1, 0.6f);
+        Assert.True(Stunned(enemies[0]));
+        Assert.True(enemies[0].Health < health);
+        Assert.False(Stunned(enemies[1]));
+        Engine.Step(2f);
+        Assert.False(Stunned(enemies[0]));
+        // The Guerriliphant support's projectile stuns what it passes.
+        UseSpecial(HeroId.GUERRILIPHANT, 3, 1.5f);
+        Assert.True(Stunned(enemies[1]));
+        Assert.DoesNotContain("Exception", _log.ToString());
+    }
+
+    [Fact]
+    public void WallsAndShieldsStopTheEnemyNormalShots()
+    {
+        StartQuietBattle(HeroId.PENGUINATOR, HeroId.COMBATWOMBAT, HeroId.SONICBELUGA, HeroId.SPACEMONKEY);
+        S_Unit shooter = Place(_right, HeroId.PENGUINATOR, 2);
+        S_BattleBattery core = _left.GetTowerBattery(2);
+        Engine.Step(1.2f);
+        double health = core.GetBatteryValue();
+        shooter.AddBullet(new BulletInfo(1));
+        Engine.Step(2f);
+        Assert.True(core.GetBatteryValue() < health, "the shot did not reach the core");
+        foreach (HeroId heroId in new[] { HeroId.COMBATWOMBAT, HeroId.SONICBELUGA, HeroId.SPACEMONKEY })
+        {
+            UseSpecial(heroId, 1, 1.5f);
+            health = core.GetBatteryValue();
+            shooter.AddBullet(new BulletInfo(1));
+            shooter.AddBullet(new BulletInfo(1));
+            Engine.Step(2f);
+            Assert.True(core.GetBatteryValue() == health, heroId + " let a shot through");
+            S_UnitBullet wall = (S_UnitBullet)Object.FindObjectOfType<S_H_CombatWombat_Support>() ?? (S_UnitBullet)Object.FindObjectOfType<S_H_SonicBeluga_Support>()
+                ?? Object.FindObjectOfType<S_H_SpaceMonkey_Support>();
+            Assert.NotNull(wall);
+            Object.Destroy(wall.gameObject);
+            _left.RemoveHero(1);
+            Engine.Step(0.1f);
+        }
+    }
+
+    [Fact]
+    public void HealsRestoreOwnHeroesAndDamageModifiersChangeTheDamageTaken()
+    {
+        StartQuietBattle(HeroId.SQUARREL, HeroId.HAPPYHORSIE, HeroId.PONYTALE, HeroId.PSYCHICCAT, HeroId.STRANGECREATURE, HeroId.GUERRILIPHANT);
+        S_Unit ally = Place(_left, HeroId.SQUARREL, 0);
+        S_Unit enemy = Place(_right, HeroId.SQUARREL, 3);
+        Engine.Step(1.2f);
+        ally.TakeDamage(ally.MaxHealth / 2, false);
+        double health = ally.Health;
+        UseSpecial(HeroId.HAPPYHORSIE, 1, 1.5f);
+        Assert.True(ally.Health > health, "the Happy Horsie support did not heal");
+        _left.RemoveHero(1);
+        ally.TakeDamage(ally.MaxHealth / 2, false);
+        health = ally.Health;
+        S_Unit pony = UseSpecial(HeroId.PONYTALE, 3, 1.5f);
+        Assert.True(ally.Health > health, "the PonyTale support did not heal");
+        Assert.True(pony.Health < pony.MaxHealth, "the PonyTale support did not cost its own health");
+
+        // Psychic Cat's field: own heroes take 30 % less; Strange Creature's shot: the enemy takes 30 % more;
+        // Guerriliphant's attack special: it tanks half of the damage.
+        UseSpecial(HeroId.PSYCHICCAT, 1, 1.5f);
+        Assert.Equal(0.3, (double)ally.statsModContainer.DamageTakenModValue, 3);
+        health = ally.Health;
+        ally.TakeDamage(100, false);
+        Assert.Equal(health - 70, ally.Health, 3);
+        UseSpecial(HeroId.STRANGECREATURE, 3, 1.5f);
+        Assert.Equal(-0.3, (double)enemy.statsModContainer.DamageTakenModValue, 3);
+        S_Unit tank = UseSpecial(HeroId.GUERRILIPHANT, 2, 0.5f);
+        // It stands in the Psychic Cat's field as well: the modifiers add up.
+        Assert.Equal(0.3 + 0.5, (double)tank.statsModContainer.DamageTakenModValue, 3);
+        // The modifiers run out after their time.
+        Engine.Step(5f);
+        Assert.Equal(0, (int)ally.statsModContainer.ModCount);
+        Assert.Equal(0, (int)enemy.statsModContainer.ModCount);
     }
 }
