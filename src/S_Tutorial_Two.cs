@@ -333,9 +333,9 @@ public class S_Tutorial_Two : S_Tutorial {
         SetAnimIdle();
 
         canceller.onClick.RemoveListener(PhaseSixCancel);
-        // Marks the battle as started, then starts the clock and sets it running.
+        // Marks the battle as started and sets the clock running; OnSecondTileSwiped already
+        // started it.
         controllerBattle.OnBattleStarted();
-        controllerBattle.StartGameTime();
         controllerBattle.SetGameTimeState(true);
     }
     /// <summary>

@@ -431,7 +431,7 @@ public class BattleTests : GameTest
     [Fact]
     public void SupportSpecialsStunTheEnemyHeroesTheyHit()
     {
-        StartQuietBattle(HeroId.SQUARREL, HeroId.PLATYPUSREX, HeroId.GUERRILIPHANT);
+        StartQuietBattle(HeroId.SQUARREL, HeroId.PLATYPUSREX, HeroId.GUERRILIPHANT, HeroId.SONICBELUGA);
         S_Unit[] enemies = { Place(_right, HeroId.SQUARREL, 1), Place(_right, HeroId.SQUARREL, 3) };
         Engine.Step(1.2f);
         double health = enemies[0].Health;
@@ -445,6 +445,10 @@ public class BattleTests : GameTest
         // The Guerriliphant support's projectile stuns what it passes.
         UseSpecial(HeroId.GUERRILIPHANT, 3, 1.5f);
         Assert.True(Stunned(enemies[1]));
+        // The Sonic Beluga attack special's blast sweeps the lane and stuns every enemy hero.
+        Assert.True(StepUntil(() => !Stunned(enemies[0]) && !Stunned(enemies[1]), 5f));
+        UseSpecial(HeroId.SONICBELUGA, 0, 1.5f);
+        Assert.True(Stunned(enemies[0]) && Stunned(enemies[1]));
         Assert.DoesNotContain("Exception", _log.ToString());
     }
 

@@ -98,6 +98,7 @@ public class MainMenuTests : GameTest
         Assert.Equal(G_FormulaOne.GetMaxEnergy(1).ToString(), TextAt(p + "MaxEnergy"));
         Assert.EndsWith("/" + D_AllStaticDatas.AllStaticHeroCount(), TextAt(p + "CardsFound"));
         Assert.Equal("Dimension/DIMENSION_1/TrueName", Find<I2.Loc.Localize>(p + "LeftPanel/DimensionName").Term);
+        Assert.Equal("Dimension 1", TextAt(p + "LeftPanel/DimensionNumber"));
 
         Engine.Click("RootUI/ProfilePanel/Panel/XButton");
         Assert.False(Shown("RootUI/ProfilePanel"));

@@ -112,26 +112,42 @@ public class TutorialTests : GameTest
         return button != null && button.activeInHierarchy;
     }
 
-    /// <summary>Plays on (matches) until the battle ends, confirms the result and goes back to the menu.</summary>
+    /// <summary>Presses the first card in hand and taps the first free platform, as a player would.</summary>
+    private static void PlayACard()
+    {
+        C_Tower tower = Engine.Find(Left).GetComponent<C_Tower>();
+        for (int slot = 0; slot < 4; slot++)
+        {
+            GameObject card = Engine.Find(Hand + "Slot_" + slot + "/P_Card(Clone)");
+            if (card == null || !card.activeInHierarchy) continue;
+            for (int platform = 0; platform < 5; platform++)
+            {
+                if (tower.CheckPlatformAvailable(platform))
+                {
+                    Engine.Click(card);
+                    Engine.Click(Platform(Left, platform));
+                    return;
+                }
+            }
+        }
+    }
+
+    /// <summary>Plays on (cards and matches) until the battle ends, which the player wins, then confirms and goes back to the menu.</summary>
     private void PlayToTheEndAndReturnToMenu()
     {
         for (int i = 0; i < 200 && !ResultShown(); i++)
         {
             if (Engine.Find(Hand) != null)
             {
+                PlayACard();
                 MakeAMatch();
             }
             StepUntil(ResultShown, 1.5f);
         }
         Assert.True(ResultShown(), "the battle did not end");
-        Assert.True(StepUntil(() =>
-        {
-            if (ResultShown())
-            {
-                Engine.Click("BattleScreen/CameraSpace/P_WinLose(Clone)/BtnConfirm");
-            }
-            return ActiveScene == "01_MainMenuScene" && C_GameManager.Instance.IsDoneLoading;
-        }, 30f), "the main menu did not follow");
+        Engine.Click("BattleScreen/CameraSpace/P_WinLose(Clone)/BtnConfirm");
+        Assert.True(StepUntil(() => ActiveScene == "01_MainMenuScene" && C_GameManager.Instance.IsDoneLoading, 30f), "the main menu did not follow");
+        Assert.True(C_GameManager.Instance.prevBattleRecord.ContainsTag("tutorialEnd"), "the player did not win");
         Engine.Step(1f);
     }
 
@@ -180,7 +196,33 @@ public class TutorialTests : GameTest
         Assert.Equal(2, C_PlayerManager.Instance.playerData.TutorialProgress);
         Assert.Equal("2", PlayFab.PlayFabStandIn.GetUserData(id, "PlayerTutorialProgress"));
 
+        // Back on the menu, the first guide runs step by step with the tabs now open: unlock the chest won, look at
+        // the deck, go back to the arena and tap Battle, which shows the last step (the gems) and ends the guide.
+        TutorialUIManager guide = Framework.Base.Managers.Locator.TutorialUIManager;
+        Assert.True(StepUntil(() => guide.IsTutorialRunning, 5f), "the menu guide did not start");
+        Assert.True(Find<Toggle>(Tabs + "DeckButton").interactable);
+        Assert.Equal("You won a chest! Tap it and unlock it.", GuideText);
+        Engine.Click(Pvp + "ChestSlots/ChestSlot1");
+        Engine.Click("RootUI/ChestPanel/Panel/UnlockButton");
+        Assert.Equal("Your heroes are in your deck.", GuideText);
+        Engine.Click(Tabs + "DeckButton");
+        Assert.Equal("Back to the arena.", GuideText);
+        Engine.Click(Tabs + "PVPButton");
+        Assert.Equal("Tap Battle for your next lesson!", GuideText);
+        int gems = C_PlayerManager.Instance.playerData.PlayerGems;
+        Engine.Click(Pvp + "BattleButton");
+        Assert.False(guide.IsTutorialRunning);
+        Assert.Equal(gems + 18, (int)C_PlayerManager.Instance.playerData.PlayerGems);
+        Assert.Null(Engine.Find("RootUI/GreyPanel"));
     }
+
+    private const string Tabs = "RootUI/BottomMainMenuPanel/ToggleGroup/";
+
+    private static string GuideText
+    {
+        get { return Engine.Find("RootUI/TutorialPanel/DescriptionBox/Text").GetComponent<Text>().text; }
+    }
+
     private const string Pvp = "RootUI/MainMenuHorizontalScrollSnap/Horizontal Scroll Snap/Content/PVPPanel/";
 
     /// <summary>
@@ -222,6 +264,29 @@ public class TutorialTests : GameTest
         Assert.False(Engine.Find(Left + "/Platforms/Platform_0/Lock").activeSelf);
         PlayToTheEndAndReturnToMenu();
         Assert.Equal(progressAfter, C_PlayerManager.Instance.playerData.TutorialProgress);
+    }
+
+    [Fact]
+    public void LessonTwoTeachesTheJollyBombOnTheAiHero()
+    {
+        StartLesson(2, "P_Tutorial_6");
+        const string Lesson = "BattleScreen/P_Controller_Tutorial(Clone)/P_Tutorial_6(Clone)";
+        const string Selection = Left + "/P_TowerController_Player(Clone)/P_ConsumableSelection(Clone)";
+        Assert.True(StepUntil(() => !Find<Animator>(Lesson).enabled, 10f), "the cutscene did not stop for a tap");
+        Engine.Click(Lesson + "/Canceller");
+        Assert.True(StepUntil(() => Engine.Find(Selection) != null && Engine.Find(Selection).activeInHierarchy, 10f), "no selection");
+        Engine.Click(Lesson + "/ConsSelection");
+        Engine.Step(1f);
+        Engine.Click(Selection + "/Btn_Ready");
+
+        // The bomb lands in the slot and the AI's one-health horsie waits on platform 2 for it.
+        Transform slot = Engine.Find(Left + "/P_TowerController_Player(Clone)/Consumable/Card").transform;
+        Assert.True(StepUntil(() => slot.childCount > 0 && Find<C_Tower>(Right).GetTowerUnitAtPlatform(2) != null, 10f), "no bomb or no target");
+        S_ConsumableCard bomb = slot.GetChild(0).GetComponent<S_ConsumableCard>();
+        Assert.IsType<S_ConCard_JollyBomb>(bomb);
+        Engine.Step(1f);
+        Engine.Drag(bomb.gameObject, Platform(Right, 2));
+        AssertBattleStartsAndIsPlayedOut(3);
     }
 
     [Fact]

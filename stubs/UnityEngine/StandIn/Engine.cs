@@ -55,7 +55,8 @@ namespace UnityEngine.StandIn
         }
 
         // One frame: time -> scene load -> Posted -> Start -> FixedUpdate -> BeforeUpdate -> Start -> Update ->
-        // coroutines/Invoke -> AfterUpdate -> LateUpdate -> WaitForEndOfFrame -> end-of-frame destroys.
+        // coroutines/Invoke -> AfterUpdate -> LateUpdate -> destroys (Unity's "after Update, before rendering", so a
+        // coroutine of an object destroyed this frame never resumes at WaitForEndOfFrame) -> WaitForEndOfFrame -> destroys.
         public static void Frame()
         {
             if (inFrame)
@@ -81,6 +82,7 @@ namespace UnityEngine.StandIn
                 Scheduler.RunFrame();
                 RunHook(AfterUpdate);
                 Lifecycle.Broadcast("LateUpdate");
+                Lifecycle.ProcessDestroys();
                 Scheduler.RunEndOfFrame();
                 Lifecycle.ProcessDestroys();
             }
