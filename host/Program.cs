@@ -1,4 +1,4 @@
-// The start: loads the first scene, then runs the commands read from standard input (see DESIGN.md section 4).
+// The start: loads the first scene, then runs the commands read from standard input (listed in README.md).
 using System;
 using System.Globalization;
 using UnityEngine.StandIn;

@@ -213,7 +213,7 @@ public class S_Tutorial_Three : S_Tutorial {
         controllerGrid.SetTileActive(6, 5, true, true);
         controllerGrid.SetTileActive(8, 5, false, true);
         
-        controllerGrid.SetTileOnClearCallback(6, 5, OnSecondTileSwiped);
+        controllerGrid.SetTileOnClearCallback(6, 4, OnSecondTileSwiped);
     }
 
     public void GridGuide2() {

@@ -229,9 +229,11 @@ public class TutorialTests : GameTest
     /// Logs in at this TutorialProgress and taps the arena-0 battle button; a lesson the progress never reaches is run
     /// by giving the board that the button loads that lesson's tutorial id.
     /// </summary>
-    private string StartLesson(int progress, string prefab, string tutorialId = null)
+    private string StartLesson(int progress, string prefab, string tutorialId = null, Dictionary<string, string> userData = null)
     {
-        string id = StartLoggedIn(0, new Dictionary<string, string> { { "PlayerTutorialProgress", progress.ToString() } });
+        userData = userData ?? new Dictionary<string, string>();
+        userData["PlayerTutorialProgress"] = progress.ToString();
+        string id = StartLoggedIn(0, userData);
         Engine.Click(Pvp + "BattleButton");
         if (tutorialId != null)
         {
@@ -292,13 +294,37 @@ public class TutorialTests : GameTest
     [Fact]
     public void LessonFourGuidesAMatchThenTheLightningCrystal()
     {
-        StartLesson(4, "P_Tutorial_4");
+        // The player has the cards to upgrade a hero, as from the chests of the lessons before.
+        PD_AllHeroCollections heroes = new PD_AllHeroCollections();
+        heroes.allHeroCollections.Add(new PD_HeroData(HeroId.SQUARREL, 1, 5));
+        StartLesson(4, "P_Tutorial_4", null, new Dictionary<string, string> { { "PlayerAllHeroCards", JsonUtility.ToJson(heroes) } });
         GuidedMatch(5, 2, 6, 2);
         Assert.True(StepUntil(() => Swipeable(6, 3) && !Swipeable(5, 2), 10f), "the crystal was not offered");
         Assert.Equal(GenericTileType.LIGHTNING_CRYSTAL, TileAt(Grid, 6, 3).Type);
         Swipe(6, 3, 6, 4);
         AssertBattleStartsAndIsPlayedOut(5);
+
+        // The win brings the second menu guide: open the deck, upgrade a hero, close it, go back to the arena.
+        TutorialUIManager guide = Framework.Base.Managers.Locator.TutorialUIManager;
+        Assert.True(StepUntil(() => guide.IsTutorialRunning, 5f), "the second menu guide did not start");
+        Assert.True(Find<Toggle>(Tabs + "ShopButton").interactable);
+        Assert.Equal("New arenas are open! First, make your heroes stronger.", GuideText);
+        Engine.Click(Tabs + "DeckButton");
+        Assert.Equal("Tap a hero and upgrade it.", GuideText);
+        GameObject card = Engine.Find(Deck + "CurrentDeck/Content").transform.GetChild(2).gameObject;
+        Engine.Click(card);
+        Engine.Click(card.transform.Find("InfoButton").gameObject);
+        Engine.Step(0.5f);
+        Engine.Click("RootUI/HeroDetailPanel/Panel/UpgradeButton");
+        Assert.Equal("Well done! Close the hero card.", GuideText);
+        Engine.Click("RootUI/HeroDetailPanel/Panel/XButton");
+        Assert.Equal("Back to the arena.", GuideText);
+        Engine.Click(Tabs + "PVPButton");
+        Assert.False(guide.IsTutorialRunning);
+        Assert.Null(Engine.Find("RootUI/GreyPanel"));
     }
+
+    private const string Deck = "RootUI/MainMenuHorizontalScrollSnap/Horizontal Scroll Snap/Content/DeckPanel/";
 
     [Fact]
     public void LessonThreeShowsTheCutsceneThenTwoGuidedMatches()
@@ -321,5 +347,14 @@ public class TutorialTests : GameTest
         Engine.Step(0.5f);
         GuidedMatch(5, 3, 5, 4);
         AssertBattleStartsAndIsPlayedOut(7);
+    }
+
+    [Fact]
+    public void LessonFiveIsFinishedByItsTwoGuidedMatches()
+    {
+        StartLesson(4, "P_Tutorial_3", "5");
+        GuidedMatch(5, 2, 6, 2);
+        GuidedMatch(6, 4, 6, 5);
+        AssertBattleStartsAndIsPlayedOut(6);
     }
 }
