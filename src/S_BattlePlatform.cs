@@ -59,8 +59,7 @@ public class S_BattlePlatform : MonoBehaviour
     }
 
     /// <summary>
-    /// Subscribes to the unit's special-ammo event, so each unit placed here adds one handler; the
-    /// handler is never removed in the code shown.
+    /// Subscribes to the unit's special-ammo event; OnUnitLeavePlatform removes the handler again.
     /// </summary>
     public void InitPlatform(S_Unit unit)
     {
@@ -176,6 +175,8 @@ public class S_BattlePlatform : MonoBehaviour
     /// </summary>
     public void OnUnitLeavePlatform()
     {
+        if (_unit != null)
+            _unit.OnUnitGainSpecialAmmo -= OnHeroGainSpecialAmmo;
         _unit = null;
 
         SetPlatformColor(Color.white);

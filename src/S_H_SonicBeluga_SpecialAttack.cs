@@ -11,9 +11,10 @@ public class S_H_SonicBeluga_SpecialAttack : S_UnitBullet {
     public float stunDuration;
 
     /// <summary>
-    /// Records platform and battery ids already struck. Both id kinds share this one set.
+    /// Records platform ids already struck; battery ids are kept apart in damagedBatteryIdList.
     /// </summary>
     HashSet<int> damagedPlatformIdList = new HashSet<int>();
+    HashSet<int> damagedBatteryIdList = new HashSet<int>();
 
     public override void OnTriggerEnter2D(Collider2D other) {
         S_TowerObject hitObj = other.GetComponent<S_TowerObject>();
@@ -50,9 +51,9 @@ public class S_H_SonicBeluga_SpecialAttack : S_UnitBullet {
     /// every contact.
     /// </summary>
     protected override void OnHitBattery(S_BattleBattery battery) {
-        if (!damagedPlatformIdList.Contains(battery.batteryId)) {
+        if (!damagedBatteryIdList.Contains(battery.batteryId)) {
             battery.TakeDamage(shotDamage, isCritical, transform.position.y);
-            damagedPlatformIdList.Add(battery.batteryId);
+            damagedBatteryIdList.Add(battery.batteryId);
         }
         CreateImpact(battery.transform.position);
         if (Locator.AudioManager != null)

@@ -364,6 +364,7 @@ public class BattleTests : GameTest
                 Assert.Equal(0, hero.SpecialCount);
                 Engine.Step(2.5f);
                 _left.RemoveHero(platform);
+                hero.SetSpecialBullet(20); // a shot from the removed hero's animation this frame leaves the platform alone
                 Engine.Step(0.1f);
             }
         }
@@ -432,7 +433,7 @@ public class BattleTests : GameTest
     public void SupportSpecialsStunTheEnemyHeroesTheyHit()
     {
         StartQuietBattle(HeroId.SQUARREL, HeroId.PLATYPUSREX, HeroId.GUERRILIPHANT, HeroId.SONICBELUGA);
-        S_Unit[] enemies = { Place(_right, HeroId.SQUARREL, 1), Place(_right, HeroId.SQUARREL, 3) };
+        S_Unit[] enemies = { Place(_right, HeroId.SQUARREL, 1), Place(_right, HeroId.SQUARREL, 3), Place(_right, HeroId.SQUARREL, 2) };
         Engine.Step(1.2f);
         double health = enemies[0].Health;
         // The Platypus Rex support's hit box, switched on by its animation, stuns the hero across for 2 s.
@@ -447,8 +448,12 @@ public class BattleTests : GameTest
         Assert.True(Stunned(enemies[1]));
         // The Sonic Beluga attack special's blast sweeps the lane and stuns every enemy hero.
         Assert.True(StepUntil(() => !Stunned(enemies[0]) && !Stunned(enemies[1]), 5f));
+        S_BattleBattery core = _right.GetTowerBattery(2);
+        double coreValue = core.GetBatteryValue();
         UseSpecial(HeroId.SONICBELUGA, 0, 1.5f);
         Assert.True(Stunned(enemies[0]) && Stunned(enemies[1]));
+        // Hitting the hero on platform 2 does not spare the main core (battery id 2).
+        Assert.True(core.GetBatteryValue() < coreValue);
         Assert.DoesNotContain("Exception", _log.ToString());
     }
 
