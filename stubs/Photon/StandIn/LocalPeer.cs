@@ -321,53 +321,37 @@ namespace PhotonStandIn
             Player.ID = -1;
         }
 
-        void IPunPeer.PlayerJoined(PhotonPlayer player)
+        // Sends the callback on a later frame, unless the local client has left that room by then.
+        private void BroadcastInThisRoom(string message, object arg)
         {
             Room room = Room;
             PunServer.Post(() =>
             {
                 if (Room == room)
                 {
-                    PunCalls.Broadcast("OnPhotonPlayerConnected", player);
+                    PunCalls.Broadcast(message, arg);
                 }
             });
+        }
+
+        void IPunPeer.PlayerJoined(PhotonPlayer player)
+        {
+            BroadcastInThisRoom("OnPhotonPlayerConnected", player);
         }
 
         void IPunPeer.PlayerLeft(PhotonPlayer player)
         {
-            Room room = Room;
-            PunServer.Post(() =>
-            {
-                if (Room == room)
-                {
-                    PunCalls.Broadcast("OnPhotonPlayerDisconnected", player);
-                }
-            });
+            BroadcastInThisRoom("OnPhotonPlayerDisconnected", player);
         }
 
         void IPunPeer.MasterClientSwitched(PhotonPlayer newMaster)
         {
-            Room room = Room;
-            PunServer.Post(() =>
-            {
-                if (Room == room)
-                {
-                    PunCalls.Broadcast("OnMasterClientSwitched", newMaster);
-                }
-            });
+            BroadcastInThisRoom("OnMasterClientSwitched", newMaster);
         }
 
         void IPunPeer.RoomPropertiesChanged(Hashtable changed)
         {
-            Room room = Room;
-            Hashtable copy = Copy(changed);
-            PunServer.Post(() =>
-            {
-                if (Room == room)
-                {
-                    PunCalls.Broadcast("OnPhotonCustomRoomPropertiesChanged", copy);
-                }
-            });
+            BroadcastInThisRoom("OnPhotonCustomRoomPropertiesChanged", Copy(changed));
         }
 
         void IPunPeer.ReceiveRpc(PhotonPlayer sender, int viewId, string methodName, object[] args)
