@@ -212,6 +212,20 @@ namespace UnityEngine.StandIn
             return go;
         }
 
+        // An entry written as a plain string, or as an object holding that string under the given property.
+        private static string StringOrProperty(JsonElement entry, string property)
+        {
+            if (entry.ValueKind == JsonValueKind.String)
+            {
+                return entry.GetString();
+            }
+            if (entry.ValueKind == JsonValueKind.Object && entry.TryGetProperty(property, out JsonElement value) && value.ValueKind == JsonValueKind.String)
+            {
+                return value.GetString();
+            }
+            return null;
+        }
+
         private static List<KeyValuePair<Type, JsonElement>> ReadComponentTypes(JsonElement node, Context ctx)
         {
             List<KeyValuePair<Type, JsonElement>> list = new List<KeyValuePair<Type, JsonElement>>();
@@ -221,15 +235,7 @@ namespace UnityEngine.StandIn
             }
             foreach (JsonElement entry in comps.EnumerateArray())
             {
-                string typeName = null;
-                if (entry.ValueKind == JsonValueKind.String)
-                {
-                    typeName = entry.GetString();
-                }
-                else if (entry.ValueKind == JsonValueKind.Object && entry.TryGetProperty("type", out JsonElement t) && t.ValueKind == JsonValueKind.String)
-                {
-                    typeName = t.GetString();
-                }
+                string typeName = StringOrProperty(entry, "type");
                 Type type = TypeResolver.Find(typeName, typeof(Component));
                 if (type == null)
                 {
@@ -255,15 +261,7 @@ namespace UnityEngine.StandIn
             }
             foreach (JsonElement child in children.EnumerateArray())
             {
-                string prefabPath = null;
-                if (child.ValueKind == JsonValueKind.String)
-                {
-                    prefabPath = child.GetString();
-                }
-                else if (child.ValueKind == JsonValueKind.Object && child.TryGetProperty("prefab", out JsonElement p) && p.ValueKind == JsonValueKind.String)
-                {
-                    prefabPath = p.GetString();
-                }
+                string prefabPath = StringOrProperty(child, "prefab");
                 if (prefabPath != null)
                 {
                     GameObject prefab = Resources.LoadPrefab(prefabPath.TrimStart('@'));
@@ -332,15 +330,7 @@ namespace UnityEngine.StandIn
             }
             foreach (JsonElement entry in comps.EnumerateArray())
             {
-                string typeName = null;
-                if (entry.ValueKind == JsonValueKind.String)
-                {
-                    typeName = entry.GetString();
-                }
-                else if (entry.ValueKind == JsonValueKind.Object && entry.TryGetProperty("type", out JsonElement t) && t.ValueKind == JsonValueKind.String)
-                {
-                    typeName = t.GetString();
-                }
+                string typeName = StringOrProperty(entry, "type");
                 Type type = TypeResolver.Find(typeName, typeof(Component));
                 if (type != null)
                 {
