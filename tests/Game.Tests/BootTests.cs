@@ -1,3 +1,4 @@
+using System.IO;
 using CodeStage.AntiCheat.ObscuredTypes;
 using PlayFab;
 using UnityEngine;
@@ -114,6 +115,30 @@ public class BootTests : GameTest
         Assert.True(StepUntil(() => ActiveScene == "LoginScreen", 7f));
         Assert.Single(Object.FindObjectsOfType<C_PlayFabManager>());
         Assert.Single(Object.FindObjectsOfType<C_GameServicesManager>());
+    }
+
+    [Fact]
+    public void UnreadableServerStoreFailsTheSessionLoginUntilTheFileIsRestored()
+    {
+        string playFabId = SignUpAsGuest("Tester");
+        string store = Path.Combine(DataDir, "PlayFabStandIn.json");
+        string saved = File.ReadAllText(store);
+        File.WriteAllText(store, "{ not json");
+
+        Restart("00_Launcher");
+        Assert.True(StepUntil(() => Engine.Find(Popup).activeSelf, 7f));
+        Assert.Equal("Login failed. Please try again.", Find<Text>(Popup + "/Content").text);
+        GameObject launcher = Engine.Find("LauncherScreen");
+        Engine.Click(Popup + "/OkButton");
+        Assert.True(StepUntil(() => launcher == null, 1f));
+        Assert.Equal("00_Launcher", ActiveScene);
+        Assert.True(StepUntil(() => Engine.Find(Popup).activeSelf, 7f));
+
+        File.WriteAllText(store, saved);
+        Engine.Click(Popup + "/OkButton");
+        Assert.True(StepUntil(() => ActiveScene == "01_MainMenuScene", 10f));
+        Assert.Equal(playFabId, PlayFabStandIn.LoggedInPlayFabId);
+        Assert.Equal("Tester", (string)C_PlayerManager.Instance.playerData.PlayerName);
     }
 
     [Theory]

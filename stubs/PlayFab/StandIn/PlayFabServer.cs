@@ -85,7 +85,15 @@ namespace PlayFab.StandIn
             state = null;
             if (File.Exists(file))
             {
-                state = JsonSerializer.Deserialize<ServerState>(File.ReadAllText(file), FileOptions);
+                try
+                {
+                    state = JsonSerializer.Deserialize<ServerState>(File.ReadAllText(file), FileOptions);
+                }
+                catch (Exception failure) when (failure is JsonException || failure is IOException || failure is UnauthorizedAccessException)
+                {
+                    // A server that cannot read its store answers the call with an error; the next call reads the file again.
+                    throw new ServerError(PlayFabErrorCode.ConnectionError, "Cannot read " + file + ": " + failure.Message);
+                }
             }
             if (state == null)
             {
