@@ -88,9 +88,10 @@ namespace I2.Loc
                 return false;
             }
             string language = CurrentLanguage;
+            // A missing translation falls back to the first language, as I2's "Fallback" setting does.
             return terms.TryGetValue(term, out Dictionary<string, string> byLanguage)
-                && byLanguage.TryGetValue(language, out translation)
-                && !string.IsNullOrEmpty(translation);
+                && ((byLanguage.TryGetValue(language, out translation) && !string.IsNullOrEmpty(translation))
+                    || (byLanguage.TryGetValue(languages[0], out translation) && !string.IsNullOrEmpty(translation)));
         }
 
         internal static void Register(Localize localize)

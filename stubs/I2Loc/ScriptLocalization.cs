@@ -3,7 +3,7 @@ namespace I2.Loc
 {
     public static class ScriptLocalization
     {
-        /// <summary>The term's translation in the current language; the term itself when it has none.</summary>
+        /// <summary>The term's translation in the current language, else in the first language (English); the term itself when it has none.</summary>
         public static string Get(string term)
         {
             return LocalizationManager.TryGetTranslation(term, out string translation) ? translation : term;
