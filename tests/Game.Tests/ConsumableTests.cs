@@ -202,7 +202,7 @@ public class ConsumableTests : GameTest
         Assert.True(StepUntil(() => Ready(card), 3f));
         Engine.Drag(card.gameObject, Platform(Right, 2));
         Engine.Step(0.5f);
-        Assert.True(enemy == null || enemy.Health < afterOne);
+        Assert.Equal(afterOne - 0.3 * enemy.MaxHealth, enemy.Health, 3);
     }
 
     [Fact]
@@ -257,6 +257,8 @@ public class ConsumableTests : GameTest
     public void TheHoneycombBarrierStandsAtTheWallForItsDurationAndReflectsEnemyShots()
     {
         S_ConsumableCard card = StartWithCard(ConsumableType.HONEYCOMB_BARRIER);
+        S_Unit enemy = Place(_right, HeroId.SQUARREL, 2);
+        Engine.Step(1.2f);
         Engine.Drag(card.gameObject, Platform(Left, 2));
         Engine.Step(0.2f);
         Transform wall = Engine.Find(Left + "/WallSpawnPoint").transform;
@@ -265,11 +267,9 @@ public class ConsumableTests : GameTest
         GameObject shot = Object.Instantiate(Resources.Load<GameObject>("Battle/Bullets/P_Squarrel_Stunrel"));
         S_UnitBullet bullet = shot.GetComponent<S_UnitBullet>();
         shot.transform.position = new Vector3(0f, 4f, 0f);
-        bullet.towerId = _right.towerId;
-        bullet.type = BulletType.NORMAL;
+        bullet.InitializeSpecialBullet(_right, 100, BulletType.NORMAL);
         shot.GetComponent<Rigidbody2D>().velocity = new Vector2(-5f, 0f);
-        Assert.True(StepUntil(() => bullet == null || bullet.towerId == _left.towerId, 1f));
-        Assert.True(bullet == null || shot.GetComponent<Rigidbody2D>().velocity.x > 0f);
+        Assert.True(StepUntil(() => enemy.Health == enemy.MaxHealth - 100, 2f));
 
         Engine.Step(10f);
         Assert.True(StepUntil(() => barrier == null, 2f));
@@ -315,7 +315,8 @@ public class ConsumableTests : GameTest
         Engine.Drag(card.gameObject, Platform(Left, 0));
         Engine.Step(0.2f);
         Assert.NotNull(hero.transform.Find("P_ConObj_Ooglitar_FireBuff(Clone)"));
-        Assert.True(StepUntil(() => hero.HasBullet || hero.GetComponentInChildren<S_ConFireBuff_Ogglitar>() == null, 1f));
+        Assert.True(StepUntil(() => hero.HasBullet, 1f));
+        Assert.Equal(3, (int)hero.FetchFirstBullet(false).chargeCount);
     }
 
     [Fact]
@@ -331,7 +332,7 @@ public class ConsumableTests : GameTest
         List<S_Tile> before = new List<S_Tile>(grid.GetComponentsInChildren<S_Tile>());
         Engine.Drag(card.gameObject, target.gameObject);
         Engine.Step(0.2f);
-        Assert.True(target == null || !target.gameObject.activeInHierarchy || target.ClearableComponent.IsClearing);
+        Assert.True(target.ClearableComponent.IsClearing);
         Assert.True(StepUntil(() => Engine.Find("P_ConObj_OoglyStatue(Clone)") == null, 1f));
         Engine.Step(3f);
         S_Tile[] after = grid.GetComponentsInChildren<S_Tile>();
@@ -369,7 +370,8 @@ public class ConsumableTests : GameTest
         double before = enemy.Health;
         Engine.Step(3f);
         Assert.True(enemy.Health <= before - 2 * 0.05 * enemy.MaxHealth + 0.001, "health " + enemy.Health);
-        Assert.True(StepUntil(() => enemy == null || enemy.transform.Find("P_ConObj_Skunk_Poison(Clone)") == null, 10f));
+        Assert.True(StepUntil(() => enemy.transform.Find("P_ConObj_Skunk_Poison(Clone)") == null, 10f));
+        Assert.Equal(0.5 * enemy.MaxHealth, enemy.Health, 3);
     }
 
     [Fact]
