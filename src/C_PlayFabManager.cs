@@ -500,8 +500,8 @@ public class C_PlayFabManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Uses up a leaderboard reward item so it is not offered again, and drops it from the
-    /// player's reward list.
+    /// Uses up a leaderboard reward item so it is not offered again, credits its gold or gems,
+    /// and drops it from the player's reward list.
     /// </summary>
     public void GiveLeaderboardRewards(string itemInstanceId, Action onSuccess, Action onFail)
     {
@@ -528,6 +528,19 @@ public class C_PlayFabManager : MonoBehaviour
             };
             PlayFabClientAPI.ConsumeItem(request, consumeResult =>
             {
+                LeaderboardRewardInfo rewardInfo = D_AllStaticDatas.GetLeaderboardRewardInfo(reward.ItemId);
+                switch (rewardInfo.rewardType)
+                {
+                    case RewardType.GOLD:
+                        C_PlayerManager.Instance.playerData.PlayerGold += rewardInfo.rewardAmount;
+                        break;
+                    case RewardType.GEM:
+                        C_PlayerManager.Instance.playerData.PlayerGems += rewardInfo.rewardAmount;
+                        break;
+                }
+                C_PlayerManager.Instance.SaveGoldAndGem(true, null, null);
+                if (MainMenuPanel.RefreshPlayerUI != null)
+                    MainMenuPanel.RefreshPlayerUI(false);
                 RemoveLeaderboardReward(itemInstanceId);
                 onSuccess?.Invoke();
             }, error =>

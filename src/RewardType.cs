@@ -1,3 +1,5 @@
 public enum RewardType
 {
+    GOLD,
+    GEM
 }

@@ -213,7 +213,7 @@ public class MainMenuTests : GameTest
     }
 
     [Fact]
-    public void LeaderboardListsTheServerEachTimeItOpens_AndAGrantedRewardIsClaimedOnce()
+    public void LeaderboardListsTheServerEachTimeItOpens_AndAGrantedRewardPaysOnce()
     {
         PlayFab.PlayFabStandIn.CreatePlayer("Alpha", new Dictionary<string, int> { { "PlayerSavedTrophy", 5000 } });
         PlayFab.PlayFabStandIn.CreatePlayer("Beta", new Dictionary<string, int> { { "PlayerSavedTrophy", 4000 } });
@@ -240,11 +240,15 @@ public class MainMenuTests : GameTest
         Engine.Click("RootUI/LeaderboardPanel/XButton");
 
         const string reward = Pvp + "RewardSpawnPoint/P_LeaderboardReward(Clone)";
+        const string gems = "RootUI/MainMenuPanel/TopPanel/GemTab/Text";
+        int before = C_PlayerManager.Instance.playerData.PlayerGems;
         Assert.Equal("100 Gems", TextAt(reward + "/Description"));
         Engine.Click(reward + "/OkButton");
         Assert.True(StepUntil(() => Engine.Find(reward) == null, 3f));
+        Assert.Equal((before + 100).ToString(), TextAt(gems));
         Relaunch();
         Assert.Null(Engine.Find(reward));
+        Assert.Equal((before + 100).ToString(), TextAt(gems));
     }
 
     private const string Social = Pages + "/Content/SocialPanel/";
