@@ -348,7 +348,7 @@ public class MainMenuTests : GameTest
     {
         StartLoggedIn(3200);
         PVPPanel pvp = Find<PVPPanel>(Pvp.TrimEnd('/'));
-        // 3200 trophies unlock dimensions 0 and 1 (3000); the last unlocked one starts selected.
+        // 3200 trophies unlock dimensions 0 and 1 (0); the last unlocked one starts selected.
         Assert.Equal(1, pvp.dimensionIndex);
         Assert.True(Shown(Pvp + "LeftButton"));
 
