@@ -1,12 +1,14 @@
 // Stand-in for a UnityEngine.Events persistent (inspector-wired) listener (Unity engine).
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 
 namespace UnityEngine.Events
 {
     /// <summary>
     /// One listener wired in a view, as the inspector does in Unity: the method named m_MethodName on
-    /// m_Target (a component, or a GameObject whose first component with that method is used). A
+    /// m_Target (a component, or a GameObject whose first component with that method is used, else the
+    /// GameObject's own method, such as SetActive). A
     /// method with one parameter gets the event's own argument when its type fits and no fixed
     /// argument applies, else the fixed argument of its type (object, int, float, string, bool).
     /// </summary>
@@ -28,21 +30,21 @@ namespace UnityEngine.Events
                 return;
             }
 
-            Component[] candidates;
+            Object[] candidates;
             if (m_Target is GameObject go)
             {
-                candidates = go.GetComponents<Component>();
+                candidates = new List<Object>(go.GetComponents<Component>()) { go }.ToArray();
             }
             else if (m_Target is Component component)
             {
-                candidates = new Component[] { component };
+                candidates = new Object[] { component };
             }
             else
             {
-                candidates = new Component[0];
+                candidates = new Object[0];
             }
 
-            foreach (Component candidate in candidates)
+            foreach (Object candidate in candidates)
             {
                 if (candidate == null)
                 {
