@@ -18,14 +18,10 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static implicit operator ObscuredDouble(double value) => new ObscuredDouble(value);
         public static implicit operator double(ObscuredDouble value) => value.hiddenValue;
 
-        public static ObscuredDouble operator ++(ObscuredDouble value) => new ObscuredDouble(value.hiddenValue + 1);
-        public static ObscuredDouble operator --(ObscuredDouble value) => new ObscuredDouble(value.hiddenValue - 1);
-
         public bool Equals(ObscuredDouble other) => hiddenValue.Equals(other.hiddenValue);
         public override bool Equals(object obj) => obj is ObscuredDouble other && Equals(other);
         public override int GetHashCode() => hiddenValue.GetHashCode();
         public override string ToString() => hiddenValue.ToString();
-        public string ToString(string format) => hiddenValue.ToString(format);
 
         Type UnityEngine.StandIn.IPlainValue.PlainType => typeof(double);
         object UnityEngine.StandIn.IPlainValue.PlainValue => hiddenValue;

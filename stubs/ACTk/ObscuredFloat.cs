@@ -17,15 +17,12 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredFloat(float value) => new ObscuredFloat(value);
         public static implicit operator float(ObscuredFloat value) => value.hiddenValue;
-
-        public static ObscuredFloat operator ++(ObscuredFloat value) => new ObscuredFloat(value.hiddenValue + 1);
         public static ObscuredFloat operator --(ObscuredFloat value) => new ObscuredFloat(value.hiddenValue - 1);
 
         public bool Equals(ObscuredFloat other) => hiddenValue.Equals(other.hiddenValue);
         public override bool Equals(object obj) => obj is ObscuredFloat other && Equals(other);
         public override int GetHashCode() => hiddenValue.GetHashCode();
         public override string ToString() => hiddenValue.ToString();
-        public string ToString(string format) => hiddenValue.ToString(format);
 
         Type UnityEngine.StandIn.IPlainValue.PlainType => typeof(float);
         object UnityEngine.StandIn.IPlainValue.PlainValue => hiddenValue;

@@ -19,13 +19,11 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static implicit operator int(ObscuredInt value) => value.hiddenValue;
 
         public static ObscuredInt operator ++(ObscuredInt value) => new ObscuredInt(value.hiddenValue + 1);
-        public static ObscuredInt operator --(ObscuredInt value) => new ObscuredInt(value.hiddenValue - 1);
 
         public bool Equals(ObscuredInt other) => hiddenValue.Equals(other.hiddenValue);
         public override bool Equals(object obj) => obj is ObscuredInt other && Equals(other);
         public override int GetHashCode() => hiddenValue.GetHashCode();
         public override string ToString() => hiddenValue.ToString();
-        public string ToString(string format) => hiddenValue.ToString(format);
 
         Type UnityEngine.StandIn.IPlainValue.PlainType => typeof(int);
         object UnityEngine.StandIn.IPlainValue.PlainValue => hiddenValue;

@@ -20,10 +20,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
             hiddenValue = value;
         }
 
-        public float x => hiddenValue.x;
-        public float y => hiddenValue.y;
-        public float z => hiddenValue.z;
-
         public static implicit operator ObscuredVector3(Vector3 value) => new ObscuredVector3(value);
         public static implicit operator Vector3(ObscuredVector3 value) => value.hiddenValue;
 
