@@ -20,15 +20,11 @@ public static class AndroidPermissionsManager
 public class AndroidPermissionCallback
 {
     private readonly Action<string> onGranted;
-    private readonly Action<string> onDenied;
 
     public AndroidPermissionCallback(Action<string> onGrantedCallback, Action<string> onDeniedCallback)
     {
         onGranted = onGrantedCallback;
-        onDenied = onDeniedCallback;
     }
 
     internal void OnPermissionGranted(string permissionName) => onGranted?.Invoke(permissionName);
-
-    internal void OnPermissionDenied(string permissionName) => onDenied?.Invoke(permissionName);
 }

@@ -12,8 +12,6 @@ namespace GooglePlayGames
         private static PlayGamesClientConfiguration configuration;
         private static bool activated;
 
-        public static bool DebugLogEnabled;
-
         static PlayGamesPlatform()
         {
             Engine.Resetting += () =>
@@ -21,7 +19,6 @@ namespace GooglePlayGames
                 instance = null;
                 configuration = default(PlayGamesClientConfiguration);
                 activated = false;
-                DebugLogEnabled = false;
             };
         }
 
