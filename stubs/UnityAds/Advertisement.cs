@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Advertisements.Advertisement (Unity Ads 3.x legacy API): ads are ready once initialised and always play to the end.
 using System;
-using System.Collections.Generic;
 using UnityEngine.StandIn;
 
 namespace UnityEngine.Advertisements
@@ -11,7 +10,6 @@ namespace UnityEngine.Advertisements
 
         private static bool initialized;
         private static bool showing;
-        private static readonly List<string> shown = new List<string>();
 
         static Advertisement()
         {
@@ -19,24 +17,12 @@ namespace UnityEngine.Advertisements
             {
                 initialized = false;
                 showing = false;
-                shown.Clear();
             };
         }
 
         public static bool isSupported
         {
             get { return true; }
-        }
-
-        public static bool isInitialized
-        {
-            get { return initialized; }
-        }
-
-        /// <summary>Stand-in test hook: the placements shown so far, in order.</summary>
-        public static List<string> ShownPlacements
-        {
-            get { return new List<string>(shown); }
         }
 
         public static void Initialize(string gameId, bool testMode)
@@ -64,7 +50,6 @@ namespace UnityEngine.Advertisements
                 return;
             }
             showing = true;
-            shown.Add(placementId);
             Engine.Post(() =>
             {
                 showing = false;

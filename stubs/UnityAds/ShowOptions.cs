@@ -6,13 +6,11 @@ namespace UnityEngine.Advertisements
     public enum ShowResult
     {
         Failed,
-        Skipped,
         Finished
     }
 
     public class ShowOptions
     {
         public Action<ShowResult> resultCallback { get; set; }
-        public string gamerSid { get; set; }
     }
 }
