@@ -1,5 +1,5 @@
 // Stand-in for LTDescr (LeanTween library): one tween, configured through its chained set* calls.
-// Loops: setLoopClamp(n) plays n times from the start, setLoopPingPong(n) goes there and back n times
+// Loops: setLoopType(clamp) plays again from the start, setLoopPingPong(n) goes there and back n times
 // (each way taking the tween's time); without a count (or with a count below 1) the loop never ends.
 using System;
 using UnityEngine;
@@ -9,52 +9,30 @@ public class LTDescr
     internal enum Kind
     {
         Move,
-        MoveLocal,
         MoveAnchored,
         Scale,
-        ValueFloat,
         ValueColor,
         DelayedCall
     }
 
-    private static int _nextId;
-
     private readonly Kind _kind;
-    private readonly int _uniqueId;
     private float _time;
     private float _delay;
     private float _passed;
     private bool _started;
-    private bool _fromSet;
     private LeanTweenType _ease = LeanTweenType.linear;
     private LeanTweenType _loopType = LeanTweenType.once;
     private int _loopCount = 1;
     private bool _backward;
     private int _legsLeft;
     private Action _onComplete;
-    private Action<object> _onCompleteParam;
-    private object _onCompleteParamValue;
-    private Action _onStart;
-    private Action<float> _onUpdateFloat;
-    private Action<Color> _onUpdateColor;
 
     internal LTDescr(Kind kind, GameObject target, float time)
     {
         _kind = kind;
-        _uniqueId = ++_nextId;
         _time = time;
         StandInTarget = target;
         StandInHasTarget = !ReferenceEquals(target, null);
-    }
-
-    public int uniqueId
-    {
-        get { return _uniqueId; }
-    }
-
-    public int id
-    {
-        get { return _uniqueId; }
     }
 
     internal GameObject StandInTarget { get; private set; }
@@ -62,8 +40,6 @@ public class LTDescr
     internal bool StandInHasTarget { get; private set; }
 
     internal bool StandInRemoved { get; set; }
-
-    internal bool StandInIgnoreTimeScale { get; private set; }
 
     internal Vector3 StandInFrom { get; set; }
 
@@ -101,45 +77,6 @@ public class LTDescr
         return this;
     }
 
-    public LTDescr setOnComplete(Action<object> onComplete, object onCompleteParam)
-    {
-        _onCompleteParam = onComplete;
-        _onCompleteParamValue = onCompleteParam;
-        return this;
-    }
-
-    public LTDescr setOnStart(Action onStart)
-    {
-        _onStart = onStart;
-        return this;
-    }
-
-    public LTDescr setOnUpdate(Action<float> onUpdate)
-    {
-        _onUpdateFloat = onUpdate;
-        return this;
-    }
-
-    public LTDescr setOnUpdate(Action<Color> onUpdate)
-    {
-        _onUpdateColor = onUpdate;
-        return this;
-    }
-
-    public LTDescr setIgnoreTimeScale(bool useUnscaledTime)
-    {
-        StandInIgnoreTimeScale = useUnscaledTime;
-        return this;
-    }
-
-    /// <summary>Starts the move/scale from this value instead of the target's current one.</summary>
-    public LTDescr setFrom(Vector3 from)
-    {
-        StandInFrom = from;
-        _fromSet = true;
-        return this;
-    }
-
     /// <summary>LeanTweenType.clamp, pingPong or once choose the loop kind; easing values leave it as it is.</summary>
     public LTDescr setLoopType(LeanTweenType loopType)
     {
@@ -151,28 +88,6 @@ public class LTDescr
                 _loopCount = -1;
             }
         }
-        return this;
-    }
-
-    public LTDescr setLoopCount(int loopCount)
-    {
-        _loopCount = loopCount;
-        if (_loopType == LeanTweenType.once && loopCount != 1)
-        {
-            _loopType = LeanTweenType.clamp;
-        }
-        return this;
-    }
-
-    public LTDescr setLoopClamp()
-    {
-        return setLoopClamp(-1);
-    }
-
-    public LTDescr setLoopClamp(int loops)
-    {
-        _loopType = LeanTweenType.clamp;
-        _loopCount = loops < 1 ? -1 : loops;
         return this;
     }
 
@@ -209,14 +124,6 @@ public class LTDescr
                 : _loopType == LeanTweenType.pingPong ? _loopCount * 2
                 : _loopCount;
             CaptureFrom();
-            if (_onStart != null)
-            {
-                _onStart();
-            }
-            if (StandInRemoved)
-            {
-                return false;
-            }
         }
         _passed += dt;
         while (true)
@@ -253,15 +160,11 @@ public class LTDescr
         {
             _onComplete();
         }
-        if (_onCompleteParam != null)
-        {
-            _onCompleteParam(_onCompleteParamValue);
-        }
     }
 
     private void CaptureFrom()
     {
-        if (_fromSet || !StandInHasTarget || StandInTarget == null)
+        if (!StandInHasTarget || StandInTarget == null)
         {
             return;
         }
@@ -270,9 +173,6 @@ public class LTDescr
         {
             case Kind.Move:
                 StandInFrom = transform.position;
-                break;
-            case Kind.MoveLocal:
-                StandInFrom = transform.localPosition;
                 break;
             case Kind.MoveAnchored:
                 RectTransform rect = transform as RectTransform;
@@ -305,11 +205,7 @@ public class LTDescr
                 from.g + (to.g - from.g) * eased,
                 from.b + (to.b - from.b) * eased,
                 from.a + (to.a - from.a) * eased);
-            if (_onUpdateColor != null)
-            {
-                _onUpdateColor(color);
-            }
-            else if (StandInHasTarget && StandInTarget != null)
+            if (StandInHasTarget && StandInTarget != null)
             {
                 SpriteRenderer renderer = StandInTarget.GetComponent<SpriteRenderer>();
                 if (renderer != null)
@@ -322,14 +218,6 @@ public class LTDescr
         Vector3 a = StandInFrom;
         Vector3 b = StandInTo;
         Vector3 value = new Vector3(a.x + (b.x - a.x) * eased, a.y + (b.y - a.y) * eased, a.z + (b.z - a.z) * eased);
-        if (_kind == Kind.ValueFloat)
-        {
-            if (_onUpdateFloat != null)
-            {
-                _onUpdateFloat(value.x);
-            }
-            return;
-        }
         if (!StandInHasTarget || StandInTarget == null)
         {
             return;
@@ -339,9 +227,6 @@ public class LTDescr
         {
             case Kind.Move:
                 transform.position = value;
-                break;
-            case Kind.MoveLocal:
-                transform.localPosition = value;
                 break;
             case Kind.MoveAnchored:
                 RectTransform rect = transform as RectTransform;

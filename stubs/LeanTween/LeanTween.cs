@@ -1,6 +1,6 @@
 // Stand-in for LeanTween (LeanTween library): tweens that run over the stand-in's frames.
 // Every frame (after the scripts' Update, through Engine.AfterUpdate) each tween advances by
-// Time.deltaTime (Time.unscaledDeltaTime with setIgnoreTimeScale), sets its target's value and, when
+// Time.deltaTime, sets its target's value and, when
 // it ends, runs its completion callback. A tween whose target object was destroyed stops silently.
 using System;
 using System.Collections.Generic;
@@ -21,10 +21,6 @@ public static class LeanTween
     {
     }
 
-    public static void init(int maxSimultaneousTweens)
-    {
-    }
-
     /// <summary>Moves the object's world position.</summary>
     public static LTDescr move(GameObject gameObject, Vector3 to, float time)
     {
@@ -37,11 +33,6 @@ public static class LeanTween
         return Add(new LTDescr(LTDescr.Kind.MoveAnchored, rectTransform.gameObject, time) { StandInTo = to });
     }
 
-    public static LTDescr moveLocal(GameObject gameObject, Vector3 to, float time)
-    {
-        return Add(new LTDescr(LTDescr.Kind.MoveLocal, gameObject, time) { StandInTo = to });
-    }
-
     public static LTDescr scale(GameObject gameObject, Vector3 to, float time)
     {
         return Add(new LTDescr(LTDescr.Kind.Scale, gameObject, time) { StandInTo = to });
@@ -52,24 +43,7 @@ public static class LeanTween
         return Add(new LTDescr(LTDescr.Kind.Scale, rectTransform.gameObject, time) { StandInTo = to });
     }
 
-    /// <summary>A float from `from` to `to`, reported through setOnUpdate(Action&lt;float&gt;).</summary>
-    public static LTDescr value(GameObject gameObject, float from, float to, float time)
-    {
-        LTDescr tween = new LTDescr(LTDescr.Kind.ValueFloat, gameObject, time);
-        tween.StandInFrom = new Vector3(from, 0f, 0f);
-        tween.StandInTo = new Vector3(to, 0f, 0f);
-        return Add(tween);
-    }
-
-    public static LTDescr value(GameObject gameObject, Action<float> callOnUpdate, float from, float to, float time)
-    {
-        return value(gameObject, from, to, time).setOnUpdate(callOnUpdate);
-    }
-
-    /// <summary>
-    /// A colour from `from` to `to`, reported through setOnUpdate(Action&lt;Color&gt;); without a callback
-    /// it colours the object's SpriteRenderer.
-    /// </summary>
+    /// <summary>A colour from `from` to `to` that colours the object's SpriteRenderer.</summary>
     public static LTDescr value(GameObject gameObject, Color from, Color to, float time)
     {
         LTDescr tween = new LTDescr(LTDescr.Kind.ValueColor, gameObject, time);
@@ -82,11 +56,6 @@ public static class LeanTween
     public static LTDescr delayedCall(float delayTime, Action callback)
     {
         return Add(new LTDescr(LTDescr.Kind.DelayedCall, null, delayTime)).setOnComplete(callback);
-    }
-
-    public static LTDescr delayedCall(GameObject gameObject, float delayTime, Action callback)
-    {
-        return Add(new LTDescr(LTDescr.Kind.DelayedCall, gameObject, delayTime)).setOnComplete(callback);
     }
 
     public static LTSeq sequence()
@@ -114,29 +83,6 @@ public static class LeanTween
         }
     }
 
-    public static void cancel(int uniqueId)
-    {
-        foreach (LTDescr tween in Tweens.ToArray())
-        {
-            if (tween.uniqueId == uniqueId)
-            {
-                Remove(tween);
-            }
-        }
-    }
-
-    public static bool isTweening(GameObject gameObject)
-    {
-        foreach (LTDescr tween in Tweens)
-        {
-            if (tween.StandInHasTarget && ReferenceEquals(tween.StandInTarget, gameObject))
-            {
-                return true;
-            }
-        }
-        return false;
-    }
-
     private static LTDescr Add(LTDescr tween)
     {
         Tweens.Add(tween);
@@ -162,7 +108,7 @@ public static class LeanTween
                 Remove(tween);
                 continue;
             }
-            float dt = tween.StandInIgnoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
+            float dt = Time.deltaTime;
             if (tween.StandInAdvance(dt))
             {
                 Remove(tween);

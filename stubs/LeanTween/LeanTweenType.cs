@@ -1,7 +1,6 @@
 // Stand-in for LeanTweenType (LeanTween library): the easing curves and loop kinds.
 public enum LeanTweenType
 {
-    notUsed,
     linear,
     easeOutQuad,
     easeInQuad,
@@ -38,6 +37,5 @@ public enum LeanTweenType
     punch,
     once,
     clamp,
-    pingPong,
-    animationCurve
+    pingPong
 }
