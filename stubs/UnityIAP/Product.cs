@@ -6,16 +6,12 @@ namespace UnityEngine.Purchasing
 {
     public class ProductDefinition
     {
-        public ProductDefinition(string id, string storeSpecificId, ProductType type)
+        public ProductDefinition(string id, ProductType type)
         {
             this.id = id;
-            this.storeSpecificId = storeSpecificId ?? id;
+            storeSpecificId = id;
             this.type = type;
             enabled = true;
-        }
-
-        public ProductDefinition(string id, ProductType type) : this(id, null, type)
-        {
         }
 
         public string id { get; private set; }
@@ -26,18 +22,14 @@ namespace UnityEngine.Purchasing
 
     public class ProductMetadata
     {
-        public ProductMetadata(string priceString, string title, string description, string currencyCode, decimal localizedPrice)
+        public ProductMetadata(string priceString, string currencyCode, decimal localizedPrice)
         {
             localizedPriceString = priceString;
-            localizedTitle = title;
-            localizedDescription = description;
             isoCurrencyCode = currencyCode;
             this.localizedPrice = localizedPrice;
         }
 
         public string localizedPriceString { get; internal set; }
-        public string localizedTitle { get; internal set; }
-        public string localizedDescription { get; internal set; }
         public string isoCurrencyCode { get; internal set; }
         public decimal localizedPrice { get; internal set; }
     }
@@ -54,13 +46,6 @@ namespace UnityEngine.Purchasing
         public ProductDefinition definition { get; private set; }
         public ProductMetadata metadata { get; internal set; }
         public bool availableToPurchase { get; internal set; }
-        public string transactionID { get; internal set; }
-        public string receipt { get; internal set; }
-
-        public bool hasReceipt
-        {
-            get { return !string.IsNullOrEmpty(receipt); }
-        }
     }
 
     public class ProductCollection
@@ -72,24 +57,9 @@ namespace UnityEngine.Purchasing
             list = products;
         }
 
-        public HashSet<Product> set
-        {
-            get { return new HashSet<Product>(list); }
-        }
-
-        public Product[] all
-        {
-            get { return list.ToArray(); }
-        }
-
         public Product WithID(string id)
         {
             return list.FirstOrDefault(p => p.definition.id == id);
-        }
-
-        public Product WithStoreSpecificID(string id)
-        {
-            return list.FirstOrDefault(p => p.definition.storeSpecificId == id);
         }
     }
 }

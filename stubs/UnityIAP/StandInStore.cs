@@ -1,7 +1,6 @@
 // Stand-in for the store behind Unity IAP's IStoreController / IExtensionProvider: purchases answer on a later frame.
 using System;
 using System.Collections.Generic;
-using System.Text.Json;
 using UnityEngine.StandIn;
 
 namespace UnityEngine.Purchasing
@@ -26,11 +25,6 @@ namespace UnityEngine.Purchasing
             get { return collection; }
         }
 
-        public void InitiatePurchase(string productId)
-        {
-            InitiatePurchase(collection.WithID(productId));
-        }
-
         public void InitiatePurchase(Product product)
         {
             if (product == null || !product.availableToPurchase)
@@ -53,45 +47,12 @@ namespace UnityEngine.Purchasing
                     listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
                     return;
                 }
-                product.transactionID = Guid.NewGuid().ToString("N");
-                product.receipt = JsonSerializer.Serialize(new Dictionary<string, string>
-                {
-                    { "Store", "StandInStore" },
-                    { "TransactionID", product.transactionID },
-                    { "Payload", product.definition.storeSpecificId }
-                });
                 UnityPurchasingStandIn.RecordPurchase(product.definition.id);
                 if (listener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Pending)
                 {
                     awaitingConfirmation.Add(product);
                 }
-                else
-                {
-                    Finish(product);
-                }
             });
-        }
-
-        public void ConfirmPendingPurchase(Product product)
-        {
-            if (product != null && awaitingConfirmation.Remove(product))
-            {
-                Finish(product);
-            }
-        }
-
-        public T GetExtension<T>() where T : IStoreExtension
-        {
-            return default(T);
-        }
-
-        private static void Finish(Product product)
-        {
-            // A consumed product no longer holds a receipt; a non-consumable keeps it.
-            if (product.definition.type == ProductType.Consumable)
-            {
-                product.receipt = null;
-            }
         }
 
         private void Answer(Action action)

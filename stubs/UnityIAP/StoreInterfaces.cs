@@ -1,4 +1,4 @@
-// Stand-in for the UnityEngine.Purchasing interfaces (Unity IAP, 4-method IStoreListener): IStoreListener, IStoreController, IExtensionProvider, IStoreExtension, IPurchasingModule.
+// Stand-in for the UnityEngine.Purchasing interfaces (Unity IAP, 4-method IStoreListener): IStoreListener, IStoreController, IExtensionProvider, IPurchasingModule.
 namespace UnityEngine.Purchasing
 {
     public interface IStoreListener
@@ -13,17 +13,10 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
-        void ConfirmPendingPurchase(Product product);
-    }
-
-    public interface IStoreExtension
-    {
     }
 
     public interface IExtensionProvider
     {
-        T GetExtension<T>() where T : IStoreExtension;
     }
 
     public interface IPurchasingModule
