@@ -15,11 +15,6 @@ public class AuthenticationValues
     {
     }
 
-    public AuthenticationValues(string userId)
-    {
-        UserId = userId;
-    }
-
     public virtual void AddAuthParameter(string key, string value)
     {
         string and = string.IsNullOrEmpty(AuthGetParameters) ? string.Empty : "&";

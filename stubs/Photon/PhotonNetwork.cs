@@ -39,16 +39,6 @@ public static class PhotonNetwork
         get { return PunServer.Local.State; }
     }
 
-    public static bool insideLobby
-    {
-        get { return PunServer.Local.InLobby; }
-    }
-
-    public static bool inRoom
-    {
-        get { return PunServer.Local.Room != null; }
-    }
-
     public static Room room
     {
         get { return PunServer.Local.Room; }

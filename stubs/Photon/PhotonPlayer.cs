@@ -1,9 +1,8 @@
 // Stand-in for PhotonPlayer (Photon Unity Networking 1): a client as seen in a room (actor number, nickname, user id).
 public class PhotonPlayer
 {
-    public PhotonPlayer(bool isLocal, int actorId, string nickName, string userId)
+    public PhotonPlayer(int actorId, string nickName, string userId)
     {
-        IsLocal = isLocal;
         ID = actorId;
         NickName = nickName ?? string.Empty;
         UserId = userId;
@@ -13,7 +12,6 @@ public class PhotonPlayer
     public int ID { get; internal set; }
     public string NickName { get; set; }
     public string UserId { get; internal set; }
-    public bool IsLocal { get; private set; }
 
     public override string ToString()
     {

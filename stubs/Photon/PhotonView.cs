@@ -9,8 +9,6 @@ using UnityEngine;
 public enum ViewSynchronization
 {
     Off,
-    ReliableDeltaCompressed,
-    Unreliable,
     UnreliableOnChange
 }
 

@@ -9,11 +9,8 @@ public enum ConnectionState
 
 public enum DisconnectCause
 {
-    ExceptionOnConnect = 1023,
-    Exception = 1026,
     DisconnectByClientTimeout = 1040,
-    DisconnectByServerTimeout = 1041,
-    DisconnectByServerLogic = 1043
+    DisconnectByServerTimeout = 1041
 }
 
 public enum PhotonTargets

@@ -60,21 +60,6 @@ public class Room
         return false;
     }
 
-    internal IPunPeer MasterClient
-    {
-        get
-        {
-            foreach (IPunPeer peer in Members)
-            {
-                if (peer.Player.ID == MasterClientId)
-                {
-                    return peer;
-                }
-            }
-            return null;
-        }
-    }
-
     public override string ToString()
     {
         return "Room: '" + Name + "' " + (IsVisible ? "visible" : "hidden") + "," + (IsOpen ? "open" : "closed") + " " + PlayerCount + "/" + MaxPlayers + " players.";

@@ -50,11 +50,6 @@ namespace ExitGames.Client.Photon.Chat
                 {
                     return;
                 }
-                if (!PunServer.Online)
-                {
-                    incoming.Enqueue(() => FinishDisconnect(current));
-                    return;
-                }
                 PunServer.ChatConnect(this);
                 incoming.Enqueue(() =>
                 {

@@ -3,16 +3,13 @@ namespace ExitGames.Client.Photon
 {
     public enum ConnectionProtocol : byte
     {
-        Udp = 0,
-        Tcp = 1
+        Udp = 0
     }
 
     public enum DebugLevel : byte
     {
         OFF = 0,
         ERROR = 1,
-        WARNING = 2,
-        INFO = 3,
-        ALL = 5
+        WARNING = 2
     }
 }

@@ -1,6 +1,4 @@
 // Part of the Photon stand-in: one client of the in-process PUN server (the game's own client or a test's RemoteClient).
-using ExitGames.Client.Photon;
-
 namespace PhotonStandIn
 {
     internal interface IPunPeer
@@ -22,8 +20,6 @@ namespace PhotonStandIn
         void PlayerLeft(PhotonPlayer player);
 
         void MasterClientSwitched(PhotonPlayer newMaster);
-
-        void RoomPropertiesChanged(Hashtable changed);
 
         void ReceiveRpc(PhotonPlayer sender, int viewId, string methodName, object[] args);
 

@@ -15,7 +15,7 @@ namespace PhotonStandIn
 
         public LocalPeer()
         {
-            Player = new PhotonPlayer(true, -1, string.Empty, null);
+            Player = new PhotonPlayer(-1, string.Empty, null);
         }
 
         public ConnectionState State { get; private set; } = ConnectionState.Disconnected;
@@ -50,13 +50,6 @@ namespace PhotonStandIn
             {
                 if (State != ConnectionState.Connecting)
                 {
-                    return;
-                }
-                if (!PunServer.Online)
-                {
-                    State = ConnectionState.Disconnected;
-                    PunCalls.Broadcast("OnFailedToConnectToPhoton", DisconnectCause.ExceptionOnConnect);
-                    PunCalls.Broadcast("OnDisconnectedFromPhoton");
                     return;
                 }
                 string userId = AuthValues != null && !string.IsNullOrEmpty(AuthValues.UserId) ? AuthValues.UserId : Guid.NewGuid().ToString();
@@ -347,11 +340,6 @@ namespace PhotonStandIn
         void IPunPeer.MasterClientSwitched(PhotonPlayer newMaster)
         {
             BroadcastInThisRoom("OnMasterClientSwitched", newMaster);
-        }
-
-        void IPunPeer.RoomPropertiesChanged(Hashtable changed)
-        {
-            BroadcastInThisRoom("OnPhotonCustomRoomPropertiesChanged", Copy(changed));
         }
 
         void IPunPeer.ReceiveRpc(PhotonPlayer sender, int viewId, string methodName, object[] args)

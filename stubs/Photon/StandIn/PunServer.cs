@@ -35,13 +35,6 @@ namespace PhotonStandIn
 
         public static LocalPeer Local { get; private set; }
 
-        public static bool Online { get; set; } = true;
-
-        public static IReadOnlyList<Room> Rooms
-        {
-            get { return rooms; }
-        }
-
         private static void ResetState()
         {
             generation++;
@@ -49,7 +42,6 @@ namespace PhotonStandIn
             rooms.Clear();
             chatUsers.Clear();
             framesSinceSerialize = 0;
-            Online = true;
             Local = new LocalPeer();
         }
 
@@ -80,11 +72,6 @@ namespace PhotonStandIn
         {
             LeaveRoom(peer);
             peers.Remove(peer);
-        }
-
-        public static bool IsConnected(IPunPeer peer)
-        {
-            return peers.Contains(peer);
         }
 
         // --- rooms -----------------------------------------------------------------------------------------------
@@ -286,31 +273,6 @@ namespace PhotonStandIn
                 {
                     member.MasterClientSwitched(newMaster.Player);
                 }
-            }
-        }
-
-        // Merges the properties into the sender's room (a null value removes the key) and tells everyone in it.
-        public static void SetRoomProperties(IPunPeer sender, Hashtable properties)
-        {
-            Room room = sender.Room;
-            if (room == null || properties == null)
-            {
-                return;
-            }
-            foreach (KeyValuePair<object, object> pair in properties)
-            {
-                if (pair.Value == null)
-                {
-                    room.CustomProperties.Remove(pair.Key);
-                }
-                else
-                {
-                    room.CustomProperties[pair.Key] = pair.Value;
-                }
-            }
-            foreach (IPunPeer member in room.Members.ToArray())
-            {
-                member.RoomPropertiesChanged(properties);
             }
         }
 

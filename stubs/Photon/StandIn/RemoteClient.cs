@@ -15,7 +15,7 @@ namespace PhotonStandIn
         {
             NickName = nickName ?? string.Empty;
             UserId = userId;
-            player = new PhotonPlayer(false, -1, NickName, userId);
+            player = new PhotonPlayer(-1, NickName, userId);
         }
 
         // Connects a client to PUN (in the default lobby, so FindFriends sees it online) and to Photon Chat.
@@ -43,11 +43,6 @@ namespace PhotonStandIn
         public PhotonPlayer Player
         {
             get { return player; }
-        }
-
-        public bool IsMasterClient
-        {
-            get { return Room != null && Room.MasterClientId == player.ID; }
         }
 
         // "code message" of the last failed room operation.
@@ -89,26 +84,11 @@ namespace PhotonStandIn
                 : NotConnected(out message), message);
         }
 
-        public bool JoinOrCreateRoom(string roomName, RoomOptions options = null, TypedLobby lobby = null)
-        {
-            return PunServer.FindRoom(roomName) != null ? JoinRoom(roomName) : CreateRoom(roomName, options, lobby);
-        }
-
-        public void LeaveRoom()
-        {
-            PunServer.LeaveRoom(this);
-        }
-
         public void Disconnect()
         {
             PunServer.Disconnect(this);
             PunServer.ChatDisconnect(this);
             IsConnected = false;
-        }
-
-        public void SetRoomProperties(Hashtable properties)
-        {
-            PunServer.SetRoomProperties(this, properties);
         }
 
         private short NotConnected(out string message)
@@ -179,13 +159,13 @@ namespace PhotonStandIn
 
         void IPunPeer.EnterRoom(Room room, int actorId)
         {
-            player = new PhotonPlayer(false, actorId, NickName, UserId);
+            player = new PhotonPlayer(actorId, NickName, UserId);
             Events.Add("JoinedRoom " + room.Name);
         }
 
         void IPunPeer.LeftRoom()
         {
-            player = new PhotonPlayer(false, -1, NickName, UserId);
+            player = new PhotonPlayer(-1, NickName, UserId);
             Events.Add("LeftRoom");
         }
 
@@ -202,11 +182,6 @@ namespace PhotonStandIn
         void IPunPeer.MasterClientSwitched(PhotonPlayer newMaster)
         {
             Events.Add("MasterClientSwitched " + newMaster);
-        }
-
-        void IPunPeer.RoomPropertiesChanged(Hashtable changed)
-        {
-            Events.Add("RoomPropertiesChanged");
         }
 
         void IPunPeer.ReceiveRpc(PhotonPlayer sender, int viewId, string methodName, object[] args)
