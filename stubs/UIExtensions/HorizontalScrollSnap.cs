@@ -11,7 +11,6 @@ namespace UnityEngine.UI.Extensions
     /// </summary>
     public class HorizontalScrollSnap : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
-        public int StartingScreen;
         public GameObject Pagination;
         public int FastSwipeThreshold = 100;
 
@@ -51,11 +50,6 @@ namespace UnityEngine.UI.Extensions
 
                 return transform.childCount > 0 ? transform.GetChild(0) : null;
             }
-        }
-
-        private void Awake()
-        {
-            _currentPage = StartingScreen;
         }
 
         public void GoToScreen(int screenIndex)

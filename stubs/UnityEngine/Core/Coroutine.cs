@@ -8,7 +8,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour standInOwner;
         internal IEnumerator standInRoutine;
-        internal string standInMethodName;
         internal readonly Stack<IEnumerator> standInStack = new Stack<IEnumerator>();
         internal bool standInFinished;
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.CustomYieldInstruction and its built-in kinds WaitUntil, WaitWhile, WaitForSecondsRealtime (Unity engine).
+// Stand-in for UnityEngine.CustomYieldInstruction and its built-in kinds WaitUntil, WaitForSecondsRealtime (Unity engine).
 using System;
 using System.Collections;
 
@@ -35,21 +35,6 @@ namespace UnityEngine
         public override bool keepWaiting
         {
             get { return !predicate(); }
-        }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return predicate(); }
         }
     }
 

@@ -73,23 +73,6 @@ namespace UnityEngine.StandIn
             return list;
         }
 
-        internal static int RootIndex(GameObject go)
-        {
-            int index = 0;
-            foreach (GameObject root in Roots())
-            {
-                if (root == go)
-                {
-                    return index;
-                }
-                if (root.standInSceneHandle == go.standInSceneHandle)
-                {
-                    index++;
-                }
-            }
-            return -1;
-        }
-
         internal static void SetAssetFlag(GameObject go, bool isAsset)
         {
             go.standInIsAsset = isAsset;
@@ -330,7 +313,7 @@ namespace UnityEngine.StandIn
                     object result = Messages.CallWithResult(c, "Start");
                     if (result is IEnumerator routine && c is MonoBehaviour mb && !mb.standInDestroyed)
                     {
-                        Scheduler.Start(mb, routine, null);
+                        Scheduler.Start(mb, routine);
                     }
                 }
             }
@@ -451,7 +434,7 @@ namespace UnityEngine.StandIn
             if (c is MonoBehaviour mb)
             {
                 Scheduler.StopAll(mb);
-                Scheduler.CancelInvoke(mb, null);
+                Scheduler.CancelInvoke(mb);
             }
             c.standInDestroyed = true;
             if (go != null)
@@ -502,7 +485,7 @@ namespace UnityEngine.StandIn
                     if (c is MonoBehaviour mb)
                     {
                         Scheduler.StopAll(mb);
-                        Scheduler.CancelInvoke(mb, null);
+                        Scheduler.CancelInvoke(mb);
                     }
                     c.standInDestroyed = true;
                 }

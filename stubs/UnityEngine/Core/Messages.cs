@@ -1,6 +1,5 @@
 // Part of the Unity engine stand-in: finds message methods by name (any access level, on any class) and calls them.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -116,18 +115,6 @@ namespace UnityEngine.StandIn
             return actual;
         }
 
-        // StartCoroutine(string): the named method's IEnumerator.
-        internal static IEnumerator CallForEnumerator(MonoBehaviour target, string name, object value)
-        {
-            MethodInfo m = value == null ? Find(target.GetType(), name, 0) ?? Find(target.GetType(), name, 1) : Find(target.GetType(), name, 1);
-            if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
-            {
-                Debug.LogError("Coroutine '" + name + "' couldn't be started!");
-                return null;
-            }
-            return Invoke(target, m, m.GetParameters().Length == 0 ? new object[0] : new object[] { value }) as IEnumerator;
-        }
-
         // SendMessage: every component of an active object that has the method, enabled or not.
         internal static bool SendToGameObject(GameObject go, string name, object value)
         {
@@ -156,47 +143,6 @@ namespace UnityEngine.StandIn
                 Invoke(c, m, args);
             }
             return received;
-        }
-
-        // Engine messages for other stand-ins (OnTrigger*2D, OnCollision*2D, OnMouse*, animation events):
-        // delivered to each enabled component of an active object. Returns whether any component had the method.
-        internal static bool Send(GameObject go, string name, params object[] args)
-        {
-            if (go == null || go.standInDestroyed || !go.activeInHierarchy)
-            {
-                return false;
-            }
-            bool received = false;
-            foreach (Component c in go.standInComponents.ToArray())
-            {
-                if (c.standInDestroyed || (c is Behaviour b && !b.standInEnabledRaw))
-                {
-                    continue;
-                }
-                if (Call(c, name, args))
-                {
-                    received = true;
-                }
-                if (go.standInDestroyed || !go.activeInHierarchy)
-                {
-                    break;
-                }
-            }
-            return received;
-        }
-
-        // The same for one component.
-        internal static bool Send(Component c, string name, params object[] args)
-        {
-            if (c == null || c.standInDestroyed || c.standInGameObject == null || !c.standInGameObject.activeInHierarchy)
-            {
-                return false;
-            }
-            if (c is Behaviour b && !b.standInEnabledRaw)
-            {
-                return false;
-            }
-            return Call(c, name, args);
         }
     }
 }

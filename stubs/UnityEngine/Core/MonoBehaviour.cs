@@ -8,22 +8,7 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            return Scheduler.Start(this, routine, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine(methodName, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            IEnumerator routine = Messages.CallForEnumerator(this, methodName, value);
-            if (routine == null)
-            {
-                return null;
-            }
-            return Scheduler.Start(this, routine, methodName);
+            return Scheduler.Start(this, routine);
         }
 
         public void StopCoroutine(IEnumerator routine)
@@ -36,11 +21,6 @@ namespace UnityEngine
             Scheduler.Stop(this, routine);
         }
 
-        public void StopCoroutine(string methodName)
-        {
-            Scheduler.Stop(this, methodName);
-        }
-
         public void StopAllCoroutines()
         {
             Scheduler.StopAll(this);
@@ -48,32 +28,7 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time)
         {
-            Scheduler.AddInvoke(this, methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Scheduler.AddInvoke(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            Scheduler.CancelInvoke(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Scheduler.CancelInvoke(this, methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return Scheduler.IsInvoking(this, null);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Scheduler.IsInvoking(this, methodName);
+            Scheduler.AddInvoke(this, methodName, time);
         }
 
         public static void print(object message)

@@ -19,12 +19,6 @@ namespace UnityEngine
             set { standInLocalPosition = new Vector3(value.x, value.y, standInLocalPosition.z); }
         }
 
-        public Vector3 anchoredPosition3D
-        {
-            get { return standInLocalPosition; }
-            set { standInLocalPosition = value; }
-        }
-
         public Vector2 sizeDelta
         {
             get { return standInSizeDelta; }
@@ -64,24 +58,6 @@ namespace UnityEngine
                 standInSizeDelta = new Vector2(standInSizeDelta.x - dx, standInSizeDelta.y - dy);
                 Vector2 a = anchoredPosition;
                 anchoredPosition = new Vector2(a.x + dx * (1f - standInPivot.x), a.y + dy * (1f - standInPivot.y));
-            }
-        }
-
-        public Vector2 offsetMax
-        {
-            get
-            {
-                Vector2 a = anchoredPosition;
-                return new Vector2(a.x + standInSizeDelta.x * (1f - standInPivot.x), a.y + standInSizeDelta.y * (1f - standInPivot.y));
-            }
-            set
-            {
-                Vector2 old = offsetMax;
-                float dx = value.x - old.x;
-                float dy = value.y - old.y;
-                standInSizeDelta = new Vector2(standInSizeDelta.x + dx, standInSizeDelta.y + dy);
-                Vector2 a = anchoredPosition;
-                anchoredPosition = new Vector2(a.x + dx * standInPivot.x, a.y + dy * standInPivot.y);
             }
         }
 

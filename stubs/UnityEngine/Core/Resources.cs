@@ -180,13 +180,6 @@ namespace UnityEngine
             return request;
         }
 
-        // --- LoadAll ---------------------------------------------------------------------------------------------
-
-        public static Object[] LoadAll(string path)
-        {
-            return LoadAll(path, typeof(Object));
-        }
-
         public static T[] LoadAll<T>(string path) where T : Object
         {
             List<T> list = new List<T>();

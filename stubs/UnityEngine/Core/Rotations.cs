@@ -64,47 +64,6 @@ namespace UnityEngine.StandIn
             return Multiply(Multiply(qy, qx), qz);
         }
 
-        internal static Vector3 ToEuler(Quaternion q)
-        {
-            q = Normalize(q);
-            double r00 = 1 - 2 * (q.y * q.y + q.z * q.z);
-            double r02 = 2 * (q.x * q.z + q.y * q.w);
-            double r10 = 2 * (q.x * q.y + q.z * q.w);
-            double r11 = 1 - 2 * (q.x * q.x + q.z * q.z);
-            double r12 = 2 * (q.y * q.z - q.x * q.w);
-            double r20 = 2 * (q.x * q.z - q.y * q.w);
-            double r22 = 1 - 2 * (q.x * q.x + q.y * q.y);
-            double sx = Math.Max(-1.0, Math.Min(1.0, -r12));
-            double x = Math.Asin(sx);
-            double y;
-            double z;
-            if (Math.Abs(sx) > 0.99999)
-            {
-                y = Math.Atan2(-r20, r00);
-                z = 0;
-            }
-            else
-            {
-                y = Math.Atan2(r02, r22);
-                z = Math.Atan2(r10, r11);
-            }
-            return new Vector3(Wrap(x * Deg), Wrap(y * Deg), Wrap(z * Deg));
-        }
-
-        private static float Wrap(double degrees)
-        {
-            double d = degrees % 360.0;
-            if (d < 0)
-            {
-                d += 360.0;
-            }
-            if (d > 359.9999)
-            {
-                d = 0;
-            }
-            return (float)d;
-        }
-
         internal static Quaternion FromTo(Vector3 from, Vector3 to)
         {
             double fl = Math.Sqrt(from.x * from.x + from.y * from.y + from.z * from.z);

@@ -1,4 +1,4 @@
-// Part of the Unity engine stand-in: runs coroutines and Invoke/InvokeRepeating at their points of the frame.
+// Part of the Unity engine stand-in: runs coroutines and Invoke at their points of the frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,9 +12,7 @@ namespace UnityEngine.StandIn
             NextFrame,
             Seconds,
             EndOfFrame,
-            FixedUpdate,
-            Coroutine,
-            AsyncOperation
+            FixedUpdate
         }
 
         private sealed class InvokeEntry
@@ -22,7 +20,6 @@ namespace UnityEngine.StandIn
             public MonoBehaviour owner;
             public string method;
             public double due;
-            public double rate;
             public bool done;
         }
 
@@ -45,7 +42,7 @@ namespace UnityEngine.StandIn
 
         // --- coroutines ------------------------------------------------------------------------------------------
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null)
             {
@@ -61,7 +58,6 @@ namespace UnityEngine.StandIn
             Coroutine co = new Coroutine();
             co.standInOwner = owner;
             co.standInRoutine = routine;
-            co.standInMethodName = methodName;
             co.standInStack.Push(routine);
             running.Add(co);
             Step(co);
@@ -115,7 +111,7 @@ namespace UnityEngine.StandIn
                 co.standInWaitEndOfFrameNext = inEndOfFrame;
                 if (yielded is IEnumerator nested)
                 {
-                    // Includes CustomYieldInstruction (WaitUntil, WaitWhile, WaitForSecondsRealtime): MoveNext is keepWaiting.
+                    // Includes CustomYieldInstruction (WaitUntil, WaitForSecondsRealtime): MoveNext is keepWaiting.
                     co.standInStack.Push(nested);
                     continue;
                 }
@@ -305,17 +301,6 @@ namespace UnityEngine.StandIn
             }
         }
 
-        internal static void Stop(MonoBehaviour owner, string methodName)
-        {
-            foreach (Coroutine co in running)
-            {
-                if (!co.standInFinished && ReferenceEquals(co.standInOwner, owner) && co.standInMethodName == methodName)
-                {
-                    Finish(co);
-                }
-            }
-        }
-
         internal static void StopAll(MonoBehaviour owner)
         {
             foreach (Coroutine co in running)
@@ -329,13 +314,9 @@ namespace UnityEngine.StandIn
 
         // --- Invoke ----------------------------------------------------------------------------------------------
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float rate)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float delay)
         {
-            if (rate == 0f)
-            {
-                rate = -1f;
-            }
-            invokes.Add(new InvokeEntry { owner = owner, method = method, due = Time.standInTime + Math.Max(0f, delay), rate = rate });
+            invokes.Add(new InvokeEntry { owner = owner, method = method, due = Time.standInTime + Math.Max(0f, delay) });
         }
 
         private static void RunInvokes()
@@ -355,14 +336,7 @@ namespace UnityEngine.StandIn
                 {
                     continue;
                 }
-                if (entry.rate > 0)
-                {
-                    entry.due += entry.rate;
-                }
-                else
-                {
-                    entry.done = true;
-                }
+                entry.done = true;
                 if (!Messages.Call(entry.owner, entry.method))
                 {
                     Debug.LogError("Trying to Invoke method: " + entry.owner.GetType().Name + "." + entry.method + " couldn't be called.");
@@ -371,27 +345,15 @@ namespace UnityEngine.StandIn
             invokes.RemoveAll(e => e.done);
         }
 
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
+        internal static void CancelInvoke(MonoBehaviour owner)
         {
             foreach (InvokeEntry entry in invokes)
             {
-                if (ReferenceEquals(entry.owner, owner) && (method == null || entry.method == method))
+                if (ReferenceEquals(entry.owner, owner))
                 {
                     entry.done = true;
                 }
             }
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            foreach (InvokeEntry entry in invokes)
-            {
-                if (!entry.done && ReferenceEquals(entry.owner, owner) && (method == null || entry.method == method))
-                {
-                    return true;
-                }
-            }
-            return false;
         }
     }
 }

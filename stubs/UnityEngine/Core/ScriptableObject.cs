@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.ScriptableObject (Unity engine): a data asset, loaded from a JSON view or made by CreateInstance.
+// Stand-in for UnityEngine.ScriptableObject (Unity engine): a data asset, loaded from a JSON view.
 using System;
 using UnityEngine.StandIn;
 
@@ -6,21 +6,6 @@ namespace UnityEngine
 {
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject
-        {
-            return (T)CreateInstance(typeof(T));
-        }
-
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            ScriptableObject so = StandInCreate(type);
-            if (so != null)
-            {
-                StandInEnable(so);
-            }
-            return so;
-        }
-
         // A fresh instance with the serializer's defaults, before Awake/OnEnable.
         internal static ScriptableObject StandInCreate(Type type)
         {

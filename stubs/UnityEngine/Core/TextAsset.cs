@@ -9,21 +9,6 @@ namespace UnityEngine
         {
         }
 
-        public TextAsset(string text)
-        {
-            standInText = text ?? string.Empty;
-        }
-
-        public string text
-        {
-            get { return standInText; }
-        }
-
-        public byte[] bytes
-        {
-            get { return System.Text.Encoding.UTF8.GetBytes(standInText); }
-        }
-
         public override string ToString()
         {
             return standInText;

@@ -7,7 +7,6 @@ namespace UnityEngine
         internal static double standInTime;
         internal static double standInUnscaledTime;
         internal static double standInFixedTime;
-        internal static double standInLevelLoadTime;
         internal static float standInDeltaTime;
         internal static float standInUnscaledDeltaTime;
         internal static int standInFrameCount;
@@ -20,7 +19,6 @@ namespace UnityEngine
             standInTime = 0;
             standInUnscaledTime = 0;
             standInFixedTime = 0;
-            standInLevelLoadTime = 0;
             standInDeltaTime = 0f;
             standInUnscaledDeltaTime = 0f;
             standInFrameCount = 0;
@@ -39,19 +37,9 @@ namespace UnityEngine
             get { return standInUnscaledDeltaTime; }
         }
 
-        public static float smoothDeltaTime
-        {
-            get { return standInDeltaTime; }
-        }
-
         public static float time
         {
             get { return standInInFixedStep ? (float)standInFixedTime : (float)standInTime; }
-        }
-
-        public static float unscaledTime
-        {
-            get { return (float)standInUnscaledTime; }
         }
 
         public static float realtimeSinceStartup
@@ -59,25 +47,10 @@ namespace UnityEngine
             get { return (float)standInUnscaledTime; }
         }
 
-        public static float timeSinceLevelLoad
-        {
-            get { return (float)(standInTime - standInLevelLoadTime); }
-        }
-
-        public static float fixedTime
-        {
-            get { return (float)standInFixedTime; }
-        }
-
         public static float fixedDeltaTime
         {
             get { return fixedStep; }
             set { fixedStep = value > 0f ? value : fixedStep; }
-        }
-
-        public static float fixedUnscaledDeltaTime
-        {
-            get { return fixedStep; }
         }
 
         public static int frameCount

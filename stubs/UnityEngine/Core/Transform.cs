@@ -117,11 +117,6 @@ namespace UnityEngine
             return current;
         }
 
-        public Transform FindChild(string n)
-        {
-            return Find(n);
-        }
-
         public bool IsChildOf(Transform parent)
         {
             Transform t = this;
@@ -190,14 +185,6 @@ namespace UnityEngine
             }
         }
 
-        public void DetachChildren()
-        {
-            foreach (Transform child in VisibleChildren())
-            {
-                child.SetParent(null, true);
-            }
-        }
-
         public void SetAsFirstSibling()
         {
             SetSiblingIndex(0);
@@ -211,15 +198,6 @@ namespace UnityEngine
             }
             standInParent.standInChildren.Remove(this);
             standInParent.standInChildren.Add(this);
-        }
-
-        public int GetSiblingIndex()
-        {
-            if (standInParent == null)
-            {
-                return Lifecycle.RootIndex(standInGameObject);
-            }
-            return standInParent.VisibleChildren().IndexOf(this);
         }
 
         public void SetSiblingIndex(int index)
@@ -263,12 +241,6 @@ namespace UnityEngine
             set { standInLocalScale = value; }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return Rotations.ToEuler(standInLocalRotation); }
-            set { standInLocalRotation = Rotations.FromEuler(value.x, value.y, value.z); }
-        }
-
         // --- world values ----------------------------------------------------------------------------------------
 
         public Vector3 position
@@ -304,12 +276,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return Rotations.ToEuler(rotation); }
-            set { rotation = Rotations.FromEuler(value.x, value.y, value.z); }
-        }
-
         public Vector3 lossyScale
         {
             get
@@ -323,20 +289,10 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 right
-        {
-            get { return Rotations.Rotate(rotation, new Vector3(1f, 0f, 0f)); }
-        }
-
         public Vector3 up
         {
             get { return Rotations.Rotate(rotation, new Vector3(0f, 1f, 0f)); }
             set { rotation = Rotations.FromTo(new Vector3(0f, 1f, 0f), value); }
-        }
-
-        public Vector3 forward
-        {
-            get { return Rotations.Rotate(rotation, new Vector3(0f, 0f, 1f)); }
         }
 
         public Vector3 TransformPoint(Vector3 p)
@@ -355,76 +311,10 @@ namespace UnityEngine
             return new Vector3(SafeDiv(unrotated.x, standInLocalScale.x), SafeDiv(unrotated.y, standInLocalScale.y), SafeDiv(unrotated.z, standInLocalScale.z));
         }
 
-        public Vector3 TransformDirection(Vector3 direction)
-        {
-            return Rotations.Rotate(rotation, direction);
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Rotations.Rotate(Rotations.Inverse(rotation), direction);
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            Translate(translation, Space.Self);
-        }
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            Vector3 d = relativeTo == Space.World ? translation : TransformDirection(translation);
-            Vector3 p = position;
-            position = new Vector3(p.x + d.x, p.y + d.y, p.z + d.z);
-        }
-
-        public void Translate(float x, float y, float z)
-        {
-            Translate(new Vector3(x, y, z), Space.Self);
-        }
-
-        public void Translate(float x, float y, float z, Space relativeTo)
-        {
-            Translate(new Vector3(x, y, z), relativeTo);
-        }
-
-        public void Rotate(Vector3 eulers)
-        {
-            Rotate(eulers.x, eulers.y, eulers.z, Space.Self);
-        }
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Rotate(eulers.x, eulers.y, eulers.z, relativeTo);
-        }
-
         public void Rotate(float xAngle, float yAngle, float zAngle)
         {
-            Rotate(xAngle, yAngle, zAngle, Space.Self);
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
-        {
             Quaternion delta = Rotations.FromEuler(xAngle, yAngle, zAngle);
-            if (relativeTo == Space.Self)
-            {
-                localRotation = Rotations.Multiply(standInLocalRotation, delta);
-            }
-            else
-            {
-                rotation = Rotations.Multiply(delta, rotation);
-            }
-        }
-
-        public void LookAt(Transform target)
-        {
-            LookAt(target.position);
-        }
-
-        public void LookAt(Vector3 worldPosition)
-        {
-            Vector3 p = position;
-            Vector3 dir = new Vector3(worldPosition.x - p.x, worldPosition.y - p.y, worldPosition.z - p.z);
-            rotation = Rotations.FromTo(new Vector3(0f, 0f, 1f), dir);
+            localRotation = Rotations.Multiply(standInLocalRotation, delta);
         }
 
         internal static float SafeDiv(float a, float b)
@@ -439,12 +329,5 @@ namespace UnityEngine
             standInLocalRotation = source.standInLocalRotation;
             standInLocalScale = source.standInLocalScale;
         }
-    }
-
-    // Stand-in for UnityEngine.Space (Unity engine).
-    public enum Space
-    {
-        World = 0,
-        Self = 1
     }
 }

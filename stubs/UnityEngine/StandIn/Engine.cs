@@ -181,12 +181,6 @@ namespace UnityEngine.StandIn
             RunHook(Resetting);
         }
 
-        // Sends OnApplicationPause(paused) (or the parameterless form) to every active component.
-        public static void ApplicationPause(bool paused)
-        {
-            Lifecycle.Broadcast("OnApplicationPause", paused);
-        }
-
         // Sends OnApplicationQuit to every active component (the host calls it when it stops).
         public static void ApplicationQuit()
         {

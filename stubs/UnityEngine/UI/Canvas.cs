@@ -1,22 +1,12 @@
-// Stand-in for UnityEngine.Canvas and UnityEngine.RenderMode (Unity engine).
+// Stand-in for UnityEngine.Canvas (Unity engine).
 namespace UnityEngine
 {
-    public enum RenderMode
-    {
-        ScreenSpaceOverlay = 0,
-        ScreenSpaceCamera = 1,
-        WorldSpace = 2
-    }
-
     /// <summary>
-    /// A UI root: render mode, camera and sorting as plain values. A disabled Canvas hides its UI,
+    /// A UI root: camera and sorting as plain values. A disabled Canvas hides its UI,
     /// so Engine.Click and Engine.Drag ignore targets under it.
     /// </summary>
     public class Canvas : Behaviour
     {
-        [SerializeField]
-        private RenderMode m_RenderMode = RenderMode.ScreenSpaceOverlay;
-
         [SerializeField]
         private Camera m_Camera;
 
@@ -25,12 +15,6 @@ namespace UnityEngine
 
         [SerializeField]
         private int m_SortingOrder;
-
-        public RenderMode renderMode
-        {
-            get { return m_RenderMode; }
-            set { m_RenderMode = value; }
-        }
 
         public Camera worldCamera
         {

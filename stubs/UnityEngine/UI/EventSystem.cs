@@ -8,9 +8,6 @@ namespace UnityEngine.EventSystems
     {
         private static EventSystem _current;
 
-        [System.NonSerialized]
-        private GameObject _selected;
-
         static EventSystem()
         {
             Engine.Resetting += () => _current = null;
@@ -20,21 +17,6 @@ namespace UnityEngine.EventSystems
         {
             get { return _current; }
             set { _current = value; }
-        }
-
-        public GameObject currentSelectedGameObject
-        {
-            get { return _selected; }
-        }
-
-        public void SetSelectedGameObject(GameObject selected)
-        {
-            _selected = selected;
-        }
-
-        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
-        {
-            _selected = selected;
         }
 
         protected override void OnEnable()

@@ -7,7 +7,7 @@ namespace UnityEngine.UI
 {
     /// <summary>
     /// A scroll view as plain state: the normalized position (0..1 on each axis; vertical 1 is the
-    /// top, where a view starts), the velocity and the linked scrollbars, whose values follow the
+    /// top, where a view starts) and the linked vertical scrollbar, whose value follows the
     /// position. A change of position raises onValueChanged. Nothing moves by itself.
     /// </summary>
     public class ScrollRect : UIBehaviour
@@ -27,9 +27,6 @@ namespace UnityEngine.UI
         private bool m_Vertical = true;
 
         [SerializeField]
-        private Scrollbar m_HorizontalScrollbar;
-
-        [SerializeField]
         private Scrollbar m_VerticalScrollbar;
 
         [SerializeField]
@@ -41,31 +38,10 @@ namespace UnityEngine.UI
         [NonSerialized]
         private float _verticalPosition = 1f;
 
-        [NonSerialized]
-        private Vector2 _velocity;
-
         public RectTransform content
         {
             get { return m_Content; }
             set { m_Content = value; }
-        }
-
-        public bool horizontal
-        {
-            get { return m_Horizontal; }
-            set { m_Horizontal = value; }
-        }
-
-        public bool vertical
-        {
-            get { return m_Vertical; }
-            set { m_Vertical = value; }
-        }
-
-        public Scrollbar horizontalScrollbar
-        {
-            get { return m_HorizontalScrollbar; }
-            set { m_HorizontalScrollbar = value; }
         }
 
         public Scrollbar verticalScrollbar
@@ -88,12 +64,6 @@ namespace UnityEngine.UI
             set { m_OnValueChanged = value; }
         }
 
-        public Vector2 velocity
-        {
-            get { return _velocity; }
-            set { _velocity = value; }
-        }
-
         public float horizontalNormalizedPosition
         {
             get { return _horizontalPosition; }
@@ -104,17 +74,6 @@ namespace UnityEngine.UI
         {
             get { return _verticalPosition; }
             set { SetPosition(_horizontalPosition, value); }
-        }
-
-        public Vector2 normalizedPosition
-        {
-            get { return new Vector2(_horizontalPosition, _verticalPosition); }
-            set { SetPosition(value.x, value.y); }
-        }
-
-        public virtual void StopMovement()
-        {
-            _velocity = new Vector2(0f, 0f);
         }
 
         private void SetPosition(float x, float y)
@@ -128,11 +87,6 @@ namespace UnityEngine.UI
 
             _horizontalPosition = x;
             _verticalPosition = y;
-            if (m_HorizontalScrollbar != null)
-            {
-                m_HorizontalScrollbar.value = x;
-            }
-
             if (m_VerticalScrollbar != null)
             {
                 m_VerticalScrollbar.value = y;

@@ -8,7 +8,7 @@ namespace UnityEngine.UI
     /// above) and the graphic that shows the control. The pointer handlers do nothing here; the
     /// controls override the ones they react to.
     /// </summary>
-    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         [SerializeField]
         private bool m_Interactable = true;
@@ -20,12 +20,6 @@ namespace UnityEngine.UI
         {
             get { return m_Interactable; }
             set { m_Interactable = value; }
-        }
-
-        public Graphic targetGraphic
-        {
-            get { return m_TargetGraphic; }
-            set { m_TargetGraphic = value; }
         }
 
         /// <summary>The target graphic as an Image, else the Image on this object (what Unity assigns by default).</summary>
@@ -81,14 +75,6 @@ namespace UnityEngine.UI
         }
 
         public virtual void OnPointerUp(PointerEventData eventData)
-        {
-        }
-
-        public virtual void OnPointerEnter(PointerEventData eventData)
-        {
-        }
-
-        public virtual void OnPointerExit(PointerEventData eventData)
         {
         }
     }

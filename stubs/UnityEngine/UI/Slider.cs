@@ -5,7 +5,7 @@ using UnityEngine.Events;
 namespace UnityEngine.UI
 {
     /// <summary>
-    /// A value kept between minValue and maxValue (whole numbers when wholeNumbers is set). Each
+    /// A value kept between minValue and maxValue. Each
     /// change of value, also one caused by moving the limits, raises onValueChanged.
     /// </summary>
     public class Slider : Selectable
@@ -20,9 +20,6 @@ namespace UnityEngine.UI
 
         [SerializeField]
         private float m_MaxValue = 1f;
-
-        [SerializeField]
-        private bool m_WholeNumbers;
 
         [SerializeField]
         private float m_Value;
@@ -60,24 +57,9 @@ namespace UnityEngine.UI
             }
         }
 
-        public bool wholeNumbers
-        {
-            get { return m_WholeNumbers; }
-            set
-            {
-                if (m_WholeNumbers == value)
-                {
-                    return;
-                }
-
-                m_WholeNumbers = value;
-                Set(m_Value);
-            }
-        }
-
         public virtual float value
         {
-            get { return m_WholeNumbers ? (float)Math.Round(m_Value) : m_Value; }
+            get { return m_Value; }
             set { Set(value); }
         }
 
@@ -100,11 +82,6 @@ namespace UnityEngine.UI
             float low = Math.Min(m_MinValue, m_MaxValue);
             float high = Math.Max(m_MinValue, m_MaxValue);
             float next = input < low ? low : (input > high ? high : input);
-            if (m_WholeNumbers)
-            {
-                next = (float)Math.Round(next);
-            }
-
             if (next == m_Value)
             {
                 return;

@@ -8,9 +8,6 @@ namespace UnityEngine.UI
         private string m_Text = string.Empty;
 
         [SerializeField]
-        private Font m_Font;
-
-        [SerializeField]
         private int m_FontSize = 14;
 
         [SerializeField]
@@ -20,12 +17,6 @@ namespace UnityEngine.UI
         {
             get { return m_Text; }
             set { m_Text = value ?? string.Empty; }
-        }
-
-        public Font font
-        {
-            get { return m_Font; }
-            set { m_Font = value; }
         }
 
         public int fontSize

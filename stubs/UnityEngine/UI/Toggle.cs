@@ -33,23 +33,6 @@ namespace UnityEngine.UI
             set { Set(value, true); }
         }
 
-        public ToggleGroup group
-        {
-            get { return m_Group; }
-            set
-            {
-                m_Group = value;
-                if (IsActive())
-                {
-                    Register();
-                    if (m_IsOn && ActiveGroup != null)
-                    {
-                        ActiveGroup.NotifyToggleOn(this);
-                    }
-                }
-            }
-        }
-
         /// <summary>
         /// The group when it is live: active and in the same hierarchy as this toggle (a group the
         /// view left unset may come back as a detached placeholder, which does not count).

@@ -48,19 +48,6 @@ namespace UnityEngine.UI
             Toggles.Remove(toggle);
         }
 
-        public bool AnyTogglesOn()
-        {
-            foreach (Toggle toggle in Toggles)
-            {
-                if (toggle != null && toggle.isOn)
-                {
-                    return true;
-                }
-            }
-
-            return false;
-        }
-
         /// <summary>Switches every other toggle of the group off (each raises its onValueChanged when sendCallback).</summary>
         public void NotifyToggleOn(Toggle toggle, bool sendCallback = true)
         {

@@ -30,11 +30,6 @@ namespace UnityEngine.Events
             }
         }
 
-        public int GetPersistentEventCount()
-        {
-            return m_PersistentCalls == null ? 0 : m_PersistentCalls.Count;
-        }
-
         public void RemoveAllListeners()
         {
             RuntimeListeners.Clear();

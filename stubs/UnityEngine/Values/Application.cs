@@ -40,10 +40,9 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>No browser here: records the URL in UnityEngine.StandIn.Device.OpenedUrls.</summary>
+        /// <summary>No browser here: logs the URL.</summary>
         public static void OpenURL(string url)
         {
-            StandIn.Device.RecordUrl(url);
             Debug.Log("[Application] OpenURL " + url);
         }
 
@@ -56,13 +55,6 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16
+        Android = 11
     }
 }

@@ -3,10 +3,9 @@ namespace UnityEngine
 {
     public static class Handheld
     {
-        /// <summary>No motor here: counts the call in UnityEngine.StandIn.Device.Vibrations.</summary>
+        /// <summary>No motor here: does nothing.</summary>
         public static void Vibrate()
         {
-            StandIn.Device.Vibrations++;
         }
     }
 }

@@ -55,22 +55,6 @@ namespace UnityEngine
                 return StandIn.Serialization.FromJson(document.RootElement, type);
             }
         }
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (objectToOverwrite == null)
-            {
-                throw new ArgumentNullException(nameof(objectToOverwrite));
-            }
-            if (string.IsNullOrWhiteSpace(json))
-            {
-                return;
-            }
-            using (JsonDocument document = StandIn.Serialization.Parse(json))
-            {
-                StandIn.Serialization.Overwrite(document.RootElement, objectToOverwrite);
-            }
-        }
     }
 }
 
@@ -114,9 +98,6 @@ namespace UnityEngine.StandIn
         {
             return fieldCache.GetOrAdd(type, FindFields);
         }
-
-        /// <summary>Whether a field of this type is serialized (Unity's rules).</summary>
-        public static bool IsSerializableType(Type type) => IsSerializableType(type, true);
 
         /// <summary>Reads a value of <paramref name="type"/> from JSON.</summary>
         public static object FromJson(JsonElement element, Type type)
@@ -205,12 +186,6 @@ namespace UnityEngine.StandIn
                     field.SetValue(target, FromJson(property, fieldType));
                 }
             }
-        }
-
-        /// <summary>Writes a value as JSON text (Unity's rules).</summary>
-        public static string ToJson(object value)
-        {
-            return ToJsonNode(value)?.ToJsonString(WriteOptions(false)) ?? "null";
         }
 
         /// <summary>Writes a value as a JSON node (Unity's rules).</summary>

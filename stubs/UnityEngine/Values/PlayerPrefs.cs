@@ -33,21 +33,10 @@ namespace UnityEngine
             };
         }
 
-        public static int GetInt(string key) => GetInt(key, 0);
-
         public static int GetInt(string key, int defaultValue)
         {
             return Get(key) is int value ? value : defaultValue;
         }
-
-        public static float GetFloat(string key) => GetFloat(key, 0f);
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            return Get(key) is float value ? value : defaultValue;
-        }
-
-        public static string GetString(string key) => GetString(key, string.Empty);
 
         public static string GetString(string key, string defaultValue)
         {
@@ -55,8 +44,6 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) => Set(key, value);
-
-        public static void SetFloat(string key, float value) => Set(key, value);
 
         public static void SetString(string key, string value) => Set(key, value ?? string.Empty);
 
@@ -84,16 +71,6 @@ namespace UnityEngine
             lock (gate)
             {
                 Load().Clear();
-                Write();
-            }
-        }
-
-        /// <summary>Every change is already on disk; this writes the file again.</summary>
-        public static void Save()
-        {
-            lock (gate)
-            {
-                Load();
                 Write();
             }
         }

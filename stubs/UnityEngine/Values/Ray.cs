@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Ray and UnityEngine.Ray2D (Unity engine).
+// Stand-in for UnityEngine.Ray (Unity engine).
 using System;
 
 namespace UnityEngine
@@ -14,29 +14,7 @@ namespace UnityEngine
             m_Direction = direction.normalized;
         }
 
-        public Vector3 origin { get => m_Origin; set => m_Origin = value; }
         public Vector3 direction { get => m_Direction; set => m_Direction = value.normalized; }
-
-        public Vector3 GetPoint(float distance) => m_Origin + m_Direction * distance;
-
-        public override string ToString() => "Origin: " + m_Origin + ", Dir: " + m_Direction;
-    }
-
-    public struct Ray2D
-    {
-        private Vector2 m_Origin;
-        private Vector2 m_Direction;
-
-        public Ray2D(Vector2 origin, Vector2 direction)
-        {
-            m_Origin = origin;
-            m_Direction = direction.normalized;
-        }
-
-        public Vector2 origin { get => m_Origin; set => m_Origin = value; }
-        public Vector2 direction { get => m_Direction; set => m_Direction = value.normalized; }
-
-        public Vector2 GetPoint(float distance) => m_Origin + m_Direction * distance;
 
         public override string ToString() => "Origin: " + m_Origin + ", Dir: " + m_Direction;
     }

@@ -19,9 +19,5 @@ namespace UnityEngine
                 return Convert.ToHexString(hash, 0, 16).ToLowerInvariant();
             }
         }
-
-        public static string deviceModel => "StandIn Phone";
-
-        public static string deviceName => "StandIn";
     }
 }

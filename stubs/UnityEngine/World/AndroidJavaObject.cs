@@ -7,16 +7,8 @@ namespace UnityEngine
 {
     public class AndroidJavaObject : IDisposable
     {
-        private readonly string _className;
-
         public AndroidJavaObject(string className, params object[] args)
         {
-            _className = className;
-        }
-
-        internal string StandInClassName
-        {
-            get { return _className; }
         }
 
         public void Call(string methodName, params object[] args)
@@ -28,18 +20,9 @@ namespace UnityEngine
             return Blank<T>(methodName);
         }
 
-        public void CallStatic(string methodName, params object[] args)
-        {
-        }
-
         public T CallStatic<T>(string methodName, params object[] args)
         {
             return Blank<T>(methodName);
-        }
-
-        public T Get<T>(string fieldName)
-        {
-            return Blank<T>(fieldName);
         }
 
         public T GetStatic<T>(string fieldName)

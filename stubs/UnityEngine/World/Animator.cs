@@ -114,33 +114,9 @@ namespace UnityEngine
             }
         }
 
-        public void SetTrigger(int id)
-        {
-            string name = ClipNameForHash(id);
-            if (name == null || !StartClip(name, true))
-            {
-                Params_Triggers.Add(id);
-            }
-        }
-
-        public void ResetTrigger(string name)
-        {
-            Params_Triggers.Remove(StringToHash(name));
-        }
-
-        public void ResetTrigger(int id)
-        {
-            Params_Triggers.Remove(id);
-        }
-
         public void SetBool(string name, bool value)
         {
             Params_Bools[StringToHash(name)] = value;
-        }
-
-        public void SetBool(int id, bool value)
-        {
-            Params_Bools[id] = value;
         }
 
         public bool GetBool(string name)
@@ -159,41 +135,9 @@ namespace UnityEngine
             Params_Floats[StringToHash(name)] = value;
         }
 
-        public void SetFloat(int id, float value)
-        {
-            Params_Floats[id] = value;
-        }
-
-        public float GetFloat(string name)
-        {
-            return GetFloat(StringToHash(name));
-        }
-
-        public float GetFloat(int id)
-        {
-            float value;
-            return Params_Floats.TryGetValue(id, out value) ? value : 0f;
-        }
-
         public void SetInteger(string name, int value)
         {
             Params_Ints[StringToHash(name)] = value;
-        }
-
-        public void SetInteger(int id, int value)
-        {
-            Params_Ints[id] = value;
-        }
-
-        public int GetInteger(string name)
-        {
-            return GetInteger(StringToHash(name));
-        }
-
-        public int GetInteger(int id)
-        {
-            int value;
-            return Params_Ints.TryGetValue(id, out value) ? value : 0;
         }
 
         // ---- states ----
@@ -218,39 +162,13 @@ namespace UnityEngine
             EnterState(stateName, float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime);
         }
 
-        public void Play(int stateNameHash)
-        {
-            Play(stateNameHash, -1, float.NegativeInfinity);
-        }
-
-        public void Play(int stateNameHash, int layer)
-        {
-            Play(stateNameHash, layer, float.NegativeInfinity);
-        }
-
-        public void Play(int stateNameHash, int layer, float normalizedTime)
-        {
-            string name = ClipNameForHash(stateNameHash);
-            if (name != null)
-            {
-                Play(name, layer, normalizedTime);
-            }
-        }
-
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-        {
-            float length = _clip != null ? _clip.length : 0f;
-            float normalized = length > 0f ? _time / length : (_stateName != null ? 1f : 0f);
-            return new AnimatorStateInfo(_stateName, length, normalized, _clip != null && _clip.loop, speed);
-        }
-
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
         {
             if (_clip == null)
             {
                 return new AnimatorClipInfo[0];
             }
-            return new[] { new AnimatorClipInfo(_clip.name, _clip.length, 1f) };
+            return new[] { new AnimatorClipInfo() };
         }
 
         // ---- view ----
@@ -539,26 +457,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        private string ClipNameForHash(int hash)
-        {
-            if (m_ClipTable != null)
-            {
-                foreach (AnimatorClipData clip in m_ClipTable)
-                {
-                    if (clip != null && StringToHash(clip.name) == hash)
-                    {
-                        return clip.name;
-                    }
-                }
-            }
-            return null;
-        }
-
-        internal string StandInStateName
-        {
-            get { return _stateName; }
         }
 
         private Dictionary<int, float> Params_Floats

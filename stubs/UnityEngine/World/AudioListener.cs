@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AudioListener (Unity engine): the global volume and pause state.
+// Stand-in for UnityEngine.AudioListener (Unity engine): the global volume.
 using UnityEngine.StandIn;
 
 namespace UnityEngine
@@ -12,7 +12,6 @@ namespace UnityEngine
             Engine.Resetting += () =>
             {
                 _volume = 1f;
-                pause = false;
             };
         }
 
@@ -21,7 +20,5 @@ namespace UnityEngine
             get { return _volume; }
             set { _volume = Mathf.Clamp01(value); }
         }
-
-        public static bool pause;
     }
 }

@@ -23,11 +23,6 @@ namespace UnityEngine
         private bool _paused;
         private int _startFrame;
 
-        public bool isPlaying
-        {
-            get { return _playing && !_paused; }
-        }
-
         public void Play()
         {
             _playing = true;
@@ -51,19 +46,6 @@ namespace UnityEngine
             _playing = false;
             _paused = false;
             time = 0f;
-        }
-
-        public void Pause()
-        {
-            if (_playing)
-            {
-                _paused = true;
-            }
-        }
-
-        public void UnPause()
-        {
-            _paused = false;
         }
 
         private void OnEnable()

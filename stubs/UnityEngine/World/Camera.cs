@@ -10,19 +10,9 @@ namespace UnityEngine
     {
         private static readonly List<Camera> Cameras = new List<Camera>();
 
-        public bool orthographic = true;
-
         public float orthographicSize = 5f;
 
-        public Color backgroundColor;
-
-        public int cullingMask = -1;
-
-        public float depth;
-
         public float nearClipPlane = 0.3f;
-
-        public float farClipPlane = 1000f;
 
         static Camera()
         {

@@ -13,19 +13,6 @@ namespace UnityEngine
             get { return GetComponentInParent<Rigidbody2D>(); }
         }
 
-        public Bounds bounds
-        {
-            get
-            {
-                Vector2 min;
-                Vector2 max;
-                WorldBox(out min, out max);
-                Vector2 center = (min + max) * 0.5f;
-                Vector2 size = max - min;
-                return new Bounds(new Vector3(center.x, center.y, transform.position.z), new Vector3(size.x, size.y, 0f));
-            }
-        }
-
         /// <summary>The world position of the shape's centre (offset scaled by the object's lossy scale).</summary>
         internal Vector2 WorldCenter
         {

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.ParticleSystem (Unity engine): no particles, only the play timeline.
-// A system emits for `duration` seconds (for ever when `loop`), and the last particles live on for
+// A system emits for `duration` seconds, and the last particles live on for
 // `startLifetime` seconds after emission ends; IsAlive() is true until then. With `playOnAwake` it
 // starts whenever its object becomes active. Time is scaled game time.
 namespace UnityEngine
@@ -7,8 +7,6 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public float duration = 1f;
-
-        public bool loop;
 
         public float startLifetime = 1f;
 
@@ -19,11 +17,6 @@ namespace UnityEngine
         private float _emitTime;
         private float _lastParticleAge;
 
-        public bool isPlaying
-        {
-            get { return _emitting; }
-        }
-
         public void Play()
         {
             if (_emitting)
@@ -33,21 +26,6 @@ namespace UnityEngine
             _emitting = true;
             _hasParticles = true;
             _emitTime = 0f;
-            _lastParticleAge = 0f;
-        }
-
-        public void Stop()
-        {
-            if (_emitting)
-            {
-                _emitting = false;
-                _lastParticleAge = 0f;
-            }
-        }
-
-        public void Clear()
-        {
-            _hasParticles = _emitting;
             _lastParticleAge = 0f;
         }
 
@@ -90,7 +68,7 @@ namespace UnityEngine
             if (_emitting)
             {
                 _emitTime += dt;
-                if (!loop && _emitTime >= duration)
+                if (_emitTime >= duration)
                 {
                     _emitting = false;
                     _lastParticleAge = _emitTime - duration;

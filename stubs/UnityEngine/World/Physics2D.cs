@@ -32,11 +32,6 @@ namespace UnityEngine
             Engine.Resetting += Clear;
         }
 
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
-        {
-            return Raycast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers);
-        }
-
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance)
         {
             return Raycast(origin, direction, distance, DefaultRaycastLayers);
@@ -273,7 +268,7 @@ namespace UnityEngine
             {
                 if (HasHandler(target, message))
                 {
-                    target.SendMessage(message, new Collision2D(other, receiver), SendMessageOptions.DontRequireReceiver);
+                    target.SendMessage(message, new Collision2D(), SendMessageOptions.DontRequireReceiver);
                 }
             }
         }

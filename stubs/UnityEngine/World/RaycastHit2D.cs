@@ -27,35 +27,5 @@ namespace UnityEngine
         {
             get { return _collider != null ? _collider.transform : null; }
         }
-
-        public Rigidbody2D rigidbody
-        {
-            get { return _collider != null ? _collider.attachedRigidbody : null; }
-        }
-
-        public Vector2 point
-        {
-            get { return _point; }
-        }
-
-        public Vector2 normal
-        {
-            get { return _normal; }
-        }
-
-        public float distance
-        {
-            get { return _distance; }
-        }
-
-        public float fraction
-        {
-            get { return _fraction; }
-        }
-
-        public static implicit operator bool(RaycastHit2D hit)
-        {
-            return hit._collider != null;
-        }
     }
 }

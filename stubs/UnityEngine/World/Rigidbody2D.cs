@@ -12,12 +12,6 @@ namespace UnityEngine
 
         public bool simulated = true;
 
-        public bool isKinematic
-        {
-            get { return bodyType == RigidbodyType2D.Kinematic; }
-            set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-        }
-
         public Vector2 position
         {
             get

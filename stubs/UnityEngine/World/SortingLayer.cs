@@ -28,19 +28,9 @@ namespace UnityEngine
             get { return (SortingLayer[])Layers.Clone(); }
         }
 
-        public string name
-        {
-            get { return _name; }
-        }
-
         public int id
         {
             get { return _id; }
-        }
-
-        public int value
-        {
-            get { return _value; }
         }
 
         public static int NameToID(string name)

@@ -6,9 +6,5 @@ namespace UnityEngine
         public Sprite sprite;
 
         public Color color = new Color(1f, 1f, 1f, 1f);
-
-        public bool flipX;
-
-        public bool flipY;
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.WWW (Unity engine): a real HTTP GET through HttpClient with a short timeout.
-// To keep runs repeatable in game time, the first access to any result (isDone, keepWaiting when
-// yielded, text, bytes, error) waits for the request to finish, so a yielded WWW resumes on the next
+// To keep runs repeatable in game time, the first access to any result (keepWaiting when
+// yielded, text, error) waits for the request to finish, so a yielded WWW resumes on the next
 // frame. Without a network the request fails and `error` says why.
 using System;
 using System.Net.Http;
@@ -12,8 +12,6 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction, IDisposable
     {
         private static readonly HttpClient Client = new HttpClient { Timeout = TimeSpan.FromSeconds(3) };
-
-        private readonly string _url;
         private readonly Task _request;
         private byte[] _bytes = new byte[0];
         private string _error;
@@ -21,22 +19,7 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            _url = url;
             _request = Task.Run(() => Fetch(url));
-        }
-
-        public string url
-        {
-            get { return _url; }
-        }
-
-        public bool isDone
-        {
-            get
-            {
-                Finish();
-                return true;
-            }
         }
 
         public override bool keepWaiting
@@ -54,15 +37,6 @@ namespace UnityEngine
             {
                 Finish();
                 return _error;
-            }
-        }
-
-        public byte[] bytes
-        {
-            get
-            {
-                Finish();
-                return _bytes;
             }
         }
 

@@ -59,11 +59,6 @@ namespace UnityEngine.SceneManagement
             return names.TryGetValue(handle, out string n) ? n : null;
         }
 
-        internal static bool IsLoaded(int handle)
-        {
-            return names.ContainsKey(handle);
-        }
-
         internal static Scene SceneOf(GameObject go)
         {
             return new Scene(go.transform.root.gameObject.standInSceneHandle);
@@ -124,7 +119,6 @@ namespace UnityEngine.SceneManagement
                 Request r = requests[0];
                 if (r.operation != null && !r.operation.allowSceneActivation)
                 {
-                    r.operation.standInProgress = 0.9f;
                     return;
                 }
                 requests.RemoveAt(0);
@@ -173,7 +167,6 @@ namespace UnityEngine.SceneManagement
             {
                 activeHandle = handle;
             }
-            Time.standInLevelLoadTime = Time.standInTime;
             loadingHandle = handle;
             List<GameObject> roots;
             try

@@ -5,9 +5,6 @@ namespace UnityEngine.SocialPlatforms
 {
     public interface IUserProfile
     {
-        string userName { get; }
-
-        string id { get; }
     }
 
     public interface ILocalUser : IUserProfile

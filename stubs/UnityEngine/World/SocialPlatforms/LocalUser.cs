@@ -8,16 +8,6 @@ namespace UnityEngine.SocialPlatforms
     {
         private bool _authenticated;
 
-        public string userName
-        {
-            get { return _authenticated ? "Local User" : string.Empty; }
-        }
-
-        public string id
-        {
-            get { return _authenticated ? "local" : "0"; }
-        }
-
         public bool authenticated
         {
             get { return _authenticated; }
