@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.AnimatorClipInfo (Unity engine).
+namespace UnityEngine
+{
+    public struct AnimatorClipInfo
+    {
+    }
+}
