@@ -21,12 +21,6 @@ namespace UnityEngine.UI
         private RectTransform m_Content;
 
         [SerializeField]
-        private bool m_Horizontal = true;
-
-        [SerializeField]
-        private bool m_Vertical = true;
-
-        [SerializeField]
         private Scrollbar m_VerticalScrollbar;
 
         [SerializeField]
