@@ -37,7 +37,7 @@
 //   - A UnityEvent field (a Button's "m_OnClick", ...) takes persistent calls as Unity serializes them:
 //     { "m_PersistentCalls": [ { "m_Target": "Panel", "m_MethodName": "SetActive", "m_BoolArgument": false } ] }; the method
 //     runs on the target's first component that has it, else on the GameObject itself, with the event's argument or the
-//     fixed m_ObjectArgument / m_IntArgument / m_FloatArgument / m_StringArgument / m_BoolArgument of its parameter type.
+//     fixed m_ObjectArgument / m_BoolArgument of its parameter type.
 //
 //   Scene view: { "roots": [ <object view> | "@path" | { "prefab": "@path", ... }, ... ] }
 //   ScriptableObject data: { "type": "SO_BattleSettings", <field>: <value>, ... } ("$type" may be used instead of "type"

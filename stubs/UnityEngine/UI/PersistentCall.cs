@@ -10,7 +10,7 @@ namespace UnityEngine.Events
     /// m_Target (a component, or a GameObject whose first component with that method is used, else the
     /// GameObject's own method, such as SetActive). A
     /// method with one parameter gets the event's own argument when its type fits and no fixed
-    /// argument applies, else the fixed argument of its type (object, int, float, string, bool).
+    /// argument applies, else the fixed argument of its type (object or bool).
     /// </summary>
     [Serializable]
     public class PersistentCall
@@ -18,9 +18,6 @@ namespace UnityEngine.Events
         public Object m_Target;
         public string m_MethodName;
         public Object m_ObjectArgument;
-        public int m_IntArgument;
-        public float m_FloatArgument;
-        public string m_StringArgument;
         public bool m_BoolArgument;
 
         internal void Invoke(object[] eventArgs)
@@ -128,29 +125,9 @@ namespace UnityEngine.Events
                 return new object[] { Convert(m_ObjectArgument, type) };
             }
 
-            if (type == typeof(int))
-            {
-                return new object[] { m_IntArgument };
-            }
-
-            if (type == typeof(float))
-            {
-                return new object[] { m_FloatArgument };
-            }
-
-            if (type == typeof(string))
-            {
-                return new object[] { m_StringArgument };
-            }
-
             if (type == typeof(bool))
             {
                 return new object[] { m_BoolArgument };
-            }
-
-            if (type.IsEnum)
-            {
-                return new object[] { Enum.ToObject(type, m_IntArgument) };
             }
 
             return new object[] { eventArgs.Length == 1 ? eventArgs[0] : null };
@@ -163,13 +140,7 @@ namespace UnityEngine.Events
                 return false;
             }
 
-            Type type = parameters[0].ParameterType;
-            if (typeof(Object).IsAssignableFrom(type))
-            {
-                return m_ObjectArgument != null;
-            }
-
-            return type == typeof(string) && m_StringArgument != null;
+            return typeof(Object).IsAssignableFrom(parameters[0].ParameterType) && m_ObjectArgument != null;
         }
 
         private static object Convert(Object value, Type type)
