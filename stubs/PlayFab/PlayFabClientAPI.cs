@@ -11,17 +11,6 @@ namespace PlayFab
     {
         private const string Endpoint = "/Client/";
 
-        public static bool IsClientLoggedIn()
-        {
-            return PlayFabServer.SessionPlayFabId != null;
-        }
-
-        public static void ForgetAllCredentials()
-        {
-            PlayFabServer.SessionPlayFabId = null;
-            PlayFabServer.SessionTicket = null;
-        }
-
         // ------------------------------------------------------------------ login
 
         public static void LoginWithCustomID(LoginWithCustomIDRequest request, Action<LoginResult> resultCallback,
@@ -39,26 +28,6 @@ namespace PlayFab
                 {
                     PlayerRecord created = PlayFabServer.CreatePlayer();
                     created.CustomIds.Add(customId);
-                    return created;
-                }, request.CreateAccount, request.InfoRequestParameters);
-            }, resultCallback, errorCallback, customData);
-        }
-
-        public static void LoginWithAndroidDeviceID(LoginWithAndroidDeviceIDRequest request, Action<LoginResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            PlayFabServer.Call(Endpoint + "LoginWithAndroidDeviceID", request, () =>
-            {
-                string deviceId = request.AndroidDeviceId;
-                if (string.IsNullOrEmpty(deviceId))
-                {
-                    throw new ServerError(PlayFabErrorCode.InvalidParams, "AndroidDeviceId is required.");
-                }
-                PlayerRecord existing = PlayFabServer.State.Players.Values.FirstOrDefault(p => p.AndroidDeviceIds.Contains(deviceId));
-                return PlayFabServer.Login(existing, () =>
-                {
-                    PlayerRecord created = PlayFabServer.CreatePlayer();
-                    created.AndroidDeviceIds.Add(deviceId);
                     return created;
                 }, request.CreateAccount, request.InfoRequestParameters);
             }, resultCallback, errorCallback, customData);
@@ -108,43 +77,6 @@ namespace PlayFab
             }, resultCallback, errorCallback, customData);
         }
 
-        public static void GetAccountInfo(GetAccountInfoRequest request, Action<GetAccountInfoResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            PlayFabServer.Call(Endpoint + "GetAccountInfo", request, () =>
-            {
-                PlayerRecord self = PlayFabServer.CurrentPlayer;
-                PlayerRecord player = self;
-                if (!string.IsNullOrEmpty(request.PlayFabId))
-                {
-                    player = PlayFabServer.Player(request.PlayFabId);
-                }
-                else if (!string.IsNullOrEmpty(request.TitleDisplayName))
-                {
-                    player = PlayFabServer.FindByDisplayName(request.TitleDisplayName);
-                    if (player == null)
-                    {
-                        throw new ServerError(PlayFabErrorCode.AccountNotFound, "User not found");
-                    }
-                }
-                return new GetAccountInfoResult { AccountInfo = PlayFabServer.AccountInfo(player) };
-            }, resultCallback, errorCallback, customData);
-        }
-
-        public static void GetPlayerProfile(GetPlayerProfileRequest request, Action<GetPlayerProfileResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            PlayFabServer.Call(Endpoint + "GetPlayerProfile", request, () =>
-            {
-                PlayerRecord player = PlayFabServer.CurrentPlayer;
-                if (!string.IsNullOrEmpty(request.PlayFabId))
-                {
-                    player = PlayFabServer.Player(request.PlayFabId);
-                }
-                return new GetPlayerProfileResult { PlayerProfile = PlayFabServer.Profile(player) };
-            }, resultCallback, errorCallback, customData);
-        }
-
         public static void GetPlayerCombinedInfo(GetPlayerCombinedInfoRequest request,
             Action<GetPlayerCombinedInfoResult> resultCallback, Action<PlayFabError> errorCallback,
             object customData = null, Dictionary<string, string> extraHeaders = null)
@@ -169,24 +101,6 @@ namespace PlayFab
         }
 
         // ------------------------------------------------------------------ player data and title data
-
-        public static void GetUserData(GetUserDataRequest request, Action<GetUserDataResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            PlayFabServer.Call(Endpoint + "GetUserData", request, () =>
-            {
-                PlayerRecord player = PlayFabServer.CurrentPlayer;
-                if (!string.IsNullOrEmpty(request.PlayFabId))
-                {
-                    player = PlayFabServer.Player(request.PlayFabId);
-                }
-                return new GetUserDataResult
-                {
-                    Data = PlayFabServer.UserData(player, request.Keys),
-                    DataVersion = player.DataVersion
-                };
-            }, resultCallback, errorCallback, customData);
-        }
 
         public static void UpdateUserData(UpdateUserDataRequest request, Action<UpdateUserDataResult> resultCallback,
             Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
@@ -231,37 +145,6 @@ namespace PlayFab
 
         // ------------------------------------------------------------------ statistics and leaderboards
 
-        public static void UpdatePlayerStatistics(UpdatePlayerStatisticsRequest request,
-            Action<UpdatePlayerStatisticsResult> resultCallback, Action<PlayFabError> errorCallback,
-            object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            PlayFabServer.Call(Endpoint + "UpdatePlayerStatistics", request, () =>
-            {
-                PlayerRecord player = PlayFabServer.CurrentPlayer;
-                if (request.Statistics == null || request.Statistics.Count == 0)
-                {
-                    throw new ServerError(PlayFabErrorCode.InvalidParams, "Statistics is required.");
-                }
-                foreach (StatisticUpdate update in request.Statistics)
-                {
-                    PlayFabServer.SetStatistic(player, update.StatisticName, update.Value);
-                }
-                PlayFabServer.Save();
-                return new UpdatePlayerStatisticsResult();
-            }, resultCallback, errorCallback, customData);
-        }
-
-        public static void GetPlayerStatistics(GetPlayerStatisticsRequest request,
-            Action<GetPlayerStatisticsResult> resultCallback, Action<PlayFabError> errorCallback,
-            object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            PlayFabServer.Call(Endpoint + "GetPlayerStatistics", request, () =>
-            {
-                PlayerRecord player = PlayFabServer.CurrentPlayer;
-                return new GetPlayerStatisticsResult { Statistics = PlayFabServer.Statistics(player, request.StatisticNames) };
-            }, resultCallback, errorCallback, customData);
-        }
-
         public static void GetLeaderboard(GetLeaderboardRequest request, Action<GetLeaderboardResult> resultCallback,
             Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {
@@ -269,30 +152,11 @@ namespace PlayFab
             {
                 PlayerRecord player = PlayFabServer.CurrentPlayer;
                 int count = Math.Clamp(request.MaxResultsCount ?? 10, 0, 100);
-                List<PlayerLeaderboardEntry> ranking = PlayFabServer.Ranking(request.StatisticName, null);
+                List<PlayerLeaderboardEntry> ranking = PlayFabServer.Ranking(request.StatisticName);
                 return new GetLeaderboardResult
                 {
                     Leaderboard = ranking.Skip(Math.Max(0, request.StartPosition)).Take(count).ToList()
                 };
-            }, resultCallback, errorCallback, customData);
-        }
-
-        public static void GetLeaderboardAroundPlayer(GetLeaderboardAroundPlayerRequest request,
-            Action<GetLeaderboardAroundPlayerResult> resultCallback, Action<PlayFabError> errorCallback,
-            object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            PlayFabServer.Call(Endpoint + "GetLeaderboardAroundPlayer", request, () =>
-            {
-                PlayerRecord player = PlayFabServer.CurrentPlayer;
-                if (!string.IsNullOrEmpty(request.PlayFabId))
-                {
-                    player = PlayFabServer.Player(request.PlayFabId);
-                }
-                int count = Math.Clamp(request.MaxResultsCount ?? 10, 0, 100);
-                List<PlayerLeaderboardEntry> ranking = PlayFabServer.Ranking(request.StatisticName, player.PlayFabId);
-                int index = ranking.FindIndex(e => e.PlayFabId == player.PlayFabId);
-                int start = Math.Max(0, Math.Min(index - count / 2, ranking.Count - count));
-                return new GetLeaderboardAroundPlayerResult { Leaderboard = ranking.Skip(start).Take(count).ToList() };
             }, resultCallback, errorCallback, customData);
         }
 

@@ -4,8 +4,5 @@ namespace PlayFab
     public static class PlayFabSettings
     {
         public static string TitleId;
-        public static string DeveloperSecretKey;
-        public static string ProductionEnvironmentUrl = "playfabapi.com";
-        public static string VerticalName;
     }
 }

@@ -1,40 +1,17 @@
 // Stand-in test hooks for the PlayFab stand-in server (no PlayFab counterpart): tests add other players and read what was stored.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using PlayFab.StandIn;
 
 namespace PlayFab
 {
-    /// <summary>One player event recorded by WritePlayerEvent.</summary>
-    public sealed class PlayFabStandInEvent
-    {
-        public string PlayFabId;
-        public string EventName;
-        public DateTime Timestamp;
-        /// <summary>The event body as JSON (enum values written by name).</summary>
-        public string BodyJson;
-    }
-
     /// <summary>For tests only: the game itself never calls this.</summary>
     public static class PlayFabStandIn
     {
-        /// <summary>The JSON file holding the server's data (under Application.persistentDataPath).</summary>
-        public static string StateFile
-        {
-            get { return PlayFabServer.StateFile; }
-        }
-
         /// <summary>The PlayFabId of the player logged in on this client, or null.</summary>
         public static string LoggedInPlayFabId
         {
             get { return PlayFabServer.SessionPlayFabId; }
-        }
-
-        /// <summary>Deletes every account, event and run-time title data entry, and logs the client out.</summary>
-        public static void ClearServer()
-        {
-            PlayFabServer.Clear();
         }
 
         /// <summary>Creates another player with a display name (must be free) and optional statistics; returns its PlayFabId.
@@ -60,12 +37,6 @@ namespace PlayFab
             }
             PlayFabServer.Save();
             return player.PlayFabId;
-        }
-
-        public static void SetStatistic(string playFabId, string statisticName, int value)
-        {
-            PlayFabServer.SetStatistic(PlayFabServer.Player(playFabId), statisticName, value);
-            PlayFabServer.Save();
         }
 
         public static int? GetStatistic(string playFabId, string statisticName)
@@ -131,26 +102,6 @@ namespace PlayFab
         public static void SetTitleData(string key, string value, bool internalData = false)
         {
             PlayFabServer.SetTitleData(internalData, key, value);
-        }
-
-        public static Dictionary<string, string> GetTitleData(bool internalData = false)
-        {
-            return PlayFabServer.TitleData(internalData, null);
-        }
-
-        /// <summary>Every recorded player event, oldest first.</summary>
-        public static List<PlayFabStandInEvent> Events
-        {
-            get
-            {
-                return PlayFabServer.State.Events.Select(e => new PlayFabStandInEvent
-                {
-                    PlayFabId = e.PlayFabId,
-                    EventName = e.EventName,
-                    Timestamp = e.Timestamp,
-                    BodyJson = e.BodyJson
-                }).ToList();
-            }
         }
     }
 }

@@ -6,7 +6,6 @@ namespace PlayFab.ClientModels
 {
     public class GetPlayerCombinedInfoRequestParams
     {
-        public bool GetUserAccountInfo;
         public bool GetUserData;
         public List<string> UserDataKeys;
         public bool GetUserReadOnlyData;
@@ -35,7 +34,6 @@ namespace PlayFab.ClientModels
 
     public class GetPlayerCombinedInfoResultPayload
     {
-        public UserAccountInfo AccountInfo;
         public Dictionary<string, UserDataRecord> UserData;
         public uint UserDataVersion;
         public Dictionary<string, UserDataRecord> UserReadOnlyData;

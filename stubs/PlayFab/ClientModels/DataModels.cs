@@ -18,19 +18,6 @@ namespace PlayFab.ClientModels
         public UserDataPermission? Permission;
     }
 
-    public class GetUserDataRequest : PlayFabRequestCommon
-    {
-        public string PlayFabId;
-        public List<string> Keys;
-        public uint? IfChangedFromDataVersion;
-    }
-
-    public class GetUserDataResult : PlayFabResultCommon
-    {
-        public Dictionary<string, UserDataRecord> Data;
-        public uint DataVersion;
-    }
-
     public class UpdateUserDataRequest : PlayFabRequestCommon
     {
         public Dictionary<string, string> Data;

@@ -15,17 +15,6 @@ namespace PlayFab.ClientModels
         public Dictionary<string, string> CustomTags;
     }
 
-    public class LoginWithAndroidDeviceIDRequest : PlayFabRequestCommon
-    {
-        public string AndroidDeviceId;
-        public string AndroidDevice;
-        public string OS;
-        public bool? CreateAccount;
-        public string TitleId;
-        public GetPlayerCombinedInfoRequestParams InfoRequestParameters;
-        public Dictionary<string, string> CustomTags;
-    }
-
     public class LoginWithGoogleAccountRequest : PlayFabRequestCommon
     {
         public string ServerAuthCode;
@@ -55,67 +44,6 @@ namespace PlayFab.ClientModels
     public class UpdateUserTitleDisplayNameResult : PlayFabResultCommon
     {
         public string DisplayName;
-    }
-
-    public class GetAccountInfoRequest : PlayFabRequestCommon
-    {
-        public string PlayFabId;
-        public string TitleDisplayName;
-        public string Username;
-        public string Email;
-    }
-
-    public class GetAccountInfoResult : PlayFabResultCommon
-    {
-        public UserAccountInfo AccountInfo;
-    }
-
-    public class UserAccountInfo
-    {
-        public string PlayFabId;
-        public DateTime Created;
-        public string Username;
-        public UserTitleInfo TitleInfo;
-        public UserCustomIdInfo CustomIdInfo;
-        public UserGoogleInfo GoogleInfo;
-        public UserAndroidDeviceInfo AndroidDeviceInfo;
-    }
-
-    public class UserTitleInfo
-    {
-        public string DisplayName;
-        public DateTime Created;
-        public DateTime? FirstLogin;
-        public DateTime? LastLogin;
-        public bool? isBanned;
-    }
-
-    public class UserCustomIdInfo
-    {
-        public string CustomId;
-    }
-
-    public class UserGoogleInfo
-    {
-        public string GoogleId;
-        public string GoogleName;
-        public string GoogleEmail;
-    }
-
-    public class UserAndroidDeviceInfo
-    {
-        public string AndroidDeviceId;
-    }
-
-    public class GetPlayerProfileRequest : PlayFabRequestCommon
-    {
-        public string PlayFabId;
-        public PlayerProfileViewConstraints ProfileConstraints;
-    }
-
-    public class GetPlayerProfileResult : PlayFabResultCommon
-    {
-        public PlayerProfileModel PlayerProfile;
     }
 
     public class PlayerProfileViewConstraints

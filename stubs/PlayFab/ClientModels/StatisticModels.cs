@@ -5,38 +5,11 @@ using PlayFab.SharedModels;
 
 namespace PlayFab.ClientModels
 {
-    public class StatisticUpdate
-    {
-        public string StatisticName;
-        public int Value;
-        public uint? Version;
-    }
-
     public class StatisticValue
     {
         public string StatisticName;
         public int Value;
         public uint Version;
-    }
-
-    public class UpdatePlayerStatisticsRequest : PlayFabRequestCommon
-    {
-        public List<StatisticUpdate> Statistics;
-        public Dictionary<string, string> CustomTags;
-    }
-
-    public class UpdatePlayerStatisticsResult : PlayFabResultCommon
-    {
-    }
-
-    public class GetPlayerStatisticsRequest : PlayFabRequestCommon
-    {
-        public List<string> StatisticNames;
-    }
-
-    public class GetPlayerStatisticsResult : PlayFabResultCommon
-    {
-        public List<StatisticValue> Statistics;
     }
 
     public class GetLeaderboardRequest : PlayFabRequestCommon
@@ -49,22 +22,6 @@ namespace PlayFab.ClientModels
     }
 
     public class GetLeaderboardResult : PlayFabResultCommon
-    {
-        public List<PlayerLeaderboardEntry> Leaderboard;
-        public int Version;
-        public DateTime? NextReset;
-    }
-
-    public class GetLeaderboardAroundPlayerRequest : PlayFabRequestCommon
-    {
-        public string PlayFabId;
-        public string StatisticName;
-        public int? MaxResultsCount;
-        public PlayerProfileViewConstraints ProfileConstraints;
-        public int? Version;
-    }
-
-    public class GetLeaderboardAroundPlayerResult : PlayFabResultCommon
     {
         public List<PlayerLeaderboardEntry> Leaderboard;
         public int Version;

@@ -73,11 +73,6 @@ namespace PlayFab.StandIn
             }
         }
 
-        internal static string StateFile
-        {
-            get { return Path.Combine(Application.persistentDataPath, StateFileName); }
-        }
-
         private static void Load(string folder)
         {
             loadedFolder = folder;
@@ -114,15 +109,6 @@ namespace PlayFab.StandIn
             string temp = file + ".tmp";
             File.WriteAllText(temp, JsonSerializer.Serialize(current, FileOptions));
             File.Move(temp, file, true);
-        }
-
-        internal static void Clear()
-        {
-            state = new ServerState();
-            loadedFolder = Application.persistentDataPath;
-            SessionPlayFabId = null;
-            SessionTicket = null;
-            Save();
         }
 
         // ------------------------------------------------------------------ calls
@@ -329,28 +315,6 @@ namespace PlayFab.StandIn
             };
         }
 
-        internal static UserAccountInfo AccountInfo(PlayerRecord player)
-        {
-            return new UserAccountInfo
-            {
-                PlayFabId = player.PlayFabId,
-                Created = player.Created,
-                TitleInfo = new UserTitleInfo
-                {
-                    DisplayName = player.DisplayName,
-                    Created = player.Created,
-                    FirstLogin = player.Created,
-                    LastLogin = player.LastLogin,
-                    isBanned = false
-                },
-                CustomIdInfo = player.CustomIds.Count > 0 ? new UserCustomIdInfo { CustomId = player.CustomIds[0] } : null,
-                GoogleInfo = player.GoogleId != null ? new UserGoogleInfo { GoogleId = player.GoogleId } : null,
-                AndroidDeviceInfo = player.AndroidDeviceIds.Count > 0
-                    ? new UserAndroidDeviceInfo { AndroidDeviceId = player.AndroidDeviceIds[0] }
-                    : null
-            };
-        }
-
         internal static List<ItemInstance> Inventory(PlayerRecord player)
         {
             return player.Inventory.Select(item => new ItemInstance
@@ -366,10 +330,6 @@ namespace PlayFab.StandIn
         {
             bool self = IsSelf(player);
             GetPlayerCombinedInfoResultPayload payload = new GetPlayerCombinedInfoResultPayload();
-            if (info.GetUserAccountInfo)
-            {
-                payload.AccountInfo = AccountInfo(player);
-            }
             if (info.GetUserData)
             {
                 payload.UserData = UserData(player, info.UserDataKeys);
@@ -403,7 +363,7 @@ namespace PlayFab.StandIn
         }
 
         /// <summary>Players with the statistic, best first; positions count from 0.</summary>
-        internal static List<PlayerLeaderboardEntry> Ranking(string statisticName, string includePlayFabId)
+        internal static List<PlayerLeaderboardEntry> Ranking(string statisticName)
         {
             if (string.IsNullOrEmpty(statisticName))
             {
@@ -415,10 +375,6 @@ namespace PlayFab.StandIn
                 if (player.Statistics.TryGetValue(statisticName, out StatRecord stat))
                 {
                     rows.Add(new KeyValuePair<PlayerRecord, StatRecord>(player, stat));
-                }
-                else if (player.PlayFabId == includePlayFabId)
-                {
-                    rows.Add(new KeyValuePair<PlayerRecord, StatRecord>(player, new StatRecord { Value = 0, Order = long.MaxValue }));
                 }
             }
             List<PlayerLeaderboardEntry> ranking = new List<PlayerLeaderboardEntry>();

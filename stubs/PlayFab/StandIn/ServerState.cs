@@ -21,7 +21,6 @@ namespace PlayFab.StandIn
         public DateTime Created;
         public DateTime? LastLogin;
         public List<string> CustomIds = new List<string>();
-        public List<string> AndroidDeviceIds = new List<string>();
         public string GoogleId;
         public uint DataVersion;
         public Dictionary<string, DataRecord> Data = new Dictionary<string, DataRecord>();
