@@ -14,7 +14,7 @@ namespace PlayFab
             Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {
             PlayFabServer.Call(Endpoint + "GetTitleInternalData", request,
-                () => new GetTitleDataResult { Data = PlayFabServer.TitleData(true, request.Keys) },
+                () => new GetTitleDataResult { Data = PlayFabServer.TitleData(true, null) },
                 resultCallback, errorCallback, customData);
         }
     }

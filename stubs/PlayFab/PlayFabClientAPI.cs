@@ -73,7 +73,7 @@ namespace PlayFab
                 }
                 player.DisplayName = name;
                 PlayFabServer.Save();
-                return new UpdateUserTitleDisplayNameResult { DisplayName = name };
+                return new UpdateUserTitleDisplayNameResult();
             }, resultCallback, errorCallback, customData);
         }
 
@@ -94,7 +94,6 @@ namespace PlayFab
                 }
                 return new GetPlayerCombinedInfoResult
                 {
-                    PlayFabId = player.PlayFabId,
                     InfoResultPayload = PlayFabServer.CombinedInfo(player, request.InfoRequestParameters)
                 };
             }, resultCallback, errorCallback, customData);
@@ -108,28 +107,17 @@ namespace PlayFab
             PlayFabServer.Call(Endpoint + "UpdateUserData", request, () =>
             {
                 PlayerRecord player = PlayFabServer.CurrentPlayer;
-                if ((request.Data == null || request.Data.Count == 0) && (request.KeysToRemove == null || request.KeysToRemove.Count == 0))
+                if (request.Data == null || request.Data.Count == 0)
                 {
-                    throw new ServerError(PlayFabErrorCode.InvalidParams, "Data or KeysToRemove is required.");
+                    throw new ServerError(PlayFabErrorCode.InvalidParams, "Data is required.");
                 }
                 bool? isPublic = request.Permission.HasValue ? request.Permission == UserDataPermission.Public : (bool?)null;
-                if (request.Data != null)
+                foreach (KeyValuePair<string, string> entry in request.Data)
                 {
-                    foreach (KeyValuePair<string, string> entry in request.Data)
-                    {
-                        PlayFabServer.SetUserData(player, entry.Key, entry.Value, isPublic);
-                    }
+                    PlayFabServer.SetUserData(player, entry.Key, entry.Value, isPublic);
                 }
-                if (request.KeysToRemove != null)
-                {
-                    foreach (string key in request.KeysToRemove)
-                    {
-                        player.Data.Remove(key);
-                    }
-                }
-                player.DataVersion++;
                 PlayFabServer.Save();
-                return new UpdateUserDataResult { DataVersion = player.DataVersion };
+                return new UpdateUserDataResult();
             }, resultCallback, errorCallback, customData);
         }
 
@@ -169,18 +157,9 @@ namespace PlayFab
             {
                 PlayerRecord player = PlayFabServer.CurrentPlayer;
                 PlayerRecord friend;
-                if (!string.IsNullOrEmpty(request.FriendPlayFabId))
-                {
-                    friend = PlayFabServer.Player(request.FriendPlayFabId);
-                }
-                else if (!string.IsNullOrEmpty(request.FriendTitleDisplayName))
+                if (!string.IsNullOrEmpty(request.FriendTitleDisplayName))
                 {
                     friend = PlayFabServer.FindByDisplayName(request.FriendTitleDisplayName);
-                }
-                else if (!string.IsNullOrEmpty(request.FriendUsername) || !string.IsNullOrEmpty(request.FriendEmail))
-                {
-                    // Accounts here have no user names or e-mail addresses.
-                    friend = null;
                 }
                 else
                 {
@@ -200,7 +179,7 @@ namespace PlayFab
                 }
                 player.Friends.Add(friend.PlayFabId);
                 PlayFabServer.Save();
-                return new AddFriendResult { Created = true };
+                return new AddFriendResult();
             }, resultCallback, errorCallback, customData);
         }
 
@@ -237,9 +216,7 @@ namespace PlayFab
                         friends.Add(new PlayFab.ClientModels.FriendInfo
                         {
                             FriendPlayFabId = friend.PlayFabId,
-                            TitleDisplayName = friend.DisplayName,
-                            Tags = new List<string>(),
-                            Profile = PlayFabServer.Profile(friend)
+                            TitleDisplayName = friend.DisplayName
                         });
                     }
                 }
@@ -257,8 +234,7 @@ namespace PlayFab
                 PlayerRecord player = PlayFabServer.CurrentPlayer;
                 return new GetUserInventoryResult
                 {
-                    Inventory = PlayFabServer.Inventory(player),
-                    VirtualCurrency = new Dictionary<string, int>()
+                    Inventory = PlayFabServer.Inventory(player)
                 };
             }, resultCallback, errorCallback, customData);
         }
@@ -288,7 +264,7 @@ namespace PlayFab
                     player.Inventory.Remove(item);
                 }
                 PlayFabServer.Save();
-                return new ConsumeItemResult { ItemInstanceId = item.ItemInstanceId, RemainingUses = item.RemainingUses };
+                return new ConsumeItemResult();
             }, resultCallback, errorCallback, customData);
         }
 
@@ -304,8 +280,7 @@ namespace PlayFab
                 {
                     throw new ServerError(PlayFabErrorCode.InvalidParams, "EventName is required.");
                 }
-                string eventId = PlayFabServer.RecordEvent(player.PlayFabId, request.EventName, request.Body, request.Timestamp);
-                return new WriteEventResponse { EventId = eventId };
+                return new WriteEventResponse();
             }, resultCallback, errorCallback, customData);
         }
 

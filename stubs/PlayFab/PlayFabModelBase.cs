@@ -7,7 +7,5 @@ namespace PlayFab.SharedModels
 
     public class PlayFabResultCommon
     {
-        public PlayFabRequestCommon Request;
-        public object CustomData;
     }
 }

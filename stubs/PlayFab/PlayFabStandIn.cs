@@ -50,7 +50,6 @@ namespace PlayFab
         {
             PlayerRecord player = PlayFabServer.Player(playFabId);
             PlayFabServer.SetUserData(player, key, value, isPublic);
-            player.DataVersion++;
             PlayFabServer.Save();
         }
 
@@ -90,8 +89,7 @@ namespace PlayFab
             {
                 ItemId = itemId,
                 ItemInstanceId = PlayFabServer.NextNumber().ToString("X16"),
-                RemainingUses = uses,
-                PurchaseDate = DateTime.UtcNow
+                RemainingUses = uses
             };
             player.Inventory.Add(item);
             PlayFabServer.Save();

@@ -6,8 +6,6 @@ namespace PlayFab.AdminModels
 {
     public class GetTitleDataRequest : PlayFabRequestCommon
     {
-        public List<string> Keys;
-        public string OverrideLabel;
     }
 
     public class GetTitleDataResult : PlayFabResultCommon

@@ -6,15 +6,11 @@ namespace PlayFab.ClientModels
 {
     public class AddFriendRequest : PlayFabRequestCommon
     {
-        public string FriendPlayFabId;
-        public string FriendUsername;
-        public string FriendEmail;
         public string FriendTitleDisplayName;
     }
 
     public class AddFriendResult : PlayFabResultCommon
     {
-        public bool Created;
     }
 
     public class RemoveFriendRequest : PlayFabRequestCommon
@@ -28,8 +24,6 @@ namespace PlayFab.ClientModels
 
     public class GetFriendsListRequest : PlayFabRequestCommon
     {
-        public bool? IncludeSteamFriends;
-        public bool? IncludeFacebookFriends;
         public PlayerProfileViewConstraints ProfileConstraints;
     }
 
@@ -42,9 +36,5 @@ namespace PlayFab.ClientModels
     {
         public string FriendPlayFabId;
         public string TitleDisplayName;
-        public string Username;
-        public List<string> Tags;
-        public PlayerProfileModel Profile;
-        public string CurrentMatchmakerLobbyId;
     }
 }

@@ -1,5 +1,4 @@
 // Stand-in for the title's PlayFab CloudScript handlers ("UpdateTrophy", "UpdatePlayerPenalty") that the game calls.
-using System.Collections.Generic;
 using PlayFab.ClientModels;
 
 namespace PlayFab.StandIn
@@ -12,12 +11,7 @@ namespace PlayFab.StandIn
 
         internal static ExecuteCloudScriptResult Execute(PlayerRecord player, ExecuteCloudScriptRequest request)
         {
-            ExecuteCloudScriptResult result = new ExecuteCloudScriptResult
-            {
-                FunctionName = request.FunctionName,
-                Logs = new List<LogStatement>(),
-                Revision = 1
-            };
+            ExecuteCloudScriptResult result = new ExecuteCloudScriptResult();
             switch (request.FunctionName)
             {
                 case "UpdateTrophy":
@@ -38,7 +32,6 @@ namespace PlayFab.StandIn
                     if (result.Error == null)
                     {
                         PlayFabServer.SetUserData(player, GameFinishedKey, finished.Value.ToString(), null);
-                        player.DataVersion++;
                         PlayFabServer.SetStatistic(player, TrophyStatistic, remaining.Value);
                         PlayFabServer.Save();
                     }

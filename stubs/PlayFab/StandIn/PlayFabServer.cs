@@ -40,7 +40,6 @@ namespace PlayFab.StandIn
         private static Dictionary<string, string> shippedInternalData;
 
         internal static string SessionPlayFabId;
-        internal static string SessionTicket;
 
         static PlayFabServer()
         {
@@ -54,7 +53,6 @@ namespace PlayFab.StandIn
             shippedTitleData = null;
             shippedInternalData = null;
             SessionPlayFabId = null;
-            SessionTicket = null;
         }
 
         // ------------------------------------------------------------------ state and file
@@ -97,7 +95,6 @@ namespace PlayFab.StandIn
             if (SessionPlayFabId != null && !state.Players.ContainsKey(SessionPlayFabId))
             {
                 SessionPlayFabId = null;
-                SessionTicket = null;
             }
         }
 
@@ -127,8 +124,6 @@ namespace PlayFab.StandIn
                     throw new ServerError(PlayFabErrorCode.InvalidParams, "The request is missing.");
                 }
                 result = work();
-                result.Request = request;
-                result.CustomData = customData;
             }
             catch (ServerError failure)
             {
@@ -136,10 +131,7 @@ namespace PlayFab.StandIn
                 {
                     ApiEndpoint = endpoint,
                     Error = failure.Code,
-                    ErrorMessage = failure.Message,
-                    HttpCode = failure.Code == PlayFabErrorCode.NotAuthenticated ? 401 : 400,
-                    HttpStatus = failure.Code == PlayFabErrorCode.NotAuthenticated ? "Unauthorized" : "BadRequest",
-                    CustomData = customData
+                    ErrorMessage = failure.Message
                 };
             }
             Engine.Post(() =>
@@ -199,8 +191,7 @@ namespace PlayFab.StandIn
             long number = NextNumber();
             PlayerRecord player = new PlayerRecord
             {
-                PlayFabId = (0x4B1D0000000000L + number * 0x9E3779L).ToString("X16"),
-                Created = DateTime.UtcNow
+                PlayFabId = (0x4B1D0000000000L + number * 0x9E3779L).ToString("X16")
             };
             State.Players[player.PlayFabId] = player;
             return player;
@@ -222,17 +213,12 @@ namespace PlayFab.StandIn
                 player = create();
                 newlyCreated = true;
             }
-            DateTime? previousLogin = player.LastLogin;
-            player.LastLogin = DateTime.UtcNow;
             SessionPlayFabId = player.PlayFabId;
-            SessionTicket = player.PlayFabId + "-" + Guid.NewGuid().ToString("N");
             Save();
             return new LoginResult
             {
                 PlayFabId = player.PlayFabId,
-                SessionTicket = SessionTicket,
                 NewlyCreated = newlyCreated,
-                LastLoginTime = previousLogin,
                 InfoResultPayload = info == null ? null : CombinedInfo(player, info)
             };
         }
@@ -256,9 +242,7 @@ namespace PlayFab.StandIn
                 }
                 data[entry.Key] = new UserDataRecord
                 {
-                    Value = entry.Value.Value,
-                    LastUpdated = entry.Value.LastUpdated,
-                    Permission = entry.Value.Public ? UserDataPermission.Public : UserDataPermission.Private
+                    Value = entry.Value.Value
                 };
             }
             return data;
@@ -275,7 +259,6 @@ namespace PlayFab.StandIn
             player.Data[key] = new DataRecord
             {
                 Value = value,
-                LastUpdated = DateTime.UtcNow,
                 Public = isPublic ?? keepPublic
             };
         }
@@ -289,7 +272,7 @@ namespace PlayFab.StandIn
                 {
                     continue;
                 }
-                list.Add(new StatisticValue { StatisticName = entry.Key, Value = entry.Value.Value, Version = 0 });
+                list.Add(new StatisticValue { StatisticName = entry.Key, Value = entry.Value.Value });
             }
             return list;
         }
@@ -307,11 +290,7 @@ namespace PlayFab.StandIn
         {
             return new PlayerProfileModel
             {
-                PlayerId = player.PlayFabId,
-                TitleId = PlayFabSettings.TitleId,
-                DisplayName = player.DisplayName,
-                Created = player.Created,
-                LastLogin = player.LastLogin
+                DisplayName = player.DisplayName
             };
         }
 
@@ -321,7 +300,6 @@ namespace PlayFab.StandIn
             {
                 ItemId = item.ItemId,
                 ItemInstanceId = item.ItemInstanceId,
-                PurchaseDate = item.PurchaseDate,
                 RemainingUses = item.RemainingUses
             }).ToList();
         }
@@ -333,19 +311,10 @@ namespace PlayFab.StandIn
             if (info.GetUserData)
             {
                 payload.UserData = UserData(player, info.UserDataKeys);
-                payload.UserDataVersion = player.DataVersion;
-            }
-            if (info.GetUserReadOnlyData)
-            {
-                payload.UserReadOnlyData = new Dictionary<string, UserDataRecord>();
             }
             if (info.GetUserInventory && self)
             {
                 payload.UserInventory = Inventory(player);
-            }
-            if (info.GetUserVirtualCurrency && self)
-            {
-                payload.UserVirtualCurrency = new Dictionary<string, int>();
             }
             if (info.GetPlayerStatistics)
             {
@@ -355,14 +324,10 @@ namespace PlayFab.StandIn
             {
                 payload.PlayerProfile = Profile(player);
             }
-            if (info.GetTitleData)
-            {
-                payload.TitleData = TitleData(false, info.TitleDataKeys);
-            }
             return payload;
         }
 
-        /// <summary>Players with the statistic, best first; positions count from 0.</summary>
+        /// <summary>Players with the statistic, best first.</summary>
         internal static List<PlayerLeaderboardEntry> Ranking(string statisticName)
         {
             if (string.IsNullOrEmpty(statisticName))
@@ -385,11 +350,8 @@ namespace PlayFab.StandIn
             {
                 ranking.Add(new PlayerLeaderboardEntry
                 {
-                    PlayFabId = row.Key.PlayFabId,
                     DisplayName = row.Key.DisplayName,
-                    Position = ranking.Count,
-                    StatValue = row.Value.Value,
-                    Profile = Profile(row.Key)
+                    StatValue = row.Value.Value
                 });
             }
             return ranking;
@@ -463,55 +425,7 @@ namespace PlayFab.StandIn
             }
         }
 
-        // ------------------------------------------------------------------ events and CloudScript
-
-        internal static string RecordEvent(string playFabId, string eventName, IDictionary<string, object> body, DateTime? timestamp)
-        {
-            EventRecord record = new EventRecord
-            {
-                EventId = Guid.NewGuid().ToString("N"),
-                PlayFabId = playFabId,
-                EventName = eventName,
-                Timestamp = timestamp ?? DateTime.UtcNow,
-                BodyJson = BodyToJson(body)
-            };
-            State.Events.Add(record);
-            Save();
-            return record.EventId;
-        }
-
-        private static string BodyToJson(IDictionary<string, object> body)
-        {
-            if (body == null)
-            {
-                return "{}";
-            }
-            Dictionary<string, object> plain = new Dictionary<string, object>();
-            foreach (KeyValuePair<string, object> entry in body)
-            {
-                object value = entry.Value;
-                if (value is Enum)
-                {
-                    plain[entry.Key] = value.ToString();
-                }
-                else if (value == null || value is string || value is bool || value.GetType().IsPrimitive || value is decimal)
-                {
-                    plain[entry.Key] = value;
-                }
-                else
-                {
-                    try
-                    {
-                        plain[entry.Key] = JsonSerializer.SerializeToElement(value, value.GetType(), Json.JsonWrapper.Options);
-                    }
-                    catch (Exception)
-                    {
-                        plain[entry.Key] = value.ToString();
-                    }
-                }
-            }
-            return JsonSerializer.Serialize(plain);
-        }
+        // ------------------------------------------------------------------ CloudScript
 
         /// <summary>A named value of a CloudScript argument: an anonymous or plain object, a dictionary, JSON text or a JsonElement.</summary>
         internal static object Argument(object args, string name)

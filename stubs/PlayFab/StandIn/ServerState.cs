@@ -1,5 +1,4 @@
-// Stand-in for the PlayFab game server's stored data (accounts, player data, statistics, friends, events), kept as JSON.
-using System;
+// Stand-in for the PlayFab game server's stored data (accounts, player data, statistics, friends, inventory), kept as JSON.
 using System.Collections.Generic;
 
 namespace PlayFab.StandIn
@@ -11,18 +10,14 @@ namespace PlayFab.StandIn
         // Title data written at run time (test hook or admin call); null removes a key of the shipped file.
         public Dictionary<string, string> TitleData = new Dictionary<string, string>();
         public Dictionary<string, string> TitleInternalData = new Dictionary<string, string>();
-        public List<EventRecord> Events = new List<EventRecord>();
     }
 
     internal sealed class PlayerRecord
     {
         public string PlayFabId;
         public string DisplayName;
-        public DateTime Created;
-        public DateTime? LastLogin;
         public List<string> CustomIds = new List<string>();
         public string GoogleId;
-        public uint DataVersion;
         public Dictionary<string, DataRecord> Data = new Dictionary<string, DataRecord>();
         public Dictionary<string, StatRecord> Statistics = new Dictionary<string, StatRecord>();
         public List<string> Friends = new List<string>();
@@ -32,7 +27,6 @@ namespace PlayFab.StandIn
     internal sealed class DataRecord
     {
         public string Value;
-        public DateTime LastUpdated;
         public bool Public;
     }
 
@@ -48,15 +42,5 @@ namespace PlayFab.StandIn
         public string ItemId;
         public string ItemInstanceId;
         public int RemainingUses;
-        public DateTime PurchaseDate;
-    }
-
-    internal sealed class EventRecord
-    {
-        public string EventId;
-        public string PlayFabId;
-        public string EventName;
-        public DateTime Timestamp;
-        public string BodyJson;
     }
 }
