@@ -1,6 +1,5 @@
 // Stand-in for PlayFab.PlayFabAdminAPI (PlayFab Unity SDK admin API): the title internal data call, answered by the stand-in server.
 using System;
-using System.Collections.Generic;
 using PlayFab.AdminModels;
 using PlayFab.StandIn;
 
@@ -11,11 +10,11 @@ namespace PlayFab
         private const string Endpoint = "/Admin/";
 
         public static void GetTitleInternalData(GetTitleDataRequest request, Action<GetTitleDataResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+            Action<PlayFabError> errorCallback)
         {
             PlayFabServer.Call(Endpoint + "GetTitleInternalData", request,
                 () => new GetTitleDataResult { Data = PlayFabServer.TitleData(true, null) },
-                resultCallback, errorCallback, customData);
+                resultCallback, errorCallback);
         }
     }
 }

@@ -14,7 +14,7 @@ namespace PlayFab
         // ------------------------------------------------------------------ login
 
         public static void LoginWithCustomID(LoginWithCustomIDRequest request, Action<LoginResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+            Action<PlayFabError> errorCallback)
         {
             PlayFabServer.Call(Endpoint + "LoginWithCustomID", request, () =>
             {
@@ -30,11 +30,11 @@ namespace PlayFab
                     created.CustomIds.Add(customId);
                     return created;
                 }, request.CreateAccount, request.InfoRequestParameters);
-            }, resultCallback, errorCallback, customData);
+            }, resultCallback, errorCallback);
         }
 
         public static void LoginWithGoogleAccount(LoginWithGoogleAccountRequest request, Action<LoginResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+            Action<PlayFabError> errorCallback)
         {
             PlayFabServer.Call(Endpoint + "LoginWithGoogleAccount", request, () =>
             {
@@ -49,14 +49,13 @@ namespace PlayFab
                     created.GoogleId = googleId;
                     return created;
                 }, request.CreateAccount, request.InfoRequestParameters);
-            }, resultCallback, errorCallback, customData);
+            }, resultCallback, errorCallback);
         }
 
         // ------------------------------------------------------------------ account and profile
 
         public static void UpdateUserTitleDisplayName(UpdateUserTitleDisplayNameRequest request,
-            Action<UpdateUserTitleDisplayNameResult> resultCallback, Action<PlayFabError> errorCallback,
-            object customData = null, Dictionary<string, string> extraHeaders = null)
+            Action<UpdateUserTitleDisplayNameResult> resultCallback, Action<PlayFabError> errorCallback)
         {
             PlayFabServer.Call(Endpoint + "UpdateUserTitleDisplayName", request, () =>
             {
@@ -74,12 +73,11 @@ namespace PlayFab
                 player.DisplayName = name;
                 PlayFabServer.Save();
                 return new UpdateUserTitleDisplayNameResult();
-            }, resultCallback, errorCallback, customData);
+            }, resultCallback, errorCallback);
         }
 
         public static void GetPlayerCombinedInfo(GetPlayerCombinedInfoRequest request,
-            Action<GetPlayerCombinedInfoResult> resultCallback, Action<PlayFabError> errorCallback,
-            object customData = null, Dictionary<string, string> extraHeaders = null)
+            Action<GetPlayerCombinedInfoResult> resultCallback, Action<PlayFabError> errorCallback)
         {
             PlayFabServer.Call(Endpoint + "GetPlayerCombinedInfo", request, () =>
             {
@@ -96,13 +94,13 @@ namespace PlayFab
                 {
                     InfoResultPayload = PlayFabServer.CombinedInfo(player, request.InfoRequestParameters)
                 };
-            }, resultCallback, errorCallback, customData);
+            }, resultCallback, errorCallback);
         }
 
         // ------------------------------------------------------------------ player data and title data
 
         public static void UpdateUserData(UpdateUserDataRequest request, Action<UpdateUserDataResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+            Action<PlayFabError> errorCallback)
         {
             PlayFabServer.Call(Endpoint + "UpdateUserData", request, () =>
             {
@@ -118,23 +116,23 @@ namespace PlayFab
                 }
                 PlayFabServer.Save();
                 return new UpdateUserDataResult();
-            }, resultCallback, errorCallback, customData);
+            }, resultCallback, errorCallback);
         }
 
         public static void GetTitleData(GetTitleDataRequest request, Action<GetTitleDataResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+            Action<PlayFabError> errorCallback)
         {
             PlayFabServer.Call(Endpoint + "GetTitleData", request, () =>
             {
                 PlayerRecord player = PlayFabServer.CurrentPlayer;
                 return new GetTitleDataResult { Data = PlayFabServer.TitleData(false, request.Keys) };
-            }, resultCallback, errorCallback, customData);
+            }, resultCallback, errorCallback);
         }
 
         // ------------------------------------------------------------------ statistics and leaderboards
 
         public static void GetLeaderboard(GetLeaderboardRequest request, Action<GetLeaderboardResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+            Action<PlayFabError> errorCallback)
         {
             PlayFabServer.Call(Endpoint + "GetLeaderboard", request, () =>
             {
@@ -145,13 +143,13 @@ namespace PlayFab
                 {
                     Leaderboard = ranking.Skip(Math.Max(0, request.StartPosition)).Take(count).ToList()
                 };
-            }, resultCallback, errorCallback, customData);
+            }, resultCallback, errorCallback);
         }
 
         // ------------------------------------------------------------------ friends
 
         public static void AddFriend(AddFriendRequest request, Action<AddFriendResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+            Action<PlayFabError> errorCallback)
         {
             PlayFabServer.Call(Endpoint + "AddFriend", request, () =>
             {
@@ -180,11 +178,11 @@ namespace PlayFab
                 player.Friends.Add(friend.PlayFabId);
                 PlayFabServer.Save();
                 return new AddFriendResult();
-            }, resultCallback, errorCallback, customData);
+            }, resultCallback, errorCallback);
         }
 
         public static void RemoveFriend(RemoveFriendRequest request, Action<RemoveFriendResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+            Action<PlayFabError> errorCallback)
         {
             PlayFabServer.Call(Endpoint + "RemoveFriend", request, () =>
             {
@@ -199,11 +197,11 @@ namespace PlayFab
                 }
                 PlayFabServer.Save();
                 return new RemoveFriendResult();
-            }, resultCallback, errorCallback, customData);
+            }, resultCallback, errorCallback);
         }
 
         public static void GetFriendsList(GetFriendsListRequest request, Action<GetFriendsListResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+            Action<PlayFabError> errorCallback)
         {
             PlayFabServer.Call(Endpoint + "GetFriendsList", request, () =>
             {
@@ -221,13 +219,13 @@ namespace PlayFab
                     }
                 }
                 return new GetFriendsListResult { Friends = friends };
-            }, resultCallback, errorCallback, customData);
+            }, resultCallback, errorCallback);
         }
 
         // ------------------------------------------------------------------ inventory
 
         public static void GetUserInventory(GetUserInventoryRequest request, Action<GetUserInventoryResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+            Action<PlayFabError> errorCallback)
         {
             PlayFabServer.Call(Endpoint + "GetUserInventory", request, () =>
             {
@@ -236,11 +234,11 @@ namespace PlayFab
                 {
                     Inventory = PlayFabServer.Inventory(player)
                 };
-            }, resultCallback, errorCallback, customData);
+            }, resultCallback, errorCallback);
         }
 
         public static void ConsumeItem(ConsumeItemRequest request, Action<ConsumeItemResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+            Action<PlayFabError> errorCallback)
         {
             PlayFabServer.Call(Endpoint + "ConsumeItem", request, () =>
             {
@@ -265,13 +263,13 @@ namespace PlayFab
                 }
                 PlayFabServer.Save();
                 return new ConsumeItemResult();
-            }, resultCallback, errorCallback, customData);
+            }, resultCallback, errorCallback);
         }
 
         // ------------------------------------------------------------------ events and CloudScript
 
         public static void WritePlayerEvent(WriteClientPlayerEventRequest request, Action<WriteEventResponse> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+            Action<PlayFabError> errorCallback)
         {
             PlayFabServer.Call(Endpoint + "WritePlayerEvent", request, () =>
             {
@@ -281,13 +279,13 @@ namespace PlayFab
                     throw new ServerError(PlayFabErrorCode.InvalidParams, "EventName is required.");
                 }
                 return new WriteEventResponse();
-            }, resultCallback, errorCallback, customData);
+            }, resultCallback, errorCallback);
         }
 
         /// <summary>Runs the title's CloudScript handlers (see CloudScript). As on the service, a script failure comes
         /// back in the result's Error, not through the error callback.</summary>
         public static void ExecuteCloudScript(ExecuteCloudScriptRequest request, Action<ExecuteCloudScriptResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+            Action<PlayFabError> errorCallback)
         {
             PlayFabServer.Call(Endpoint + "ExecuteCloudScript", request, () =>
             {
@@ -297,7 +295,7 @@ namespace PlayFab
                     throw new ServerError(PlayFabErrorCode.InvalidParams, "FunctionName is required.");
                 }
                 return CloudScript.Execute(player, request);
-            }, resultCallback, errorCallback, customData);
+            }, resultCallback, errorCallback);
         }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for the PlayFab.ClientModels GetPlayerCombinedInfo types (PlayFab Unity SDK).
 using System.Collections.Generic;
-using PlayFab.SharedModels;
 
 namespace PlayFab.ClientModels
 {
@@ -15,13 +14,13 @@ namespace PlayFab.ClientModels
         public PlayerProfileViewConstraints ProfileConstraints;
     }
 
-    public class GetPlayerCombinedInfoRequest : PlayFabRequestCommon
+    public class GetPlayerCombinedInfoRequest
     {
         public string PlayFabId;
         public GetPlayerCombinedInfoRequestParams InfoRequestParameters;
     }
 
-    public class GetPlayerCombinedInfoResult : PlayFabResultCommon
+    public class GetPlayerCombinedInfoResult
     {
         public GetPlayerCombinedInfoResultPayload InfoResultPayload;
     }

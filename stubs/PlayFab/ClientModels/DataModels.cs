@@ -1,6 +1,5 @@
 // Stand-in for the PlayFab.ClientModels user data and title data types (PlayFab Unity SDK).
 using System.Collections.Generic;
-using PlayFab.SharedModels;
 
 namespace PlayFab.ClientModels
 {
@@ -14,22 +13,22 @@ namespace PlayFab.ClientModels
         public string Value;
     }
 
-    public class UpdateUserDataRequest : PlayFabRequestCommon
+    public class UpdateUserDataRequest
     {
         public Dictionary<string, string> Data;
         public UserDataPermission? Permission;
     }
 
-    public class UpdateUserDataResult : PlayFabResultCommon
+    public class UpdateUserDataResult
     {
     }
 
-    public class GetTitleDataRequest : PlayFabRequestCommon
+    public class GetTitleDataRequest
     {
         public List<string> Keys;
     }
 
-    public class GetTitleDataResult : PlayFabResultCommon
+    public class GetTitleDataResult
     {
         public Dictionary<string, string> Data;
     }

@@ -1,27 +1,26 @@
 // Stand-in for the PlayFab.ClientModels player event and CloudScript types (PlayFab Unity SDK).
 using System.Collections.Generic;
-using PlayFab.SharedModels;
 
 namespace PlayFab.ClientModels
 {
-    public class WriteClientPlayerEventRequest : PlayFabRequestCommon
+    public class WriteClientPlayerEventRequest
     {
         public string EventName;
         public Dictionary<string, object> Body;
     }
 
-    public class WriteEventResponse : PlayFabResultCommon
+    public class WriteEventResponse
     {
     }
 
-    public class ExecuteCloudScriptRequest : PlayFabRequestCommon
+    public class ExecuteCloudScriptRequest
     {
         public string FunctionName;
         public object FunctionParameter;
         public bool? GeneratePlayStreamEvent;
     }
 
-    public class ExecuteCloudScriptResult : PlayFabResultCommon
+    public class ExecuteCloudScriptResult
     {
         public ScriptExecutionError Error;
     }

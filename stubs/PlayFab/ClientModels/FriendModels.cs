@@ -1,33 +1,32 @@
 // Stand-in for the PlayFab.ClientModels friends types (PlayFab Unity SDK).
 using System.Collections.Generic;
-using PlayFab.SharedModels;
 
 namespace PlayFab.ClientModels
 {
-    public class AddFriendRequest : PlayFabRequestCommon
+    public class AddFriendRequest
     {
         public string FriendTitleDisplayName;
     }
 
-    public class AddFriendResult : PlayFabResultCommon
+    public class AddFriendResult
     {
     }
 
-    public class RemoveFriendRequest : PlayFabRequestCommon
+    public class RemoveFriendRequest
     {
         public string FriendPlayFabId;
     }
 
-    public class RemoveFriendResult : PlayFabResultCommon
+    public class RemoveFriendResult
     {
     }
 
-    public class GetFriendsListRequest : PlayFabRequestCommon
+    public class GetFriendsListRequest
     {
         public PlayerProfileViewConstraints ProfileConstraints;
     }
 
-    public class GetFriendsListResult : PlayFabResultCommon
+    public class GetFriendsListResult
     {
         public List<FriendInfo> Friends;
     }

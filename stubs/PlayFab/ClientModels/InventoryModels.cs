@@ -1,6 +1,5 @@
 // Stand-in for the PlayFab.ClientModels inventory types (PlayFab Unity SDK).
 using System.Collections.Generic;
-using PlayFab.SharedModels;
 
 namespace PlayFab.ClientModels
 {
@@ -11,22 +10,22 @@ namespace PlayFab.ClientModels
         public int? RemainingUses;
     }
 
-    public class GetUserInventoryRequest : PlayFabRequestCommon
+    public class GetUserInventoryRequest
     {
     }
 
-    public class GetUserInventoryResult : PlayFabResultCommon
+    public class GetUserInventoryResult
     {
         public List<ItemInstance> Inventory;
     }
 
-    public class ConsumeItemRequest : PlayFabRequestCommon
+    public class ConsumeItemRequest
     {
         public string ItemInstanceId;
         public int ConsumeCount;
     }
 
-    public class ConsumeItemResult : PlayFabResultCommon
+    public class ConsumeItemResult
     {
     }
 }

@@ -1,9 +1,8 @@
 // Stand-in for the PlayFab.ClientModels login and account types (PlayFab Unity SDK).
-using PlayFab.SharedModels;
 
 namespace PlayFab.ClientModels
 {
-    public class LoginWithCustomIDRequest : PlayFabRequestCommon
+    public class LoginWithCustomIDRequest
     {
         public string CustomId;
         public bool? CreateAccount;
@@ -11,7 +10,7 @@ namespace PlayFab.ClientModels
         public GetPlayerCombinedInfoRequestParams InfoRequestParameters;
     }
 
-    public class LoginWithGoogleAccountRequest : PlayFabRequestCommon
+    public class LoginWithGoogleAccountRequest
     {
         public string ServerAuthCode;
         public bool? CreateAccount;
@@ -19,19 +18,19 @@ namespace PlayFab.ClientModels
         public GetPlayerCombinedInfoRequestParams InfoRequestParameters;
     }
 
-    public class LoginResult : PlayFabResultCommon
+    public class LoginResult
     {
         public string PlayFabId;
         public bool NewlyCreated;
         public GetPlayerCombinedInfoResultPayload InfoResultPayload;
     }
 
-    public class UpdateUserTitleDisplayNameRequest : PlayFabRequestCommon
+    public class UpdateUserTitleDisplayNameRequest
     {
         public string DisplayName;
     }
 
-    public class UpdateUserTitleDisplayNameResult : PlayFabResultCommon
+    public class UpdateUserTitleDisplayNameResult
     {
     }
 

@@ -1,6 +1,5 @@
 // Stand-in for the PlayFab.ClientModels statistics and leaderboard types (PlayFab Unity SDK).
 using System.Collections.Generic;
-using PlayFab.SharedModels;
 
 namespace PlayFab.ClientModels
 {
@@ -10,7 +9,7 @@ namespace PlayFab.ClientModels
         public int Value;
     }
 
-    public class GetLeaderboardRequest : PlayFabRequestCommon
+    public class GetLeaderboardRequest
     {
         public string StatisticName;
         public int StartPosition;
@@ -18,7 +17,7 @@ namespace PlayFab.ClientModels
         public PlayerProfileViewConstraints ProfileConstraints;
     }
 
-    public class GetLeaderboardResult : PlayFabResultCommon
+    public class GetLeaderboardResult
     {
         public List<PlayerLeaderboardEntry> Leaderboard;
     }

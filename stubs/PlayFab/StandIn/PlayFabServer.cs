@@ -7,7 +7,6 @@ using System.Linq;
 using System.Reflection;
 using System.Text.Json;
 using PlayFab.ClientModels;
-using PlayFab.SharedModels;
 using UnityEngine;
 using UnityEngine.StandIn;
 
@@ -111,9 +110,9 @@ namespace PlayFab.StandIn
         // ------------------------------------------------------------------ calls
 
         /// <summary>Runs a server call now and hands its answer to the callbacks on the next frame.</summary>
-        internal static void Call<TResult>(string endpoint, PlayFabRequestCommon request, Func<TResult> work,
-            Action<TResult> resultCallback, Action<PlayFabError> errorCallback, object customData)
-            where TResult : PlayFabResultCommon
+        internal static void Call<TResult>(string endpoint, object request, Func<TResult> work,
+            Action<TResult> resultCallback, Action<PlayFabError> errorCallback)
+            where TResult : class
         {
             TResult result = null;
             PlayFabError error = null;
