@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Photon;
 using PlayFab;
 using PlayFab.AdminModels;
-using PlayFab.Json;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 // Stand-in for the PlayFab game server: the in-process state behind PlayFabClientAPI / PlayFabAdminAPI, saved under the data folder.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -426,69 +425,17 @@ namespace PlayFab.StandIn
 
         // ------------------------------------------------------------------ CloudScript
 
-        /// <summary>A named value of a CloudScript argument: an anonymous or plain object, a dictionary, JSON text or a JsonElement.</summary>
+        /// <summary>A named value of a CloudScript argument (an anonymous object's property), or null.</summary>
         internal static object Argument(object args, string name)
         {
-            if (args == null)
-            {
-                return null;
-            }
-            if (args is string text)
-            {
-                using (JsonDocument document = JsonDocument.Parse(text))
-                {
-                    return Argument(document.RootElement.Clone(), name);
-                }
-            }
-            if (args is JsonElement element)
-            {
-                return element.ValueKind == JsonValueKind.Object && element.TryGetProperty(name, out JsonElement value)
-                    ? Json.JsonWrapper.ToPlain(value)
-                    : null;
-            }
-            if (args is IDictionary dictionary)
-            {
-                return dictionary.Contains(name) ? dictionary[name] : null;
-            }
-            Type type = args.GetType();
-            PropertyInfo property = type.GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
-            if (property != null)
-            {
-                return property.GetValue(args);
-            }
-            FieldInfo field = type.GetField(name, BindingFlags.Public | BindingFlags.Instance);
-            return field != null ? field.GetValue(args) : null;
+            PropertyInfo property = args.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
+            return property != null ? property.GetValue(args) : null;
         }
 
-        /// <summary>Reads a number the way a script would: plain numbers, numeric text, or a wrapper that converts to int.</summary>
+        /// <summary>Reads a number the way a script would, or null when there is none.</summary>
         internal static int? ToInt(object value)
         {
-            switch (value)
-            {
-                case null:
-                    return null;
-                case bool flag:
-                    return flag ? 1 : 0;
-                case string text:
-                    return int.TryParse(text, System.Globalization.NumberStyles.Integer,
-                        System.Globalization.CultureInfo.InvariantCulture, out int parsed) ? parsed : (int?)null;
-                case Enum _:
-                    return Convert.ToInt32(value);
-                case IConvertible convertible:
-                    return convertible.ToInt32(System.Globalization.CultureInfo.InvariantCulture);
-            }
-            foreach (MethodInfo method in value.GetType().GetMethods(BindingFlags.Public | BindingFlags.Static))
-            {
-                if ((method.Name == "op_Implicit" || method.Name == "op_Explicit") && method.ReturnType == typeof(int))
-                {
-                    ParameterInfo[] parameters = method.GetParameters();
-                    if (parameters.Length == 1 && parameters[0].ParameterType == value.GetType())
-                    {
-                        return (int)method.Invoke(null, new[] { value });
-                    }
-                }
-            }
-            return ToInt(value.ToString());
+            return value == null ? (int?)null : Convert.ToInt32(value, System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 }
