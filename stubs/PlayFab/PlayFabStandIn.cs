@@ -46,10 +46,10 @@ namespace PlayFab
                 : (int?)null;
         }
 
-        public static void SetUserData(string playFabId, string key, string value, bool isPublic = true)
+        public static void SetUserData(string playFabId, string key, string value)
         {
             PlayerRecord player = PlayFabServer.Player(playFabId);
-            PlayFabServer.SetUserData(player, key, value, isPublic);
+            PlayFabServer.SetUserData(player, key, value, true);
             PlayFabServer.Save();
         }
 
@@ -82,14 +82,14 @@ namespace PlayFab
         }
 
         /// <summary>Grants an inventory item (e.g. a leaderboard reward); returns its ItemInstanceId.</summary>
-        public static string GrantItem(string playFabId, string itemId, int uses = 1)
+        public static string GrantItem(string playFabId, string itemId)
         {
             PlayerRecord player = PlayFabServer.Player(playFabId);
             ItemRecord item = new ItemRecord
             {
                 ItemId = itemId,
                 ItemInstanceId = PlayFabServer.NextNumber().ToString("X16"),
-                RemainingUses = uses
+                RemainingUses = 1
             };
             player.Inventory.Add(item);
             PlayFabServer.Save();
