@@ -11,21 +11,10 @@ namespace PlayFab
     {
         private const string Endpoint = "/Client/";
 
-        public static bool IsClientLoggedIn()
-        {
-            return PlayFabServer.SessionPlayFabId != null;
-        }
-
-        public static void ForgetAllCredentials()
-        {
-            PlayFabServer.SessionPlayFabId = null;
-            PlayFabServer.SessionTicket = null;
-        }
-
         // ------------------------------------------------------------------ login
 
         public static void LoginWithCustomID(LoginWithCustomIDRequest request, Action<LoginResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+            Action<PlayFabError> errorCallback)
         {
             PlayFabServer.Call(Endpoint + "LoginWithCustomID", request, () =>
             {
@@ -41,31 +30,11 @@ namespace PlayFab
                     created.CustomIds.Add(customId);
                     return created;
                 }, request.CreateAccount, request.InfoRequestParameters);
-            }, resultCallback, errorCallback, customData);
-        }
-
-        public static void LoginWithAndroidDeviceID(LoginWithAndroidDeviceIDRequest request, Action<LoginResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            PlayFabServer.Call(Endpoint + "LoginWithAndroidDeviceID", request, () =>
-            {
-                string deviceId = request.AndroidDeviceId;
-                if (string.IsNullOrEmpty(deviceId))
-                {
-                    throw new ServerError(PlayFabErrorCode.InvalidParams, "AndroidDeviceId is required.");
-                }
-                PlayerRecord existing = PlayFabServer.State.Players.Values.FirstOrDefault(p => p.AndroidDeviceIds.Contains(deviceId));
-                return PlayFabServer.Login(existing, () =>
-                {
-                    PlayerRecord created = PlayFabServer.CreatePlayer();
-                    created.AndroidDeviceIds.Add(deviceId);
-                    return created;
-                }, request.CreateAccount, request.InfoRequestParameters);
-            }, resultCallback, errorCallback, customData);
+            }, resultCallback, errorCallback);
         }
 
         public static void LoginWithGoogleAccount(LoginWithGoogleAccountRequest request, Action<LoginResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+            Action<PlayFabError> errorCallback)
         {
             PlayFabServer.Call(Endpoint + "LoginWithGoogleAccount", request, () =>
             {
@@ -80,14 +49,13 @@ namespace PlayFab
                     created.GoogleId = googleId;
                     return created;
                 }, request.CreateAccount, request.InfoRequestParameters);
-            }, resultCallback, errorCallback, customData);
+            }, resultCallback, errorCallback);
         }
 
         // ------------------------------------------------------------------ account and profile
 
         public static void UpdateUserTitleDisplayName(UpdateUserTitleDisplayNameRequest request,
-            Action<UpdateUserTitleDisplayNameResult> resultCallback, Action<PlayFabError> errorCallback,
-            object customData = null, Dictionary<string, string> extraHeaders = null)
+            Action<UpdateUserTitleDisplayNameResult> resultCallback, Action<PlayFabError> errorCallback)
         {
             PlayFabServer.Call(Endpoint + "UpdateUserTitleDisplayName", request, () =>
             {
@@ -104,50 +72,12 @@ namespace PlayFab
                 }
                 player.DisplayName = name;
                 PlayFabServer.Save();
-                return new UpdateUserTitleDisplayNameResult { DisplayName = name };
-            }, resultCallback, errorCallback, customData);
-        }
-
-        public static void GetAccountInfo(GetAccountInfoRequest request, Action<GetAccountInfoResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            PlayFabServer.Call(Endpoint + "GetAccountInfo", request, () =>
-            {
-                PlayerRecord self = PlayFabServer.CurrentPlayer;
-                PlayerRecord player = self;
-                if (!string.IsNullOrEmpty(request.PlayFabId))
-                {
-                    player = PlayFabServer.Player(request.PlayFabId);
-                }
-                else if (!string.IsNullOrEmpty(request.TitleDisplayName))
-                {
-                    player = PlayFabServer.FindByDisplayName(request.TitleDisplayName);
-                    if (player == null)
-                    {
-                        throw new ServerError(PlayFabErrorCode.AccountNotFound, "User not found");
-                    }
-                }
-                return new GetAccountInfoResult { AccountInfo = PlayFabServer.AccountInfo(player) };
-            }, resultCallback, errorCallback, customData);
-        }
-
-        public static void GetPlayerProfile(GetPlayerProfileRequest request, Action<GetPlayerProfileResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            PlayFabServer.Call(Endpoint + "GetPlayerProfile", request, () =>
-            {
-                PlayerRecord player = PlayFabServer.CurrentPlayer;
-                if (!string.IsNullOrEmpty(request.PlayFabId))
-                {
-                    player = PlayFabServer.Player(request.PlayFabId);
-                }
-                return new GetPlayerProfileResult { PlayerProfile = PlayFabServer.Profile(player) };
-            }, resultCallback, errorCallback, customData);
+                return new UpdateUserTitleDisplayNameResult();
+            }, resultCallback, errorCallback);
         }
 
         public static void GetPlayerCombinedInfo(GetPlayerCombinedInfoRequest request,
-            Action<GetPlayerCombinedInfoResult> resultCallback, Action<PlayFabError> errorCallback,
-            object customData = null, Dictionary<string, string> extraHeaders = null)
+            Action<GetPlayerCombinedInfoResult> resultCallback, Action<PlayFabError> errorCallback)
         {
             PlayFabServer.Call(Endpoint + "GetPlayerCombinedInfo", request, () =>
             {
@@ -162,161 +92,72 @@ namespace PlayFab
                 }
                 return new GetPlayerCombinedInfoResult
                 {
-                    PlayFabId = player.PlayFabId,
                     InfoResultPayload = PlayFabServer.CombinedInfo(player, request.InfoRequestParameters)
                 };
-            }, resultCallback, errorCallback, customData);
+            }, resultCallback, errorCallback);
         }
 
         // ------------------------------------------------------------------ player data and title data
 
-        public static void GetUserData(GetUserDataRequest request, Action<GetUserDataResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            PlayFabServer.Call(Endpoint + "GetUserData", request, () =>
-            {
-                PlayerRecord player = PlayFabServer.CurrentPlayer;
-                if (!string.IsNullOrEmpty(request.PlayFabId))
-                {
-                    player = PlayFabServer.Player(request.PlayFabId);
-                }
-                return new GetUserDataResult
-                {
-                    Data = PlayFabServer.UserData(player, request.Keys),
-                    DataVersion = player.DataVersion
-                };
-            }, resultCallback, errorCallback, customData);
-        }
-
         public static void UpdateUserData(UpdateUserDataRequest request, Action<UpdateUserDataResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+            Action<PlayFabError> errorCallback)
         {
             PlayFabServer.Call(Endpoint + "UpdateUserData", request, () =>
             {
                 PlayerRecord player = PlayFabServer.CurrentPlayer;
-                if ((request.Data == null || request.Data.Count == 0) && (request.KeysToRemove == null || request.KeysToRemove.Count == 0))
+                if (request.Data == null || request.Data.Count == 0)
                 {
-                    throw new ServerError(PlayFabErrorCode.InvalidParams, "Data or KeysToRemove is required.");
+                    throw new ServerError(PlayFabErrorCode.InvalidParams, "Data is required.");
                 }
                 bool? isPublic = request.Permission.HasValue ? request.Permission == UserDataPermission.Public : (bool?)null;
-                if (request.Data != null)
+                foreach (KeyValuePair<string, string> entry in request.Data)
                 {
-                    foreach (KeyValuePair<string, string> entry in request.Data)
-                    {
-                        PlayFabServer.SetUserData(player, entry.Key, entry.Value, isPublic);
-                    }
+                    PlayFabServer.SetUserData(player, entry.Key, entry.Value, isPublic);
                 }
-                if (request.KeysToRemove != null)
-                {
-                    foreach (string key in request.KeysToRemove)
-                    {
-                        player.Data.Remove(key);
-                    }
-                }
-                player.DataVersion++;
                 PlayFabServer.Save();
-                return new UpdateUserDataResult { DataVersion = player.DataVersion };
-            }, resultCallback, errorCallback, customData);
+                return new UpdateUserDataResult();
+            }, resultCallback, errorCallback);
         }
 
         public static void GetTitleData(GetTitleDataRequest request, Action<GetTitleDataResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+            Action<PlayFabError> errorCallback)
         {
             PlayFabServer.Call(Endpoint + "GetTitleData", request, () =>
             {
                 PlayerRecord player = PlayFabServer.CurrentPlayer;
                 return new GetTitleDataResult { Data = PlayFabServer.TitleData(false, request.Keys) };
-            }, resultCallback, errorCallback, customData);
+            }, resultCallback, errorCallback);
         }
 
         // ------------------------------------------------------------------ statistics and leaderboards
 
-        public static void UpdatePlayerStatistics(UpdatePlayerStatisticsRequest request,
-            Action<UpdatePlayerStatisticsResult> resultCallback, Action<PlayFabError> errorCallback,
-            object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            PlayFabServer.Call(Endpoint + "UpdatePlayerStatistics", request, () =>
-            {
-                PlayerRecord player = PlayFabServer.CurrentPlayer;
-                if (request.Statistics == null || request.Statistics.Count == 0)
-                {
-                    throw new ServerError(PlayFabErrorCode.InvalidParams, "Statistics is required.");
-                }
-                foreach (StatisticUpdate update in request.Statistics)
-                {
-                    PlayFabServer.SetStatistic(player, update.StatisticName, update.Value);
-                }
-                PlayFabServer.Save();
-                return new UpdatePlayerStatisticsResult();
-            }, resultCallback, errorCallback, customData);
-        }
-
-        public static void GetPlayerStatistics(GetPlayerStatisticsRequest request,
-            Action<GetPlayerStatisticsResult> resultCallback, Action<PlayFabError> errorCallback,
-            object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            PlayFabServer.Call(Endpoint + "GetPlayerStatistics", request, () =>
-            {
-                PlayerRecord player = PlayFabServer.CurrentPlayer;
-                return new GetPlayerStatisticsResult { Statistics = PlayFabServer.Statistics(player, request.StatisticNames) };
-            }, resultCallback, errorCallback, customData);
-        }
-
         public static void GetLeaderboard(GetLeaderboardRequest request, Action<GetLeaderboardResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+            Action<PlayFabError> errorCallback)
         {
             PlayFabServer.Call(Endpoint + "GetLeaderboard", request, () =>
             {
                 PlayerRecord player = PlayFabServer.CurrentPlayer;
                 int count = Math.Clamp(request.MaxResultsCount ?? 10, 0, 100);
-                List<PlayerLeaderboardEntry> ranking = PlayFabServer.Ranking(request.StatisticName, null);
+                List<PlayerLeaderboardEntry> ranking = PlayFabServer.Ranking(request.StatisticName);
                 return new GetLeaderboardResult
                 {
                     Leaderboard = ranking.Skip(Math.Max(0, request.StartPosition)).Take(count).ToList()
                 };
-            }, resultCallback, errorCallback, customData);
-        }
-
-        public static void GetLeaderboardAroundPlayer(GetLeaderboardAroundPlayerRequest request,
-            Action<GetLeaderboardAroundPlayerResult> resultCallback, Action<PlayFabError> errorCallback,
-            object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            PlayFabServer.Call(Endpoint + "GetLeaderboardAroundPlayer", request, () =>
-            {
-                PlayerRecord player = PlayFabServer.CurrentPlayer;
-                if (!string.IsNullOrEmpty(request.PlayFabId))
-                {
-                    player = PlayFabServer.Player(request.PlayFabId);
-                }
-                int count = Math.Clamp(request.MaxResultsCount ?? 10, 0, 100);
-                List<PlayerLeaderboardEntry> ranking = PlayFabServer.Ranking(request.StatisticName, player.PlayFabId);
-                int index = ranking.FindIndex(e => e.PlayFabId == player.PlayFabId);
-                int start = Math.Max(0, Math.Min(index - count / 2, ranking.Count - count));
-                return new GetLeaderboardAroundPlayerResult { Leaderboard = ranking.Skip(start).Take(count).ToList() };
-            }, resultCallback, errorCallback, customData);
+            }, resultCallback, errorCallback);
         }
 
         // ------------------------------------------------------------------ friends
 
         public static void AddFriend(AddFriendRequest request, Action<AddFriendResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+            Action<PlayFabError> errorCallback)
         {
             PlayFabServer.Call(Endpoint + "AddFriend", request, () =>
             {
                 PlayerRecord player = PlayFabServer.CurrentPlayer;
                 PlayerRecord friend;
-                if (!string.IsNullOrEmpty(request.FriendPlayFabId))
-                {
-                    friend = PlayFabServer.Player(request.FriendPlayFabId);
-                }
-                else if (!string.IsNullOrEmpty(request.FriendTitleDisplayName))
+                if (!string.IsNullOrEmpty(request.FriendTitleDisplayName))
                 {
                     friend = PlayFabServer.FindByDisplayName(request.FriendTitleDisplayName);
-                }
-                else if (!string.IsNullOrEmpty(request.FriendUsername) || !string.IsNullOrEmpty(request.FriendEmail))
-                {
-                    // Accounts here have no user names or e-mail addresses.
-                    friend = null;
                 }
                 else
                 {
@@ -336,12 +177,12 @@ namespace PlayFab
                 }
                 player.Friends.Add(friend.PlayFabId);
                 PlayFabServer.Save();
-                return new AddFriendResult { Created = true };
-            }, resultCallback, errorCallback, customData);
+                return new AddFriendResult();
+            }, resultCallback, errorCallback);
         }
 
         public static void RemoveFriend(RemoveFriendRequest request, Action<RemoveFriendResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+            Action<PlayFabError> errorCallback)
         {
             PlayFabServer.Call(Endpoint + "RemoveFriend", request, () =>
             {
@@ -356,11 +197,11 @@ namespace PlayFab
                 }
                 PlayFabServer.Save();
                 return new RemoveFriendResult();
-            }, resultCallback, errorCallback, customData);
+            }, resultCallback, errorCallback);
         }
 
         public static void GetFriendsList(GetFriendsListRequest request, Action<GetFriendsListResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+            Action<PlayFabError> errorCallback)
         {
             PlayFabServer.Call(Endpoint + "GetFriendsList", request, () =>
             {
@@ -373,34 +214,31 @@ namespace PlayFab
                         friends.Add(new PlayFab.ClientModels.FriendInfo
                         {
                             FriendPlayFabId = friend.PlayFabId,
-                            TitleDisplayName = friend.DisplayName,
-                            Tags = new List<string>(),
-                            Profile = PlayFabServer.Profile(friend)
+                            TitleDisplayName = friend.DisplayName
                         });
                     }
                 }
                 return new GetFriendsListResult { Friends = friends };
-            }, resultCallback, errorCallback, customData);
+            }, resultCallback, errorCallback);
         }
 
         // ------------------------------------------------------------------ inventory
 
         public static void GetUserInventory(GetUserInventoryRequest request, Action<GetUserInventoryResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+            Action<PlayFabError> errorCallback)
         {
             PlayFabServer.Call(Endpoint + "GetUserInventory", request, () =>
             {
                 PlayerRecord player = PlayFabServer.CurrentPlayer;
                 return new GetUserInventoryResult
                 {
-                    Inventory = PlayFabServer.Inventory(player),
-                    VirtualCurrency = new Dictionary<string, int>()
+                    Inventory = PlayFabServer.Inventory(player)
                 };
-            }, resultCallback, errorCallback, customData);
+            }, resultCallback, errorCallback);
         }
 
         public static void ConsumeItem(ConsumeItemRequest request, Action<ConsumeItemResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+            Action<PlayFabError> errorCallback)
         {
             PlayFabServer.Call(Endpoint + "ConsumeItem", request, () =>
             {
@@ -424,14 +262,14 @@ namespace PlayFab
                     player.Inventory.Remove(item);
                 }
                 PlayFabServer.Save();
-                return new ConsumeItemResult { ItemInstanceId = item.ItemInstanceId, RemainingUses = item.RemainingUses };
-            }, resultCallback, errorCallback, customData);
+                return new ConsumeItemResult();
+            }, resultCallback, errorCallback);
         }
 
         // ------------------------------------------------------------------ events and CloudScript
 
         public static void WritePlayerEvent(WriteClientPlayerEventRequest request, Action<WriteEventResponse> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+            Action<PlayFabError> errorCallback)
         {
             PlayFabServer.Call(Endpoint + "WritePlayerEvent", request, () =>
             {
@@ -440,15 +278,14 @@ namespace PlayFab
                 {
                     throw new ServerError(PlayFabErrorCode.InvalidParams, "EventName is required.");
                 }
-                string eventId = PlayFabServer.RecordEvent(player.PlayFabId, request.EventName, request.Body, request.Timestamp);
-                return new WriteEventResponse { EventId = eventId };
-            }, resultCallback, errorCallback, customData);
+                return new WriteEventResponse();
+            }, resultCallback, errorCallback);
         }
 
         /// <summary>Runs the title's CloudScript handlers (see CloudScript). As on the service, a script failure comes
         /// back in the result's Error, not through the error callback.</summary>
         public static void ExecuteCloudScript(ExecuteCloudScriptRequest request, Action<ExecuteCloudScriptResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+            Action<PlayFabError> errorCallback)
         {
             PlayFabServer.Call(Endpoint + "ExecuteCloudScript", request, () =>
             {
@@ -458,7 +295,7 @@ namespace PlayFab
                     throw new ServerError(PlayFabErrorCode.InvalidParams, "FunctionName is required.");
                 }
                 return CloudScript.Execute(player, request);
-            }, resultCallback, errorCallback, customData);
+            }, resultCallback, errorCallback);
         }
     }
 }

@@ -1,39 +1,32 @@
 // Stand-in for the PlayFab.ClientModels friends types (PlayFab Unity SDK).
 using System.Collections.Generic;
-using PlayFab.SharedModels;
 
 namespace PlayFab.ClientModels
 {
-    public class AddFriendRequest : PlayFabRequestCommon
+    public class AddFriendRequest
     {
-        public string FriendPlayFabId;
-        public string FriendUsername;
-        public string FriendEmail;
         public string FriendTitleDisplayName;
     }
 
-    public class AddFriendResult : PlayFabResultCommon
+    public class AddFriendResult
     {
-        public bool Created;
     }
 
-    public class RemoveFriendRequest : PlayFabRequestCommon
+    public class RemoveFriendRequest
     {
         public string FriendPlayFabId;
     }
 
-    public class RemoveFriendResult : PlayFabResultCommon
+    public class RemoveFriendResult
     {
     }
 
-    public class GetFriendsListRequest : PlayFabRequestCommon
+    public class GetFriendsListRequest
     {
-        public bool? IncludeSteamFriends;
-        public bool? IncludeFacebookFriends;
         public PlayerProfileViewConstraints ProfileConstraints;
     }
 
-    public class GetFriendsListResult : PlayFabResultCommon
+    public class GetFriendsListResult
     {
         public List<FriendInfo> Friends;
     }
@@ -42,9 +35,5 @@ namespace PlayFab.ClientModels
     {
         public string FriendPlayFabId;
         public string TitleDisplayName;
-        public string Username;
-        public List<string> Tags;
-        public PlayerProfileModel Profile;
-        public string CurrentMatchmakerLobbyId;
     }
 }

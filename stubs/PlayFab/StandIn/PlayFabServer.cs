@@ -1,13 +1,11 @@
 // Stand-in for the PlayFab game server: the in-process state behind PlayFabClientAPI / PlayFabAdminAPI, saved under the data folder.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.Json;
 using PlayFab.ClientModels;
-using PlayFab.SharedModels;
 using UnityEngine;
 using UnityEngine.StandIn;
 
@@ -40,7 +38,6 @@ namespace PlayFab.StandIn
         private static Dictionary<string, string> shippedInternalData;
 
         internal static string SessionPlayFabId;
-        internal static string SessionTicket;
 
         static PlayFabServer()
         {
@@ -54,7 +51,6 @@ namespace PlayFab.StandIn
             shippedTitleData = null;
             shippedInternalData = null;
             SessionPlayFabId = null;
-            SessionTicket = null;
         }
 
         // ------------------------------------------------------------------ state and file
@@ -71,11 +67,6 @@ namespace PlayFab.StandIn
                 }
                 return state;
             }
-        }
-
-        internal static string StateFile
-        {
-            get { return Path.Combine(Application.persistentDataPath, StateFileName); }
         }
 
         private static void Load(string folder)
@@ -102,7 +93,6 @@ namespace PlayFab.StandIn
             if (SessionPlayFabId != null && !state.Players.ContainsKey(SessionPlayFabId))
             {
                 SessionPlayFabId = null;
-                SessionTicket = null;
             }
         }
 
@@ -116,21 +106,12 @@ namespace PlayFab.StandIn
             File.Move(temp, file, true);
         }
 
-        internal static void Clear()
-        {
-            state = new ServerState();
-            loadedFolder = Application.persistentDataPath;
-            SessionPlayFabId = null;
-            SessionTicket = null;
-            Save();
-        }
-
         // ------------------------------------------------------------------ calls
 
         /// <summary>Runs a server call now and hands its answer to the callbacks on the next frame.</summary>
-        internal static void Call<TResult>(string endpoint, PlayFabRequestCommon request, Func<TResult> work,
-            Action<TResult> resultCallback, Action<PlayFabError> errorCallback, object customData)
-            where TResult : PlayFabResultCommon
+        internal static void Call<TResult>(string endpoint, object request, Func<TResult> work,
+            Action<TResult> resultCallback, Action<PlayFabError> errorCallback)
+            where TResult : class
         {
             TResult result = null;
             PlayFabError error = null;
@@ -141,8 +122,6 @@ namespace PlayFab.StandIn
                     throw new ServerError(PlayFabErrorCode.InvalidParams, "The request is missing.");
                 }
                 result = work();
-                result.Request = request;
-                result.CustomData = customData;
             }
             catch (ServerError failure)
             {
@@ -150,10 +129,7 @@ namespace PlayFab.StandIn
                 {
                     ApiEndpoint = endpoint,
                     Error = failure.Code,
-                    ErrorMessage = failure.Message,
-                    HttpCode = failure.Code == PlayFabErrorCode.NotAuthenticated ? 401 : 400,
-                    HttpStatus = failure.Code == PlayFabErrorCode.NotAuthenticated ? "Unauthorized" : "BadRequest",
-                    CustomData = customData
+                    ErrorMessage = failure.Message
                 };
             }
             Engine.Post(() =>
@@ -213,8 +189,7 @@ namespace PlayFab.StandIn
             long number = NextNumber();
             PlayerRecord player = new PlayerRecord
             {
-                PlayFabId = (0x4B1D0000000000L + number * 0x9E3779L).ToString("X16"),
-                Created = DateTime.UtcNow
+                PlayFabId = (0x4B1D0000000000L + number * 0x9E3779L).ToString("X16")
             };
             State.Players[player.PlayFabId] = player;
             return player;
@@ -236,17 +211,12 @@ namespace PlayFab.StandIn
                 player = create();
                 newlyCreated = true;
             }
-            DateTime? previousLogin = player.LastLogin;
-            player.LastLogin = DateTime.UtcNow;
             SessionPlayFabId = player.PlayFabId;
-            SessionTicket = player.PlayFabId + "-" + Guid.NewGuid().ToString("N");
             Save();
             return new LoginResult
             {
                 PlayFabId = player.PlayFabId,
-                SessionTicket = SessionTicket,
                 NewlyCreated = newlyCreated,
-                LastLoginTime = previousLogin,
                 InfoResultPayload = info == null ? null : CombinedInfo(player, info)
             };
         }
@@ -270,9 +240,7 @@ namespace PlayFab.StandIn
                 }
                 data[entry.Key] = new UserDataRecord
                 {
-                    Value = entry.Value.Value,
-                    LastUpdated = entry.Value.LastUpdated,
-                    Permission = entry.Value.Public ? UserDataPermission.Public : UserDataPermission.Private
+                    Value = entry.Value.Value
                 };
             }
             return data;
@@ -289,7 +257,6 @@ namespace PlayFab.StandIn
             player.Data[key] = new DataRecord
             {
                 Value = value,
-                LastUpdated = DateTime.UtcNow,
                 Public = isPublic ?? keepPublic
             };
         }
@@ -303,7 +270,7 @@ namespace PlayFab.StandIn
                 {
                     continue;
                 }
-                list.Add(new StatisticValue { StatisticName = entry.Key, Value = entry.Value.Value, Version = 0 });
+                list.Add(new StatisticValue { StatisticName = entry.Key, Value = entry.Value.Value });
             }
             return list;
         }
@@ -321,33 +288,7 @@ namespace PlayFab.StandIn
         {
             return new PlayerProfileModel
             {
-                PlayerId = player.PlayFabId,
-                TitleId = PlayFabSettings.TitleId,
-                DisplayName = player.DisplayName,
-                Created = player.Created,
-                LastLogin = player.LastLogin
-            };
-        }
-
-        internal static UserAccountInfo AccountInfo(PlayerRecord player)
-        {
-            return new UserAccountInfo
-            {
-                PlayFabId = player.PlayFabId,
-                Created = player.Created,
-                TitleInfo = new UserTitleInfo
-                {
-                    DisplayName = player.DisplayName,
-                    Created = player.Created,
-                    FirstLogin = player.Created,
-                    LastLogin = player.LastLogin,
-                    isBanned = false
-                },
-                CustomIdInfo = player.CustomIds.Count > 0 ? new UserCustomIdInfo { CustomId = player.CustomIds[0] } : null,
-                GoogleInfo = player.GoogleId != null ? new UserGoogleInfo { GoogleId = player.GoogleId } : null,
-                AndroidDeviceInfo = player.AndroidDeviceIds.Count > 0
-                    ? new UserAndroidDeviceInfo { AndroidDeviceId = player.AndroidDeviceIds[0] }
-                    : null
+                DisplayName = player.DisplayName
             };
         }
 
@@ -357,7 +298,6 @@ namespace PlayFab.StandIn
             {
                 ItemId = item.ItemId,
                 ItemInstanceId = item.ItemInstanceId,
-                PurchaseDate = item.PurchaseDate,
                 RemainingUses = item.RemainingUses
             }).ToList();
         }
@@ -366,26 +306,13 @@ namespace PlayFab.StandIn
         {
             bool self = IsSelf(player);
             GetPlayerCombinedInfoResultPayload payload = new GetPlayerCombinedInfoResultPayload();
-            if (info.GetUserAccountInfo)
-            {
-                payload.AccountInfo = AccountInfo(player);
-            }
             if (info.GetUserData)
             {
                 payload.UserData = UserData(player, info.UserDataKeys);
-                payload.UserDataVersion = player.DataVersion;
-            }
-            if (info.GetUserReadOnlyData)
-            {
-                payload.UserReadOnlyData = new Dictionary<string, UserDataRecord>();
             }
             if (info.GetUserInventory && self)
             {
                 payload.UserInventory = Inventory(player);
-            }
-            if (info.GetUserVirtualCurrency && self)
-            {
-                payload.UserVirtualCurrency = new Dictionary<string, int>();
             }
             if (info.GetPlayerStatistics)
             {
@@ -395,15 +322,11 @@ namespace PlayFab.StandIn
             {
                 payload.PlayerProfile = Profile(player);
             }
-            if (info.GetTitleData)
-            {
-                payload.TitleData = TitleData(false, info.TitleDataKeys);
-            }
             return payload;
         }
 
-        /// <summary>Players with the statistic, best first; positions count from 0.</summary>
-        internal static List<PlayerLeaderboardEntry> Ranking(string statisticName, string includePlayFabId)
+        /// <summary>Players with the statistic, best first.</summary>
+        internal static List<PlayerLeaderboardEntry> Ranking(string statisticName)
         {
             if (string.IsNullOrEmpty(statisticName))
             {
@@ -416,10 +339,6 @@ namespace PlayFab.StandIn
                 {
                     rows.Add(new KeyValuePair<PlayerRecord, StatRecord>(player, stat));
                 }
-                else if (player.PlayFabId == includePlayFabId)
-                {
-                    rows.Add(new KeyValuePair<PlayerRecord, StatRecord>(player, new StatRecord { Value = 0, Order = long.MaxValue }));
-                }
             }
             List<PlayerLeaderboardEntry> ranking = new List<PlayerLeaderboardEntry>();
             foreach (KeyValuePair<PlayerRecord, StatRecord> row in rows
@@ -429,11 +348,8 @@ namespace PlayFab.StandIn
             {
                 ranking.Add(new PlayerLeaderboardEntry
                 {
-                    PlayFabId = row.Key.PlayFabId,
                     DisplayName = row.Key.DisplayName,
-                    Position = ranking.Count,
-                    StatValue = row.Value.Value,
-                    Profile = Profile(row.Key)
+                    StatValue = row.Value.Value
                 });
             }
             return ranking;
@@ -507,119 +423,19 @@ namespace PlayFab.StandIn
             }
         }
 
-        // ------------------------------------------------------------------ events and CloudScript
+        // ------------------------------------------------------------------ CloudScript
 
-        internal static string RecordEvent(string playFabId, string eventName, IDictionary<string, object> body, DateTime? timestamp)
-        {
-            EventRecord record = new EventRecord
-            {
-                EventId = Guid.NewGuid().ToString("N"),
-                PlayFabId = playFabId,
-                EventName = eventName,
-                Timestamp = timestamp ?? DateTime.UtcNow,
-                BodyJson = BodyToJson(body)
-            };
-            State.Events.Add(record);
-            Save();
-            return record.EventId;
-        }
-
-        private static string BodyToJson(IDictionary<string, object> body)
-        {
-            if (body == null)
-            {
-                return "{}";
-            }
-            Dictionary<string, object> plain = new Dictionary<string, object>();
-            foreach (KeyValuePair<string, object> entry in body)
-            {
-                object value = entry.Value;
-                if (value is Enum)
-                {
-                    plain[entry.Key] = value.ToString();
-                }
-                else if (value == null || value is string || value is bool || value.GetType().IsPrimitive || value is decimal)
-                {
-                    plain[entry.Key] = value;
-                }
-                else
-                {
-                    try
-                    {
-                        plain[entry.Key] = JsonSerializer.SerializeToElement(value, value.GetType(), Json.JsonWrapper.Options);
-                    }
-                    catch (Exception)
-                    {
-                        plain[entry.Key] = value.ToString();
-                    }
-                }
-            }
-            return JsonSerializer.Serialize(plain);
-        }
-
-        /// <summary>A named value of a CloudScript argument: an anonymous or plain object, a dictionary, JSON text or a JsonElement.</summary>
+        /// <summary>A named value of a CloudScript argument (an anonymous object's property), or null.</summary>
         internal static object Argument(object args, string name)
         {
-            if (args == null)
-            {
-                return null;
-            }
-            if (args is string text)
-            {
-                using (JsonDocument document = JsonDocument.Parse(text))
-                {
-                    return Argument(document.RootElement.Clone(), name);
-                }
-            }
-            if (args is JsonElement element)
-            {
-                return element.ValueKind == JsonValueKind.Object && element.TryGetProperty(name, out JsonElement value)
-                    ? Json.JsonWrapper.ToPlain(value)
-                    : null;
-            }
-            if (args is IDictionary dictionary)
-            {
-                return dictionary.Contains(name) ? dictionary[name] : null;
-            }
-            Type type = args.GetType();
-            PropertyInfo property = type.GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
-            if (property != null)
-            {
-                return property.GetValue(args);
-            }
-            FieldInfo field = type.GetField(name, BindingFlags.Public | BindingFlags.Instance);
-            return field != null ? field.GetValue(args) : null;
+            PropertyInfo property = args.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
+            return property != null ? property.GetValue(args) : null;
         }
 
-        /// <summary>Reads a number the way a script would: plain numbers, numeric text, or a wrapper that converts to int.</summary>
+        /// <summary>Reads a number the way a script would, or null when there is none.</summary>
         internal static int? ToInt(object value)
         {
-            switch (value)
-            {
-                case null:
-                    return null;
-                case bool flag:
-                    return flag ? 1 : 0;
-                case string text:
-                    return int.TryParse(text, System.Globalization.NumberStyles.Integer,
-                        System.Globalization.CultureInfo.InvariantCulture, out int parsed) ? parsed : (int?)null;
-                case Enum _:
-                    return Convert.ToInt32(value);
-                case IConvertible convertible:
-                    return convertible.ToInt32(System.Globalization.CultureInfo.InvariantCulture);
-            }
-            foreach (MethodInfo method in value.GetType().GetMethods(BindingFlags.Public | BindingFlags.Static))
-            {
-                if ((method.Name == "op_Implicit" || method.Name == "op_Explicit") && method.ReturnType == typeof(int))
-                {
-                    ParameterInfo[] parameters = method.GetParameters();
-                    if (parameters.Length == 1 && parameters[0].ParameterType == value.GetType())
-                    {
-                        return (int)method.Invoke(null, new[] { value });
-                    }
-                }
-            }
-            return ToInt(value.ToString());
+            return value == null ? (int?)null : Convert.ToInt32(value, System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 }
