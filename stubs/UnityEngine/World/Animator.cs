@@ -12,6 +12,9 @@
 //                                         like the controller's default state)
 //     "clips": {
 //       "ClipName": {
+//         "layer": "Finger",             (optional: the layer the clip plays on; default the base layer)
+//         "when": { "FingerPop": true }, (optional: the clip starts each time SetBool/SetInteger sets that
+//                                         parameter to that value, like a controller transition)
 //         "length": 1.0,                 (seconds; default: the time of the last event, or 0)
 //         "loop": false,                 (a looping clip starts over at its end, firing its events again)
 //         "events": [
@@ -29,8 +32,10 @@
 // switches a child object (a path under the Animator's object) on or off, as a clip's m_IsActive curve does
 // (for example a hit box that exists only for part of an attack).
 // Play(state) starts the clip named state; SetTrigger(name) starts the clip named name and consumes the
-// trigger (a trigger with no clip of its name stays set until ResetTrigger). Clips advance by
-// Time.deltaTime * speed each frame while the Animator is enabled on an active object.
+// trigger (a trigger with no clip of its name stays set until ResetTrigger). As the layers of a controller
+// run side by side, each layer plays one clip at a time: a clip that starts replaces only the clip of its
+// own layer (a state with no clip belongs to the base layer). Clips advance by Time.deltaTime * speed each
+// frame while the Animator is enabled on an active object.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -63,20 +68,9 @@ namespace UnityEngine
         [NonSerialized]
         private HashSet<int> _triggers = new HashSet<int>();
 
+        // The clip each layer plays, by layer name ("" is the base layer).
         [NonSerialized]
-        private string _stateName;
-
-        [NonSerialized]
-        private AnimatorClipData _clip;
-
-        [NonSerialized]
-        private float _time;
-
-        [NonSerialized]
-        private float _firedUpTo;
-
-        [NonSerialized]
-        private int _playSerial;
+        private Dictionary<string, LayerState> _layers = new Dictionary<string, LayerState>();
 
         [NonSerialized]
         private bool _initialized;
@@ -117,6 +111,7 @@ namespace UnityEngine
         public void SetBool(string name, bool value)
         {
             Params_Bools[StringToHash(name)] = value;
+            StartWhen(name, value ? "true" : "false");
         }
 
         public bool GetBool(string name)
@@ -138,6 +133,7 @@ namespace UnityEngine
         public void SetInteger(string name, int value)
         {
             Params_Ints[StringToHash(name)] = value;
+            StartWhen(name, value.ToString(CultureInfo.InvariantCulture));
         }
 
         // ---- states ----
@@ -155,7 +151,8 @@ namespace UnityEngine
         public void Play(string stateName, int layer, float normalizedTime)
         {
             // As in Unity, playing the state that is already current without a time keeps it running.
-            if (float.IsNegativeInfinity(normalizedTime) && stateName == _stateName)
+            LayerState current = Current(stateName);
+            if (float.IsNegativeInfinity(normalizedTime) && current != null && current.stateName == stateName)
             {
                 return;
             }
@@ -164,7 +161,7 @@ namespace UnityEngine
 
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
         {
-            if (_clip == null)
+            if (!Layers.ContainsKey("") || Layers[""].clip == null)
             {
                 return new AnimatorClipInfo[0];
             }
@@ -205,7 +202,7 @@ namespace UnityEngine
         private void OnEnable()
         {
             _initialized = true;
-            if (!string.IsNullOrEmpty(m_DefaultClip) && _stateName == null)
+            if (!string.IsNullOrEmpty(m_DefaultClip) && Current(m_DefaultClip) == null)
             {
                 EnterState(m_DefaultClip, 0f);
             }
@@ -216,60 +213,70 @@ namespace UnityEngine
             // Unity rebuilds the state machine when the object is enabled again; the default clip restarts.
             if (!string.IsNullOrEmpty(m_DefaultClip))
             {
-                _stateName = null;
-                _clip = null;
+                Layers.Clear();
             }
         }
 
         private void Update()
         {
-            if (_clip == null)
-            {
-                return;
-            }
             float step = Time.deltaTime * speed;
             if (step <= 0f)
             {
                 return;
             }
-            int serial = _playSerial;
-            AnimatorClipData clip = _clip;
-            float time = _time + step;
+            foreach (LayerState state in new List<LayerState>(Layers.Values))
+            {
+                // A clip that an event of another layer started this frame begins on the next one.
+                if (state.clip != null && Current(state.clip.name) == state)
+                {
+                    Advance(state, step);
+                }
+                if (this == null || !isActiveAndEnabled)
+                {
+                    return;
+                }
+            }
+        }
+
+        private void Advance(LayerState state, float step)
+        {
+            AnimatorClipData clip = state.clip;
+            float time = state.time + step;
             if (clip.loop && clip.length > 0f)
             {
                 while (time >= clip.length)
                 {
-                    if (!FireEvents(clip, _firedUpTo, clip.length, serial))
+                    if (!FireEvents(state, state.firedUpTo, clip.length))
                     {
                         return;
                     }
                     time -= clip.length;
-                    _firedUpTo = -1f;
-                    _time = 0f;
+                    state.firedUpTo = -1f;
+                    state.time = 0f;
                 }
             }
-            _time = time;
-            if (FireEvents(clip, _firedUpTo, time, serial))
+            state.time = time;
+            if (FireEvents(state, state.firedUpTo, time))
             {
-                _firedUpTo = time;
+                state.firedUpTo = time;
             }
         }
 
-        // Fires the events in (from, to]. Returns false when an event started another clip or this object went away.
-        private bool FireEvents(AnimatorClipData clip, float from, float to, int serial)
+        // Fires the events in (from, to]. Returns false when an event started another clip on this layer or this object went away.
+        private bool FireEvents(LayerState state, float from, float to)
         {
-            if (clip.events == null)
+            if (state.clip.events == null)
             {
                 return true;
             }
-            foreach (AnimatorClipEvent clipEvent in clip.events)
+            foreach (AnimatorClipEvent clipEvent in state.clip.events)
             {
                 if (clipEvent.time > from && clipEvent.time <= to)
                 {
                     // Record progress first so a re-entrant Update never fires the same event twice.
-                    _firedUpTo = clipEvent.time;
+                    state.firedUpTo = clipEvent.time;
                     Fire(clipEvent);
-                    if (serial != _playSerial || this == null || !isActiveAndEnabled)
+                    if (Current(state.clip.name) != state || this == null || !isActiveAndEnabled)
                     {
                         return false;
                     }
@@ -424,7 +431,7 @@ namespace UnityEngine
             {
                 return false;
             }
-            if (!restart && _stateName == name)
+            if (!restart && Current(name) != null && Current(name).stateName == name)
             {
                 return true;
             }
@@ -432,15 +439,40 @@ namespace UnityEngine
             return true;
         }
 
+        private void StartWhen(string parameter, string value)
+        {
+            foreach (AnimatorClipData clip in m_ClipTable ?? new List<AnimatorClipData>())
+            {
+                if (clip != null && clip.whenParameter == parameter && clip.whenValue == value)
+                {
+                    EnterState(clip.name, 0f);
+                }
+            }
+        }
+
         private void EnterState(string stateName, float normalizedTime)
         {
-            _playSerial++;
-            _stateName = stateName;
-            _clip = FindClip(stateName);
-            float length = _clip != null ? _clip.length : 0f;
-            _time = normalizedTime * length;
+            LayerState state = new LayerState();
+            state.stateName = stateName;
+            state.clip = FindClip(stateName);
+            float length = state.clip != null ? state.clip.length : 0f;
+            state.time = normalizedTime * length;
             // Events at the start time itself still fire on the next frame.
-            _firedUpTo = normalizedTime <= 0f ? -1f : _time;
+            state.firedUpTo = normalizedTime <= 0f ? -1f : state.time;
+            Layers[LayerOf(stateName)] = state;
+        }
+
+        // The state the layer of stateName plays now, or null.
+        private LayerState Current(string stateName)
+        {
+            LayerState state;
+            return Layers.TryGetValue(LayerOf(stateName), out state) ? state : null;
+        }
+
+        private string LayerOf(string stateName)
+        {
+            AnimatorClipData clip = FindClip(stateName);
+            return clip != null && clip.layer != null ? clip.layer : "";
         }
 
         private AnimatorClipData FindClip(string name)
@@ -457,6 +489,11 @@ namespace UnityEngine
                 }
             }
             return null;
+        }
+
+        private Dictionary<string, LayerState> Layers
+        {
+            get { return _layers ?? (_layers = new Dictionary<string, LayerState>()); }
         }
 
         private Dictionary<int, float> Params_Floats
@@ -478,6 +515,14 @@ namespace UnityEngine
         {
             get { return _triggers ?? (_triggers = new HashSet<int>()); }
         }
+
+        private class LayerState
+        {
+            public string stateName;
+            public AnimatorClipData clip;
+            public float time;
+            public float firedUpTo;
+        }
     }
 
     /// <summary>One clip of a stand-in Animator, as the view describes it.</summary>
@@ -485,6 +530,9 @@ namespace UnityEngine
     internal class AnimatorClipData
     {
         public string name;
+        public string layer;
+        public string whenParameter;
+        public string whenValue;
         public float length;
         public bool loop;
         public List<AnimatorClipEvent> events = new List<AnimatorClipEvent>();
@@ -501,6 +549,20 @@ namespace UnityEngine
             if (element.TryGetProperty("loop", out value) && (value.ValueKind == JsonValueKind.True || value.ValueKind == JsonValueKind.False))
             {
                 clip.loop = value.GetBoolean();
+            }
+            if (element.TryGetProperty("layer", out value) && value.ValueKind == JsonValueKind.String)
+            {
+                clip.layer = value.GetString();
+            }
+            if (element.TryGetProperty("when", out value) && value.ValueKind == JsonValueKind.Object)
+            {
+                foreach (JsonProperty condition in value.EnumerateObject())
+                {
+                    clip.whenParameter = condition.Name;
+                    clip.whenValue = condition.Value.ValueKind == JsonValueKind.True ? "true"
+                        : condition.Value.ValueKind == JsonValueKind.False ? "false"
+                        : condition.Value.GetRawText();
+                }
             }
             float lastEvent = 0f;
             if (element.TryGetProperty("events", out value) && value.ValueKind == JsonValueKind.Array)
