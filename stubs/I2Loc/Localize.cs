@@ -4,17 +4,22 @@ using UnityEngine;
 namespace I2.Loc
 {
     /// <summary>
-    /// Shows the translation of <see cref="Term"/> in the Text of its GameObject: when enabled, when
-    /// the term is set, and when the current language changes.
+    /// Shows the translation of <see cref="Term"/> in the Text of its GameObject: when the term is set,
+    /// when the current language changes, and when enabled unless already shown in that language.
     /// </summary>
     public class Localize : MonoBehaviour
     {
         public string Term;
 
+        private string _localizedLanguage;
+
         private void OnEnable()
         {
             LocalizationManager.Register(this);
-            OnLocalize();
+            if (_localizedLanguage != LocalizationManager.CurrentLanguage)
+            {
+                OnLocalize();
+            }
         }
 
         private void OnDisable()
@@ -52,6 +57,7 @@ namespace I2.Loc
             if (text != null)
             {
                 text.text = ScriptLocalization.Get(Term);
+                _localizedLanguage = LocalizationManager.CurrentLanguage;
             }
         }
     }
