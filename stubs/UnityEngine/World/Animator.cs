@@ -151,8 +151,7 @@ namespace UnityEngine
         public void Play(string stateName, int layer, float normalizedTime)
         {
             // As in Unity, playing the state that is already current without a time keeps it running.
-            LayerState current = Current(stateName);
-            if (float.IsNegativeInfinity(normalizedTime) && current != null && current.stateName == stateName)
+            if (float.IsNegativeInfinity(normalizedTime) && Current(stateName)?.stateName == stateName)
             {
                 return;
             }
@@ -227,7 +226,7 @@ namespace UnityEngine
             foreach (LayerState state in new List<LayerState>(Layers.Values))
             {
                 // A clip that an event of another layer started this frame begins on the next one.
-                if (state.clip != null && Current(state.clip.name) == state)
+                if (state.clip != null && IsCurrent(state))
                 {
                     Advance(state, step);
                 }
@@ -276,7 +275,7 @@ namespace UnityEngine
                     // Record progress first so a re-entrant Update never fires the same event twice.
                     state.firedUpTo = clipEvent.time;
                     Fire(clipEvent);
-                    if (Current(state.clip.name) != state || this == null || !isActiveAndEnabled)
+                    if (!IsCurrent(state) || this == null || !isActiveAndEnabled)
                     {
                         return false;
                     }
@@ -431,7 +430,7 @@ namespace UnityEngine
             {
                 return false;
             }
-            if (!restart && Current(name) != null && Current(name).stateName == name)
+            if (!restart && Current(name)?.stateName == name)
             {
                 return true;
             }
@@ -459,7 +458,15 @@ namespace UnityEngine
             state.time = normalizedTime * length;
             // Events at the start time itself still fire on the next frame.
             state.firedUpTo = normalizedTime <= 0f ? -1f : state.time;
-            Layers[LayerOf(stateName)] = state;
+            state.layer = LayerOf(stateName);
+            Layers[state.layer] = state;
+        }
+
+        // Whether the state still plays on its layer (no other clip of that layer started since).
+        private bool IsCurrent(LayerState state)
+        {
+            LayerState current;
+            return Layers.TryGetValue(state.layer, out current) && current == state;
         }
 
         // The state the layer of stateName plays now, or null.
@@ -518,6 +525,7 @@ namespace UnityEngine
 
         private class LayerState
         {
+            public string layer;
             public string stateName;
             public AnimatorClipData clip;
             public float time;
