@@ -264,12 +264,15 @@ public class ConsumableTests : GameTest
         Transform wall = Engine.Find(Left + "/WallSpawnPoint").transform;
         GameObject barrier = wall.Find("P_ConObj_HoneycombBarrier_Buff(Clone)").gameObject;
 
+        System.IO.StringWriter log = new System.IO.StringWriter();
+        System.Console.SetOut(log);
         GameObject shot = Object.Instantiate(Resources.Load<GameObject>("Battle/Bullets/P_Squarrel_Stunrel"));
         S_UnitBullet bullet = shot.GetComponent<S_UnitBullet>();
         shot.transform.position = new Vector3(0f, 4f, 0f);
         bullet.InitializeSpecialBullet(_right, 100, BulletType.NORMAL);
         shot.GetComponent<Rigidbody2D>().velocity = new Vector2(-5f, 0f);
         Assert.True(StepUntil(() => enemy.Health == enemy.MaxHealth - 100, 2f));
+        Assert.DoesNotContain("Exception", log.ToString());
 
         Engine.Step(10f);
         Assert.True(StepUntil(() => barrier == null, 2f));
