@@ -246,6 +246,7 @@ public class BottomMainMenuPanel : BasePanel
         LeaderboardButton.onClick.AddListener(OnLeaderboardButton);
 
         AchievementsButton = transform.GetComponent<Button>("AchievementsButton");
+        AchievementsButton.onClick.AddListener(OnAchievementsButton);
 
         // Integer math, truncated: a 1080 px wide screen gives 1080 * 15 / 100 = 162 px, and 1001
         // px gives 150.
