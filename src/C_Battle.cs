@@ -444,9 +444,9 @@ using UnityEngine.SceneManagement;
         /// </summary>
         private IEnumerator GrantEnergy(C_Tower controllerTower)
         {
-            // Each call starts its own never-ending StartTimer. All of them increment the shared
-            // _secondsNow, so with N towers started the counter rises N times per second.
-            StartCoroutine(StartTimer());
+            // Only tower 0 starts the StartTimer that increments the shared _secondsNow, so the
+            // counter rises once per second until the energy window ends.
+            if (controllerTower.towerId == 0) StartCoroutine(StartTimer());
             
             while (_secondsNow < _energyDuration)
             {
@@ -466,7 +466,7 @@ using UnityEngine.SceneManagement;
 
         private IEnumerator StartTimer()
         {
-            while (true)
+            while (_secondsNow < _energyDuration)
             {
                 // Increments before waiting, so _secondsNow is already 1 when the first energy
                 // tick checks it.
