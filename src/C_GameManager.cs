@@ -142,7 +142,7 @@ public class C_GameManager : MonoBehaviour {
     }
 
     void Awake() {
-        websiteUpdateDefault = websiteUpdateAndroid;
+        websiteUpdateDefault = Application.platform == RuntimePlatform.IPhonePlayer ? websiteUpdate_iOS : websiteUpdateAndroid;
         // Stop music first to prevent a skip
         if (Locator.AudioManager != null) {
             Locator.AudioManager.StopMusic();

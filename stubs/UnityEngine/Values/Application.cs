@@ -55,6 +55,7 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
+        IPhonePlayer = 8,
         Android = 11
     }
 }
