@@ -55,6 +55,7 @@ public class C_GameServicesManager : MonoBehaviour
     {
         // The timer starts before any sign-in call, so the 15-second limit covers every path
         // below.
+        StopTimeoutRoutine();
         thisSessionRoutine = StartCoroutine(TimeoutTimer());
         PlayGamesClientConfiguration config = new PlayGamesClientConfiguration.Builder()
             .AddOauthScope("profile")
