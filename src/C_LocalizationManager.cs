@@ -423,11 +423,11 @@ public class C_LocalizationManager : MonoBehaviour
     {
         if (isWin)
         {
-            locInst.SetTerm(winBattleTerm.ToUpper());
+            locInst.SetTerm(winBattleTerm);
         }
         else
         {
-            locInst.SetTerm(loseBattleTerm.ToUpper());
+            locInst.SetTerm(loseBattleTerm);
         }
     }    
 
