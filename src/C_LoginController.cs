@@ -77,7 +77,7 @@ public class C_LoginController : C_ScreenManager
         socialLoginIcon.sprite = googlePlayIcon;
         guestLoginIcon.sprite = guestGPIcon;
         socialLoginTxt.text = "Google Play";
-        websiteUpdateDefault = websiteUpdateAndroid;
+        websiteUpdateDefault = Application.platform == RuntimePlatform.IPhonePlayer ? websiteUpdate_iOS : websiteUpdateAndroid;
     }
 
     void Start()
@@ -119,7 +119,7 @@ public class C_LoginController : C_ScreenManager
 
                     }
                 }
-                else
+                else if (appcheck1 < servercheck1)
                 {
                     inputNameObj.SetActive(false);
                     C_GameManager.Instance.ShowPopupMessage("Common/VersionUpdateNeeded", () => { goUpdateVersion(); });
