@@ -1011,8 +1011,8 @@ public class C_PlayerManager : MonoBehaviour
             {
                SetActiveUpdateLoading(false);
                
-               successCallback?.Invoke();
             }
+            successCallback?.Invoke();
          }, () => //Fail
          {
             if (showLoading)
@@ -1036,6 +1036,10 @@ public class C_PlayerManager : MonoBehaviour
       {
          Instance.PP_IsGameEnded = Instance.playerData.GameFinished;
          Instance.PP_LastGameDetails = Instance.playerData.LastGameDetails;
+         if (showLoading)
+         {
+            SetActiveUpdateLoading(false);
+         }
 
       }
       else
@@ -1108,6 +1112,10 @@ public class C_PlayerManager : MonoBehaviour
       if (C_PlayFabManager.Instance.testMode)
       {
          PlayerShopHeroes = JsonUtility.ToJson(playerData.ShopHeroesData);
+         if (showLoading)
+         {
+            SetActiveUpdateLoading(false);
+         }
       }
       else
       {
@@ -1140,6 +1148,10 @@ public class C_PlayerManager : MonoBehaviour
       if (C_PlayFabManager.Instance.testMode)
       {
          
+         if (showLoading)
+         {
+            SetActiveUpdateLoading(false);
+         }
       }
       else
       {
