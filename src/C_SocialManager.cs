@@ -75,6 +75,7 @@ public class C_SocialManager : MonoBehaviour
         if (_friends.Count == 0)
         {
             Debug.Log("Im FA, I have no friend");
+            friendList = new System.Collections.Generic.Dictionary<string, Friend>();
             while (tabParent.childCount > 0)
             {
                 Transform child = tabParent.GetChild(0);
@@ -209,15 +210,15 @@ public class C_SocialManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Only acts when a loading object exists, that is, when a load was still in progress.
+    /// Always clears the load state. The rest only acts when a loading object exists, that is, when a load was still in progress.
     /// </summary>
     public void OnDisconnected()
     {
+        loadingFriendList = false;
         if (loadingGO != null)
         {
             Debug.Log("Disconnected in social");
             Destroy(loadingGO);
-            loadingFriendList = false;
             C_PlayerManager.Instance.DisconnectedLogic();
         }
     }
