@@ -238,6 +238,8 @@ public class C_Tower : C_GameController
             if (towerId == 0) {
                 if(battleBattery.batteryRank == BatteryRank.MAIN)
                     indicator = Instantiate(battleBatteryPrefabBlue[2], battleBattery.transform.position, battleBattery.transform.rotation).GetComponent<S_BatteryIndicator>();
+                else
+                    indicator = Instantiate(battleBatteryPrefabBlue[i], battleBattery.transform.position, battleBattery.transform.rotation).GetComponent<S_BatteryIndicator>();
             
                 // The indicator is parented to its battery one frame after it is instantiated.
                 yield return null;
@@ -246,8 +248,10 @@ public class C_Tower : C_GameController
                 if (battleBattery.batteryRank == BatteryRank.MAIN)
                     battleBattery.Initialize(this, indicator, batteryMinValue, batteryMainMaxValue);
 
-                else if (battleBattery.batteryRank == BatteryRank.NORMAL)
+                else if (battleBattery.batteryRank == BatteryRank.NORMAL) {
                     battleBattery.Initialize(this, indicator, batteryMinValue, batteryNormalMaxValue);
+                    ++_normalCoresLeft;
+                }
 
                 // OnBatteryDestroyed keeps _mainCore and _normalCoresLeft in step with the battery
                 // states.
@@ -260,6 +264,8 @@ public class C_Tower : C_GameController
             } else if (towerId == 1) {
                 if(battleBattery.batteryRank == BatteryRank.MAIN)
                     indicator = Instantiate(battleBatteryPrefabRed[2], battleBattery.transform.position, battleBattery.transform.rotation).GetComponent<S_BatteryIndicator>();
+                else
+                    indicator = Instantiate(battleBatteryPrefabRed[i], battleBattery.transform.position, battleBattery.transform.rotation).GetComponent<S_BatteryIndicator>();
                 
                 yield return null;
 
@@ -268,8 +274,10 @@ public class C_Tower : C_GameController
                 if (battleBattery.batteryRank == BatteryRank.MAIN)
                     battleBattery.Initialize(this, indicator, batteryMinValue, batteryMainMaxValue);
 
-                else if (battleBattery.batteryRank == BatteryRank.NORMAL)
+                else if (battleBattery.batteryRank == BatteryRank.NORMAL) {
                     battleBattery.Initialize(this, indicator, batteryMinValue, batteryNormalMaxValue);
+                    ++_normalCoresLeft;
+                }
 
                 battleBattery.OnBatteryDestroyed += OnBatteryDestroyed;
                 battleBattery.OnBatteryTakeDamage += controllerBattle.OnTowerObjectTakeDamage;
@@ -369,6 +377,8 @@ public class C_Tower : C_GameController
             if (towerId == 0) {
                 if (battleBattery.batteryRank == BatteryRank.MAIN)
                     indicator = Instantiate(battleBatteryPrefabBlue[2], battleBattery.transform.position, battleBattery.transform.rotation).GetComponent<S_BatteryIndicator>();
+                else
+                    indicator = Instantiate(battleBatteryPrefabBlue[i], battleBattery.transform.position, battleBattery.transform.rotation).GetComponent<S_BatteryIndicator>();
 
                 yield return null;
                 indicator.transform.SetParent(battleBattery.transform);
@@ -376,8 +386,10 @@ public class C_Tower : C_GameController
                 if (battleBattery.batteryRank == BatteryRank.MAIN)
                     battleBattery.Initialize(this, indicator, batteryMinValue, batteryMainMaxValue);
 
-                else if (battleBattery.batteryRank == BatteryRank.NORMAL)
+                else if (battleBattery.batteryRank == BatteryRank.NORMAL) {
                     battleBattery.Initialize(this, indicator, batteryMinValue, batteryNormalMaxValue);
+                    ++_normalCoresLeft;
+                }
 
                 battleBattery.OnBatteryDestroyed += OnBatteryDestroyed;
                 battleBattery.OnBatteryTakeDamage += controllerBattle.OnTowerObjectTakeDamage;
@@ -388,6 +400,8 @@ public class C_Tower : C_GameController
             } else if (towerId == 1) {
                 if (battleBattery.batteryRank == BatteryRank.MAIN)
                     indicator = Instantiate(battleBatteryPrefabRed[2], battleBattery.transform.position, battleBattery.transform.rotation).GetComponent<S_BatteryIndicator>();
+                else
+                    indicator = Instantiate(battleBatteryPrefabRed[i], battleBattery.transform.position, battleBattery.transform.rotation).GetComponent<S_BatteryIndicator>();
 
                 yield return null;
 
@@ -396,8 +410,10 @@ public class C_Tower : C_GameController
                 if (battleBattery.batteryRank == BatteryRank.MAIN)
                     battleBattery.Initialize(this, indicator, batteryMinValue, batteryMainMaxValue);
 
-                else if (battleBattery.batteryRank == BatteryRank.NORMAL)
+                else if (battleBattery.batteryRank == BatteryRank.NORMAL) {
                     battleBattery.Initialize(this, indicator, batteryMinValue, batteryNormalMaxValue);
+                    ++_normalCoresLeft;
+                }
 
                 battleBattery.OnBatteryDestroyed += OnBatteryDestroyed;
                 battleBattery.OnBatteryTakeDamage += controllerBattle.OnTowerObjectTakeDamage;
