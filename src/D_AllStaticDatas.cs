@@ -1075,16 +1075,16 @@ public class D_AllStaticDatas
             if (_heroId == _loadedCardData.heroStaticCardInfo[i].heroId)
             {
 
-                // Levels 12 to 21 take one further point off, and levels 23 to 30 take two. Levels
-                // 22 and 31 and above fall into the else branch and take none. With a stored rate
+                // Levels 12 to 21 take one further point off, and levels 22 to 30 take two. Levels
+                // 31 and above fall into the else branch and take none. With a stored rate
                 // of 5: level 11 gives 4, level 21 gives 3, level 25 gives 3, and level 22 gives
-                // 5.
+                // 3.
                 if (_heroLevel > 11 && _heroLevel < 22)
                 {
                     levelcheck2 = 1;
                 }
 
-                else if (_heroLevel > 22 && _heroLevel < 31)
+                else if (_heroLevel >= 22 && _heroLevel < 31)
                 {
                     levelcheck2 = 2;
                 }
