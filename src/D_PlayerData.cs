@@ -198,7 +198,9 @@ public class D_PlayerData {
     public D_PlayerData (PlayerDataContainer customPlayerData) {
         //init
         PlayerDataContainer receivedCustomPlayerData = new PlayerDataContainer { playerGold = customPlayerData.playerGold, playerGems = customPlayerData.playerGems, playerExperience = customPlayerData.playerExperience, playerTrophies = customPlayerData.playerTrophies,
-            playerName = customPlayerData.playerName, playerDeck = customPlayerData.playerDeck };
+            playerName = customPlayerData.playerName, playerDeck = customPlayerData.playerDeck,
+            heroCollection = customPlayerData.heroCollection, chestCollection = customPlayerData.chestCollection,
+            crownChest = customPlayerData.crownChest, consumableCollection = customPlayerData.consumableCollection };
 
         //stats and identity
         _playerGold = (int)receivedCustomPlayerData.playerGold;
@@ -252,8 +254,11 @@ public class D_PlayerData {
         _shopHeroes.timestamp = DateTime.Now.ToString();
         _shopHeroes.heroesForSale = _defaultHeroToBuy;
 
-        // This replaces the deck filled from received data just above with the default layout.
-        _currentDeck.currentDeckHeroes = _defaultCurrentDeck;
+        // The default layout is used only when no deck heroes were received.
+        if (_currentDeck.currentDeckHeroes.Count == 0)
+        {
+            _currentDeck.currentDeckHeroes = _defaultCurrentDeck;
+        }
 
         //consumables
         _consumables = new PD_Consumables();
