@@ -571,6 +571,10 @@ public class MatchmakingManager : PunBehaviour, IChatClientListener
                 waitime -= Time.deltaTime;
                 yield return null;
             }
+            if (waitime <= 0)
+            {
+                PhotonNetwork.Disconnect();
+            }
 
             opponentDataGet = true;
             StopTrophyRangeRoutine();
@@ -707,7 +711,7 @@ public class MatchmakingManager : PunBehaviour, IChatClientListener
     {
         DeckInfo dInfo = JsonUtility.FromJson<DeckInfo>(_deckInfo);
         List<ConsumablesInfo> cInfo = new List<ConsumablesInfo>();
-        string[] list = _consumableInfo.Split('|');
+        string[] list = _consumableInfo.Split(new char[] { '|' }, System.StringSplitOptions.RemoveEmptyEntries);
         for (int i = 0; i < list.Length; i++)
         {
             cInfo.Add(JsonUtility.FromJson<ConsumablesInfo>(list[i]));
