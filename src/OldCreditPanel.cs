@@ -54,9 +54,9 @@ public class OldCreditPanel : MonoBehaviour
         while (true)
         {
 
-            // The text moves only while y is at or above endPosition, so endPosition must be below
+            // The text moves only while y is at or below endPosition, so endPosition must be above
             // the start.
-            if (position.y >= endPosition)
+            if (position.y <= endPosition)
             {
                 position.y += scrollSpeed * Time.deltaTime;
             }
