@@ -133,7 +133,7 @@ public class S_BatteryIndicator : MonoBehaviour {
                 {
                     while (lerpValue <= 1)
                     {
-                        lerpValue += 0.33f * Time.deltaTime;
+                        lerpValue += 0.33f;
 
                         whiteBatteryBars2[i].color = Color.Lerp(YellowRedColor, redColor, lerpValue);
                     }
@@ -142,7 +142,7 @@ public class S_BatteryIndicator : MonoBehaviour {
                 {
                     while (lerpValue <= 1)
                     {
-                        lerpValue += 0.33f * Time.deltaTime;
+                        lerpValue += 0.33f;
 
                         whiteBatteryBars2[i].color = Color.Lerp(YellowColor, YellowRedColor, lerpValue);
                     }
@@ -151,7 +151,7 @@ public class S_BatteryIndicator : MonoBehaviour {
                 {
                     while (lerpValue <= 1)
                     {
-                        lerpValue += 0.33f * Time.deltaTime;
+                        lerpValue += 0.33f;
 
                         whiteBatteryBars2[i].color = Color.Lerp(GreenYellowColor, YellowColor, lerpValue);
                     }
@@ -160,7 +160,7 @@ public class S_BatteryIndicator : MonoBehaviour {
                 {
                     while (lerpValue <= 1)
                     {
-                        lerpValue += 0.33f * Time.deltaTime;
+                        lerpValue += 0.33f;
 
                         whiteBatteryBars2[i].color = Color.Lerp(GreenColor, GreenYellowColor, lerpValue);
                     }
