@@ -166,8 +166,9 @@ public class S_BattleBattery : S_TowerObject
     {
         GetComponent<BoxCollider2D>().enabled = false;
 
-        // Needs an indicator from Initialize; with a null indicator this throws.
-        _batteryIndicator.GetComponent<S_BatteryIndicator>().OnBatteryDestroyed();
+        // Notifies the indicator from Initialize, if one was given.
+        if (_batteryIndicator != null)
+            _batteryIndicator.GetComponent<S_BatteryIndicator>().OnBatteryDestroyed();
 
         EventDispatcher.TriggerEvent("PhoneEvent.Vibrate");
 
@@ -235,8 +236,8 @@ public class S_BattleBattery : S_TowerObject
             ActivateComeback();
         }
 
-        // Can fire more than once if damage keeps arriving at or below zero.
-        if ((double)_batteryState.Value <= 0)
+        // Fires only when this hit takes health from above zero to zero or below.
+        if ((double)_batteryState.Value <= 0 && prevVal > 0)
             BatteryDestroyed();
     }
 
