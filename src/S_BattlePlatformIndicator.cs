@@ -110,7 +110,7 @@ public class S_BattlePlatformIndicator : MonoBehaviour
 
         // The fill only ever grows here, so a lower target leaves it unchanged until ResetBarValue
         // sets it to 0.
-        while (fillImage.fillAmount <= value - barLerpPrecision)
+        while (fillImage.fillAmount < Mathf.Min(value - barLerpPrecision, 1f))
         {
             fillImage.fillAmount = Mathf.Lerp(fillImage.fillAmount, value, barLerpSpeed * Time.deltaTime);
             yield return null;
