@@ -835,7 +835,10 @@ public class S_ChestSlotData : MonoBehaviour
             // cleared afterwards.
             InitTimeLeft();
             SetFrameState(false); //to turn off timer
-            _thisChestInfo = null;
+            if (IsNormalChest())
+            {
+                _thisChestInfo = null;
+            }
         }
     }
 
