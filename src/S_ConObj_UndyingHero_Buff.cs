@@ -27,10 +27,12 @@ public class S_ConObj_UndyingHero_Buff : MonoBehaviour
 
     void Update()
     {
-        if (Input.GetKeyDown(KeyCode.Y))
+#if UNITY_EDITOR
+        if (Input.GetKeyDown(KeyCode.Y) && _heroInst != null)
         {
             _heroInst.TakeDamage(1000, true);
         }
+#endif
     }
 
     void Start()
