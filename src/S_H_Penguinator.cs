@@ -153,9 +153,10 @@ public class S_H_Penguinator : S_Unit
                 }
                 else
                 {
-                    // This branch also runs for unavailable platforms, so it relies on Unit being
-                    // set whenever the platform is not both available and empty.
-                    targetPositions.Add(towerPlatforms[i].Unit.transform.position);
+                    // This branch also runs for unavailable platforms, which may hold no unit, so
+                    // only platforms with a unit are targeted here.
+                    if (towerPlatforms[i].Unit != null)
+                        targetPositions.Add(towerPlatforms[i].Unit.transform.position);
                 }
             }
 
