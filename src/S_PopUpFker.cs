@@ -28,8 +28,6 @@ public class S_PopUpFker : MonoBehaviour
         var resultOffset = rect.anchoredPosition.x + RESULT_XPOS_OFFSET;
         var targetOffset = rect.anchoredPosition;
 
-        rect.sizeDelta = targetSize;
-
         // Loops until both the slide and the scale reach their targets; MoveTowards lands on the
         // targets exactly, so the != checks end.
         while(rect.anchoredPosition.x != resultOffset || rect.localScale != resultSize)
@@ -49,8 +47,6 @@ public class S_PopUpFker : MonoBehaviour
         // Divides by the current scale, undoing one PopUp only when called from a popped-up state.
         var resultSize = rect.localScale / RESULT_SCALE;
         var targetSize = rect.localScale;
-
-        rect.sizeDelta = targetSize;
 
         while(rect.localScale != resultSize)
         {
