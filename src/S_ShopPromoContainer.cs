@@ -50,8 +50,8 @@ public class S_ShopPromoContainer : MonoBehaviour
     private decimal GetPreviousPrice()
     {
         // Recovers the pre-discount price from the shown price and the percentage. For example,
-        // 100 / 50 * 4.99 gives 9.98. An offerPercentage of 0 throws DivideByZeroException.
-        return ((decimal)100 / thisPromoInfo.offerPercentage * thisPriceValue);
+        // 100 / (100 - 50) * 4.99 gives 9.98. An offerPercentage of 100 throws DivideByZeroException.
+        return ((decimal)100 / (100 - thisPromoInfo.offerPercentage) * thisPriceValue);
     }
 
     private IEnumerator StartTimer()
