@@ -216,6 +216,7 @@ public class S_Tutorial_Four : S_Tutorial
         // The battle starts on the next fill after the crystal, again waiting for the board to
         // settle.
         controllerGrid.OnFillDone += StartGame;
+        controllerGrid.OnLightningCrystalActivated -= OnSecondTileSwiped;
     }
 
     void StartGame(object sender, System.EventArgs args)
