@@ -324,6 +324,7 @@ public class S_Tutorial_Three : S_Tutorial {
         controllerBattle.StartGameTime();
 
         StartCoroutine(FakeTime());
+        canceller.onClick.AddListener(OnPhaseSixCancel);
     }
     public IEnumerator FakeTime(){
         yield return new WaitForSeconds(0.1f);
