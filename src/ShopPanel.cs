@@ -363,12 +363,11 @@ public class ShopPanel : BasePanel
             for (int i = 0; i < iapDatas.Length; i++)
             {
                 // A gem pack shows only if the store returned a product with the same id. The
-                // price comes from prices[j], which is indexed by gem entry and not by store
-                // product i, so the two arrays must be in the same order.
+                // price comes from prices[i], the entry for the matching store product i.
                 if (gemData[j].id == iapDatas[i].id)
                 {
                     ShopGemPrefab obj = Instantiate(shopGem, gemShopContainer.GetSpawnItemPos(), false);
-                    obj.InitializeData((int)gemData[j].gemReceive, gemData[j].gemSprite, prices[j],iapDatas[i].id, (int)gemData[j].gemValuePerInstance, gemData[j].gemParticleSpawnRate);
+                    obj.InitializeData((int)gemData[j].gemReceive, gemData[j].gemSprite, prices[i],iapDatas[i].id, (int)gemData[j].gemValuePerInstance, gemData[j].gemParticleSpawnRate);
                     // index counts only shown packs, so a missing product shifts later effects
                     // down a tier. The fifth pack uses the cell chest effect.
                     switch (index)
