@@ -170,6 +170,9 @@ public class SocialPanel:BasePanel
             hint.gameObject.SetActive(true);
             hint.enabled = true;
             hint.Play("ShowTooltip");
+            hint.Update(0f);
+            disableTimer = hint.GetCurrentAnimatorStateInfo(0).length;
+            disableHintCoroutine = StartCoroutine(IEnDisableHints());
         }
 
         if (Framework.Base.Managers.Locator.AudioManager != null)

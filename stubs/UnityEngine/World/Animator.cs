@@ -167,6 +167,13 @@ namespace UnityEngine
             return new[] { new AnimatorClipInfo() };
         }
 
+        /// <summary>The state of the base layer (the view's clips without a layer); an idle layer has length 0.</summary>
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            LayerState state;
+            return new AnimatorStateInfo(Layers.TryGetValue("", out state) && state.clip != null ? state.clip.length : 0f);
+        }
+
         // ---- view ----
 
         public void ReadView(JsonElement component)
@@ -218,7 +225,13 @@ namespace UnityEngine
 
         private void Update()
         {
-            float step = Time.deltaTime * speed;
+            Update(Time.deltaTime);
+        }
+
+        /// <summary>Advances every playing layer by deltaTime seconds at the Animator's speed.</summary>
+        public void Update(float deltaTime)
+        {
+            float step = deltaTime * speed;
             if (step <= 0f)
             {
                 return;
