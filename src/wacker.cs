@@ -18,7 +18,7 @@ public class wacker : MonoBehaviour
         C_GameManager.Instance.battleBoard = board;
         
         yield return new WaitForSeconds(0.5f);
-        StartCoroutine(C_GameManager.Instance.SwitchScene("10_BattleScreen", new LoadingTransitionInfo(LoadingTransitionType.FADE_IMAGE, 1f), C_GameManager.Instance.FakeLoad(0f, 0.5f, 1f)));
+        C_GameManager.Instance.StartCoroutine(C_GameManager.Instance.SwitchScene("10_BattleScreen", new LoadingTransitionInfo(LoadingTransitionType.FADE_IMAGE, 1f), C_GameManager.Instance.FakeLoad(0f, 0.5f, 1f)));
     }
 
     public void OnTutorialPressed()
