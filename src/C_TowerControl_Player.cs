@@ -738,6 +738,7 @@ public class C_TowerControl_Player : C_TowerControl {
     }
 
     void Update() {
+#if UNITY_EDITOR
         if (Input.GetKeyDown(KeyCode.V)) {
             controllerTower.DistributeSpecialBullets(HeroType.HERO_TYPE_ATTACKER, 5);
         }
@@ -750,5 +751,6 @@ public class C_TowerControl_Player : C_TowerControl {
                 unit.ActivateSpecial(false);
             }
         }
+#endif
     }
 }
