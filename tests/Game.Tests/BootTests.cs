@@ -142,6 +142,7 @@ public class BootTests : GameTest
     }
 
     [Theory]
+    [InlineData("0.9", null)]
     [InlineData("1.0", null)]
     [InlineData("1.1", "Common/VersionUpdateWarning")]
     [InlineData("1.2", "Common/VersionUpdateNeeded")]

@@ -286,6 +286,10 @@ public class MainMenuTests : GameTest
         Engine.Click(Tabs + "SocialButton");
         Assert.True(StepUntil(() => FriendRows().Count == 3, 5f));
         Assert.Equal(new[] { "Online", "Buddy", "Offline" }, FriendRows());
+        Engine.Click(Social + "HintButton");
+        Assert.True(Shown(Social + "Hint"));
+        Engine.Step(0.5f);
+        Assert.False(Shown(Social + "Hint"));
 
         AddFriend("Friendly");
         Assert.Equal("Friend added!", TextAt(PopUp + "MessageText"));
@@ -313,6 +317,17 @@ public class MainMenuTests : GameTest
         Assert.True(StepUntil(() => FriendRows().Count == 3, 5f));
         Assert.Equal(new[] { "Online", "Buddy", "Offline" }, FriendRows());
         Assert.Equal(new List<string> { buddy }, PlayFab.PlayFabStandIn.GetFriends(me));
+    }
+
+    [Fact]
+    public void AchievementsButtonOpensThePanel_XClosesIt()
+    {
+        StartLoggedIn();
+        Engine.Click("RootUI/BottomMainMenuPanel/AchievementsButton");
+        Engine.Step(0.2f);
+        Assert.True(Shown("RootUI/AchievementPanel"));
+        Engine.Click("RootUI/AchievementPanel/Panel/XButton");
+        Assert.False(Shown("RootUI/AchievementPanel"));
     }
 
     [Fact]

@@ -302,6 +302,15 @@ public class TutorialTests : GameTest
         Assert.True(StepUntil(() => Swipeable(6, 3) && !Swipeable(5, 2), 10f), "the crystal was not offered");
         Assert.Equal(GenericTileType.LIGHTNING_CRYSTAL, TileAt(Grid, 6, 3).Type);
         Swipe(6, 3, 6, 4);
+
+        // A crystal swiped later in the battle does not start it again: the clock keeps its pace.
+        Assert.True(StepUntil(() => Battle.timeStarted && Swipeable(0, 0) && Swipeable(1, 0), 10f));
+        TileAt(Grid, 0, 0).SetType(GenericTileType.LIGHTNING_CRYSTAL);
+        Swipe(0, 0, 1, 0);
+        Engine.Step(2f);
+        float timeLeft = Battle.gameTime;
+        Engine.Step(2f);
+        Assert.InRange(timeLeft - Battle.gameTime, 1.5f, 2.5f);
         AssertBattleStartsAndIsPlayedOut(5);
 
         // The win brings the second menu guide: open the deck, upgrade a hero, close it, go back to the arena.
