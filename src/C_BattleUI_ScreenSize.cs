@@ -117,12 +117,12 @@ public class C_BattleUI_ScreenSize : C_GameController
     private void CoreFlyingAnimationEnd()
     {
 
-        if (currentTowerId == (int)TowersId.TOWER_LEFT)
+        if (currentTowerId == TowersId.TOWER_LEFT)
         {
             txtCoreCount_PlayerLeft.text = coreCount_PlayerLeft.ToString();
             CoreBounceAnim(contCoreCount_PlayerLeft);
         }
-        else if(currentTowerId == (int)TowersId.TOWER_RIGHT )
+        else if(currentTowerId == TowersId.TOWER_RIGHT )
         {
             txtCoreCount_PlayerRight.text = coreCount_PlayerRight.ToString();
             CoreBounceAnim(contCoreCount_PlayerRight);

@@ -35,7 +35,7 @@ public class C_Camera : MonoBehaviour
     {
         // Ratio is width over height, so the thresholds must be ascending landscape ratios for the
         // branch order to work.
-        float currentRatio = (float)Screen.width / (float)Screen.height;
+        float currentRatio = (float)Screen.width / Screen.height;
         bool isFound = false;
         // Below the 4:3 threshold nothing matches, the camera keeps its scene size and currentRes
         // stays unset.

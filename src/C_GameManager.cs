@@ -411,7 +411,7 @@ public class C_GameManager : MonoBehaviour {
         PlayerAssets playerAssets = new PlayerAssets();
         playerAssets.controlType = ControlPanelType.PLAYER;
         playerAssets.playerBattleSettings = pBattleSettings;
-        playerAssets.playerBattleSettings.maxEnergy = (int)G_FormulaOne.GetMaxEnergy(C_PlayerManager.Instance.playerData.PlayerExperience);
+        playerAssets.playerBattleSettings.maxEnergy = G_FormulaOne.GetMaxEnergy(C_PlayerManager.Instance.playerData.PlayerExperience);
         playerAssets.playerDeck = playerDeck;
         playerAssets.playerId = 0;
         playerAssets.playerLevel = playerLevel;

@@ -598,7 +598,7 @@ public class C_Tower : C_GameController
         // the hero.
         Vector3 originalScale = heroPrefab.transform.localScale;
 
-        S_Unit unit = ((GameObject)Instantiate(heroPrefab, battlePlatforms[platformId].transform.position, Quaternion.identity)).GetComponent<S_Unit>();
+        S_Unit unit = Instantiate(heroPrefab, battlePlatforms[platformId].transform.position, Quaternion.identity).GetComponent<S_Unit>();
         unit.transform.SetParent(battlePlatforms[platformId].transform);
         // The offset is added in the platform's local space, after parenting.
         unit.transform.localPosition += unit.positionOffset;
@@ -620,7 +620,7 @@ public class C_Tower : C_GameController
         if (showBeamEffect) {
             if (heroBeamPrefab != null) {
                 unit.gameObject.SetActive(false);
-                S_HeroBeam beam = ((GameObject)Instantiate(heroBeamPrefab, battlePlatforms[platformId].transform.position, Quaternion.identity)).GetComponent<S_HeroBeam>();
+                S_HeroBeam beam = Instantiate(heroBeamPrefab, battlePlatforms[platformId].transform.position, Quaternion.identity).GetComponent<S_HeroBeam>();
                 beam.Initialize(unit, new Vector3(0.0f, 0.55f, 0.0f));
                 beam.OnBeamEnd += OnHeroBeamEnd;
                 beam.OnBeamEnd += OnPlaceEnd;
@@ -643,7 +643,7 @@ public class C_Tower : C_GameController
     public S_Consumable PlaceConsumable(ConsumableType consumableType, Vector3 position) {
         GameObject consumablePrefab = controllerBattle.GetConsumableObjectPrefab(consumableType);
 
-        S_Consumable consumableObject = ((GameObject)Instantiate(consumablePrefab, position, Quaternion.identity)).GetComponent<S_Consumable>();
+        S_Consumable consumableObject = Instantiate(consumablePrefab, position, Quaternion.identity).GetComponent<S_Consumable>();
         consumableObject.Initialize(this);
         consumableObject.towerId = towerId;
         consumableObject.controllerTower = this;

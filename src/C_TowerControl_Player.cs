@@ -133,7 +133,7 @@ public class C_TowerControl_Player : C_TowerControl {
         _cardsInDeck = deck.cards.Length;
         _battleCards = new S_BattleCard[_cardsInDeck];
         for (int i = 0; i < _cardsInDeck; ++i) {
-            _battleCards[i] = (Instantiate(battleCardPrefab) as GameObject).GetComponent<S_BattleCard>();
+            _battleCards[i] = Instantiate(battleCardPrefab).GetComponent<S_BattleCard>();
             S_BattleCard battleCard = _battleCards[i];
             // One frame is yielded per card to spread the instantiation cost across frames.
             yield return null;
@@ -667,7 +667,7 @@ public class C_TowerControl_Player : C_TowerControl {
                         }
                     }
                     else {
-                        controllerTower.DistributeBullets(HeroType.HERO_TYPE_ATTACKER, (int)_redCount, true);
+                        controllerTower.DistributeBullets(HeroType.HERO_TYPE_ATTACKER, _redCount, true);
                     }
                 }
                 if (_greenCount > 0) {
@@ -679,7 +679,7 @@ public class C_TowerControl_Player : C_TowerControl {
                         }
                     }
                     else {
-                        controllerTower.DistributeBullets(HeroType.HERO_TYPE_HEALER, (int)_greenCount, true);
+                        controllerTower.DistributeBullets(HeroType.HERO_TYPE_HEALER, _greenCount, true);
                     }
                 }
                 if (_blueCount > 0) {
@@ -692,7 +692,7 @@ public class C_TowerControl_Player : C_TowerControl {
 
                     }
                     else {
-                        controllerTower.DistributeBullets(HeroType.HERO_TYPE_DISRUPTOR, (int)_blueCount, true);
+                        controllerTower.DistributeBullets(HeroType.HERO_TYPE_DISRUPTOR, _blueCount, true);
                     }
                 }
                 if (_purpleCount > 0) {
@@ -704,7 +704,7 @@ public class C_TowerControl_Player : C_TowerControl {
                         }
                     }
                     else {
-                        controllerTower.DistributeBullets(HeroType.HERO_TYPE_DEFENDER, (int)_purpleCount, true);
+                        controllerTower.DistributeBullets(HeroType.HERO_TYPE_DEFENDER, _purpleCount, true);
                     }
                 }
             }

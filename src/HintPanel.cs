@@ -53,7 +53,7 @@ public class HintPanel : PopUpPanel
         {
             // Spreads the page stops evenly over 0..1, so with 8 sections page i sits at i/7. A
             // single section divides by zero.
-            hintValueSections[i] = (1f / (float)(hintValueSections.Length - 1)) * (float)i;
+            hintValueSections[i] = (1f / (hintValueSections.Length - 1)) * i;
         }
 
         prevPage.onClick.AddListener(delegate { ChangeHint(-1); });

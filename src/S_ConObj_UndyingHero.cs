@@ -46,7 +46,7 @@ public class S_ConObj_UndyingHero : S_Consumable
     {
         var platform = controllerTower.GetTowerPlatform(_initInfo.platformId);
         var platformTransform = platform.transform;
-        var conInst = Instantiate(undyingPrefab, platformTransform, false) as GameObject;
+        var conInst = Instantiate(undyingPrefab, platformTransform, false);
         conInst.GetComponent<S_ConObj_UndyingHero_Buff>().InitUndyingBuff(_initInfo);
         conInst.GetComponent<S_ConObj_UndyingHero_Buff>().controllerTower = controllerTower;
         // Only one consumable instance per tower. An older one is destroyed before the new one is

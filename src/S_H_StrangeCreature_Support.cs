@@ -36,7 +36,7 @@ public class S_H_StrangeCreature_Support : S_UnitBullet
     {
         Vector3 position = unit.unitPlatform.transform.position;
         GameObject Effect;
-        Effect = Instantiate(effect, position, Quaternion.identity) as GameObject;
+        Effect = Instantiate(effect, position, Quaternion.identity);
         // The effect is parented to the unit so it moves with it, and the modifier's callback
         // destroys it when the modifier ends.
         Effect.transform.SetParent(unit.transform, true);

@@ -114,7 +114,7 @@ public class S_Tutorial_Five : S_Tutorial
         tempPlatforms[4].SetPlatformLockedState(true);
 
         anim.Play("Phase_0");
-        cutsceneObj = Instantiate(cutscenePrefab) as GameObject;
+        cutsceneObj = Instantiate(cutscenePrefab);
 
         StartCoroutine(CutsceneSFX());
 

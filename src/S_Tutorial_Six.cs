@@ -244,7 +244,7 @@ public class S_Tutorial_Six : S_Tutorial
 
         HeroCard card = G_FormulaOne.GenerateHeroCard(1, D_AllStaticDatas.GetHeroCardInfo(_aiHero));
         // The AI hero is given 1 health so a single bomb kills it and ends phase three.
-        card.stats.health = (double)1;
+        card.stats.health = 1;
         // Placed on the right tower's slot 2.
         _firstAiHero = controllerTowerPlayerRight.PlaceHero(card, 2);
 

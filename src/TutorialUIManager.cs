@@ -78,7 +78,7 @@ public class TutorialUIManager
             EventDispatcher.TriggerEvent("TutorialEvent.OnCustomConfiguration");
         }
 
-        float screenAspectRatio = (float)Screen.width / (float)Screen.height;
+        float screenAspectRatio = (float)Screen.width / Screen.height;
         // A ratio in [1.3, 1.55) counts as 4:3. For example, 1024x768 gives 1.33, while 1920x1080
         // gives 1.78 and uses handPosition.
         if (1.3 <= screenAspectRatio) { if (screenAspectRatio < 1.55) { isFourRatioThreeAspectRatio = true; } }
