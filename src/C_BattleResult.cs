@@ -21,7 +21,7 @@ public class C_BattleResult : C_GameController
     public GameObject goldReward;
     public GameObject trophyReward;
 
-    public S_PopUpFker playerLeftResultBoard;
+    public S_ResultBoardPopUp playerLeftResultBoard;
 
     public Slider playerLeftHealthLeft;
 
@@ -32,7 +32,7 @@ public class C_BattleResult : C_GameController
     public Localize locPlayerRightResult;
     public Image    imgPlayerRightWinGlow;
 
-    public S_PopUpFker playerRightResultBoard;
+    public S_ResultBoardPopUp playerRightResultBoard;
 
     public Slider playerRightHealthLeft;
 

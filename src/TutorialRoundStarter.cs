@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// Loads the tutorial board picked by wackIndex and moves to the battle screen.
 /// </summary>
-public class wacker : MonoBehaviour
+public class TutorialRoundStarter : MonoBehaviour
 {
     public int wackIndex;
 

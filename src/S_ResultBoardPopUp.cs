@@ -5,7 +5,7 @@ using UnityEngine;
 /// Enlarges a result board by 1.12x at 1 unit per second while sliding it right by 60 units at 500
 /// units per second.
 /// </summary>
-public class S_PopUpFker : MonoBehaviour
+public class S_ResultBoardPopUp : MonoBehaviour
 {
     private const float RESULT_XPOS_OFFSET = 60f;
     private const float RESULT_SCALE       = 1.12f;
