@@ -160,18 +160,25 @@ namespace UnityEngine
 
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
         {
-            if (!Layers.ContainsKey("") || Layers[""].clip == null)
+            if (BaseLayerClip() == null)
             {
                 return new AnimatorClipInfo[0];
             }
             return new[] { new AnimatorClipInfo() };
         }
 
-        /// <summary>The state of the base layer (the view's clips without a layer); an idle layer has length 0.</summary>
+        /// <summary>The state of the base layer; an idle layer has length 0.</summary>
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
+            AnimatorClipData clip = BaseLayerClip();
+            return new AnimatorStateInfo(clip != null ? clip.length : 0f);
+        }
+
+        // The clip the base layer (the view's clips without a layer) plays now, or null.
+        private AnimatorClipData BaseLayerClip()
+        {
             LayerState state;
-            return new AnimatorStateInfo(Layers.TryGetValue("", out state) && state.clip != null ? state.clip.length : 0f);
+            return Layers.TryGetValue("", out state) ? state.clip : null;
         }
 
         // ---- view ----
