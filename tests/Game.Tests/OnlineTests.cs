@@ -619,6 +619,14 @@ public class OnlineTests : GameTest
         Assert.Null(left.GetTowerUnitAtPlatform(4));
         Assert.Null(LastRpc(bob, "RPCPlaceHero"));
         Assert.True(!log.ToString().Contains("Exception"), log.ToString());
+
+        // A payload holding a type that no consumable takes is not read, and nothing is placed.
+        int placedCount = Object.FindObjectsOfType<S_Consumable>().Length;
+        bob.SendRpc(BattleView, "RPCPlaceConsumable", PhotonTargets.Others, (int)ConsumableType.JOLLY_BOMB, new[] { 3f, 4f, 0f },
+            NetworkHelper.Serialize(new object[] { new System.Collections.ArrayList() }));
+        Engine.Frame();
+        Assert.Equal(placedCount, Object.FindObjectsOfType<S_Consumable>().Length);
+        Assert.Contains("SerializationException", log.ToString());
     }
 
     private const string Result = "BattleScreen/CameraSpace/P_WinLose(Clone)/";
