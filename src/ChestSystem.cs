@@ -20,12 +20,12 @@ public class ChestSystem : MonoBehaviour
 
     public int generateChest(int areaID, int rarity)
     {
-        // This picks random values, then calls itself with no exit, so every call recurses until
-        // the stack overflows.
+        // Picks a random area and rarity below the given bounds and returns the index of their
+        // chest distribution in ChestData, or -1 when none matches.
         areaID = Random.Range(0, areaID);
         rarity = Random.Range(0, rarity);
 
-        return generateChest(areaID, rarity);
+        return System.Array.IndexOf(ChestData, chestCheck((AreaId)areaID, (ChestRarity)rarity));
     }
 
     /// <summary>
