@@ -25,6 +25,7 @@ using UnityEngine.SceneManagement;
 
         private int tutorialId;
         private float pauseTime;
+        private float pauseStartTime;
 
         public float gameTime	{ get; set; }
 
@@ -564,12 +565,18 @@ using UnityEngine.SceneManagement;
         }
 
         /// <summary>
-        /// Unity calls this both on pause and on resume. It resets the counter and sets the flag,
-        /// and Update then accumulates the unscaled time until GameTime consumes it.
+        /// Unity calls this on pause and on resume. Update does not run while the app is in the
+        /// background, so on resume the counter is set to the real time spent paused and the flag
+        /// is set; Update then adds the unscaled time until GameTime consumes it.
         /// </summary>
-        void OnApplicationPause()
+        void OnApplicationPause(bool paused)
         {
-	        pauseTime = 0f;
+            if (paused)
+            {
+                pauseStartTime = Time.realtimeSinceStartup;
+                return;
+            }
+	        pauseTime = Time.realtimeSinceStartup - pauseStartTime;
             _pausedFromUnity = true;
         }
 

@@ -215,6 +215,10 @@ public class BattleTests : GameTest
         Assert.Equal("2:58", Find<Text>("BattleScreen/Battle/P_Controller_BattleUI_ScreenSize(Clone)/GameTime").text);
         // Energy comes in over time: 50 at the start, +2 a second.
         Assert.InRange(Control.CurrentEnergyCount, 52, 56);
+        // Half a minute in the background comes off the clock on resume.
+        Engine.Background(30f);
+        Engine.Step(0.5f);
+        Assert.InRange(_battle.gameTime, 147f, 148f);
     }
 
     [Fact]

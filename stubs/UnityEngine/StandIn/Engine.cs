@@ -187,6 +187,15 @@ namespace UnityEngine.StandIn
             Lifecycle.Broadcast("OnApplicationQuit");
         }
 
+        // The app goes to the background for the given seconds: OnApplicationPause(true), real time passes with no
+        // frame, then OnApplicationPause(false).
+        public static void Background(float seconds)
+        {
+            Lifecycle.Broadcast("OnApplicationPause", true);
+            Time.standInUnscaledTime += seconds;
+            Lifecycle.Broadcast("OnApplicationPause", false);
+        }
+
         // Prints an exception as Unity's console does; the frame goes on.
         internal static void LogException(Exception e)
         {
