@@ -97,19 +97,19 @@ public class C_MainMenuScreenManager : C_ScreenManager
                 // Post Initialize Controller
                 yield return StartCoroutine(controller.PostInitSetting());
             }
-            C_GameManager.Instance.IsDoneLoading = (ObscuredBool)true;
-
-            if (C_PlayerManager.Instance.playerData.TutorialProgress == 0)
-            {
-                C_GameManager.Instance.TutorialUI.SetActive(true);
-                GameObject tutorialObj = Instantiate(C_GameManager.Instance.TutorialUI);
-                if (GameObject.Find("RootUI"))
-                    C_GameManager.Instance.RootUI = GameObject.Find("RootUI");
-                tutorialObj.transform.SetParent(C_GameManager.Instance.RootUI.transform);
-                tutorialObj.transform.localScale = new Vector3(1, 1);
-            }
 
             counter++;
+        }
+        C_GameManager.Instance.IsDoneLoading = (ObscuredBool)true;
+
+        if (C_PlayerManager.Instance.playerData.TutorialProgress == 0)
+        {
+            C_GameManager.Instance.TutorialUI.SetActive(true);
+            GameObject tutorialObj = Instantiate(C_GameManager.Instance.TutorialUI);
+            if (GameObject.Find("RootUI"))
+                C_GameManager.Instance.RootUI = GameObject.Find("RootUI");
+            tutorialObj.transform.SetParent(C_GameManager.Instance.RootUI.transform);
+            tutorialObj.transform.localScale = new Vector3(1, 1);
         }
     
         // Straight Up Load As None Controller

@@ -70,6 +70,9 @@ public class BootTests : GameTest
         Assert.Equal(playFabId, PlayFabStandIn.LoggedInPlayFabId);
         Assert.Equal("Tester", (string)C_PlayerManager.Instance.playerData.PlayerName);
         Assert.Equal(1234, (int)C_PlayerManager.Instance.playerData.PlayerGold);
+        // The menu counts as loaded only once every controller has finished, with the loading bar full.
+        Assert.True(StepUntil(() => C_GameManager.Instance.IsDoneLoading, 30f));
+        Assert.Equal(1f, C_GameManager.Instance.loadingTransition.loadingSlider.value, 2);
     }
 
     [Fact]
