@@ -15,7 +15,7 @@ public class HintDragHandler : MonoBehaviour, IDragHandler, IEndDragHandler
     public void OnEndDrag(PointerEventData eventData)
     {
         // Dragging only moves the scrollbar; on release the view animates over 0.5 seconds to the
-        // current hint page.
-        StartCoroutine(HintPanel.instance.MoveView(transitionView.value, HintPanel.instance.currentHintPage, 0.5f));
+        // current hint page. The slide runs on the panel, so a page button pressed meanwhile stops it.
+        HintPanel.instance.StartCoroutine(HintPanel.instance.MoveView(transitionView.value, HintPanel.instance.currentHintPage, 0.5f));
     }
 }

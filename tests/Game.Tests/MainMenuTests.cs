@@ -160,8 +160,12 @@ public class MainMenuTests : GameTest
         Engine.Step(0.5f);
         Assert.True(Shown("RootUI/HintPanel"));
         Assert.False(Find<Button>("RootUI/HintPanel/Panel/PrevButton").interactable);
+        // A drag released just before: the button's slide stops the drag's, and the page stays turned throughout.
+        Engine.Drag("RootUI/HintPanel/Panel/Scroll View", "RootUI/HintPanel/Panel/Scroll View");
+        Engine.Step(0.1f);
         Engine.Click("RootUI/HintPanel/Panel/NextButton");
-        Engine.Step(1.5f);
+        Engine.Step(0.1f);
+        Assert.False(StepUntil(() => TextAt("RootUI/HintPanel/Panel/PageNumber") != "2/8", 1.4f));
         Assert.Equal("2/8", TextAt("RootUI/HintPanel/Panel/PageNumber"));
         Assert.True(Find<Button>("RootUI/HintPanel/Panel/PrevButton").interactable);
         Engine.Key("Escape");
