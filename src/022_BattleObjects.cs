@@ -3,10 +3,10 @@ using CodeStage.AntiCheat.ObscuredTypes;
 
 public static class GameColors {
     public static Color BLUE = new Color (0, 0, 1f, 1f);
-    public static Color GREEN = new Color (0, 0, 1f, 1f);
-    public static Color PURPLE = new Color (0, 0, 1f, 1f);
-    public static Color RED = new Color (0, 0, 1f, 1f);
-    public static Color YELLOW = new Color (0, 0, 1f, 1f);
+    public static Color GREEN = new Color (0, 1f, 0, 1f);
+    public static Color PURPLE = new Color (0.5f, 0, 0.5f, 1f);
+    public static Color RED = new Color (1f, 0, 0, 1f);
+    public static Color YELLOW = new Color (1f, 1f, 0, 1f);
 
     public static Color GetColor (ColorCodeName _col) {
         switch(_col) {
