@@ -383,9 +383,9 @@ using UnityEngine.SceneManagement;
                     yield return new WaitForSeconds(0.25f);
                 }
 
-                // After the app returns from background, the time spent paused (summed in Update
-                // with unscaled time) is taken off the clock in one step, so a match cannot be
-                // stretched by suspending the app.
+                // After the app returns from background, the time spent paused (measured on resume,
+                // then summed in Update with unscaled time) is taken off the clock in one step, so a
+                // match cannot be stretched by suspending the app.
                 if (_pausedFromUnity)
                 {
                     _pausedFromUnity = false;
